@@ -1,0 +1,117 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+[System.Serializable]
+public class Circumstance {
+
+	public List<QuestRequired> questPrerequisites;
+	public List<string> itemPrerequisites;
+	public List<string> inspirationPrerequisites;
+	public string equippedPrerequisite;
+	public int willpowerPrerequisite;
+	
+	/// <summary>
+	/// Quests are checked first, and CheckThings runs only if they pass.
+	/// </summary>
+	public virtual bool Check(DataController dataCtrl, Database database){
+		
+		bool boolean = CheckQuests(dataCtrl, database);
+		
+		if(boolean){
+			
+			boolean = CheckThings(dataCtrl, database);
+			
+		}
+		
+		return boolean;
+		
+	}
+
+	/// <summary>
+	/// Same rules as QuestTrigger.Check, but without the newState rule. Empty ifStates ends the
+	/// loop early with true.
+	/// </summary>
+	public virtual bool CheckQuests(DataController dataCtrl, Database database){
+
+        bool boolean = true;
+
+        foreach (QuestRequired prereq in questPrerequisites){
+
+            if( object.Equals(((Hashtable)database.questIDs)[prereq.id], "none")) boolean = true;
+            
+            else{
+
+                if( dataCtrl.PlayerQuests.ContainsKey( (string)((Hashtable)database.questIDs)[prereq.id] ) ){
+
+                    boolean = false;
+
+                    if ( prereq.ifStates.Length < 1 ){
+                        
+                        boolean = true;
+                        break;
+                    }
+
+                    foreach (int stateNumber in prereq.ifStates){
+
+                        if( dataCtrl.PlayerQuests[(string)((Hashtable)database.questIDs)[prereq.id]] == stateNumber ){
+
+                            boolean = true;
+                            break;
+                        }
+                    }
+
+                    if(!boolean){
+        
+                        break;
+                    }
+
+                }
+
+                else {
+
+                    boolean = false;
+                    break;
+                    
+                }
+            }
+        }
+            
+        return boolean;
+
+	}
+	
+	/// <summary>
+	/// Every inspiration and every item must be held. An empty equippedPrerequisite skips the gear
+	/// check.
+	/// </summary>
+	public virtual bool CheckThings(DataController dataCtrl, Database database){
+	
+		foreach (string inspiration in inspirationPrerequisites){
+			
+			if( !dataCtrl.Contains( dataCtrl.Inspirations, inspiration ) ) return false;
+			
+		}
+	
+		foreach (string item in itemPrerequisites){
+			
+			if( !dataCtrl.Contains( dataCtrl.Items, item ) ) return false;					
+			
+		}
+		
+		if ( equippedPrerequisite != string.Empty ){ 
+			
+			// A match on either the weapon or the outfit is enough.
+			if ( dataCtrl.Player.equippedWeapon == equippedPrerequisite || dataCtrl.Player.equippedOutfit == equippedPrerequisite ) { }
+			else { return false; }			
+			
+		}
+
+	    // 0 means no requirement. For example, 5 fails when maxWillpower is 4.
+	    if ( willpowerPrerequisite != 0 && willpowerPrerequisite > dataCtrl.Player.maxWillpower ) return false;
+		
+		return true;
+		
+	}
+	
+}

@@ -1,0 +1,11 @@
+using System;
+
+/// <summary>
+/// Move effects. The order sets the serialized integer values.
+/// </summary>
+[Serializable]
+public enum moveProperty
+{
+    area_of_effect,
+    heal
+}
