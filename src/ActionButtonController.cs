@@ -22,7 +22,7 @@ public class ActionButtonController : MonoBehaviour
 	public int healthCost;
 	public int goldCost;
 	public string actionLabel;
-	public Array passedUsing;
+	public UnityScript.Lang.Array passedUsing;
 	public string actionConclusion;
 	public List<QuestTrigger> questTrigger;
 	public int damage;

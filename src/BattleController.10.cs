@@ -5,55 +5,8 @@ using UnityEngine.SceneManagement;
 using Boo.Lang.Runtime;
 using UnityScript.Lang;
 
-[System.Serializable]
-public class BattleController : MonoBehaviour
+public partial class BattleController : MonoBehaviour
 {
-	public DataController dataCtrl;
-	
-	public Database database;
-	
-	public Enemy enemy;
-	
-	[Space(10)]
-	
-	public bool site;
-	
-	[Space(10)]
-	
-	public string HubTag;
-	
-	[HideInInspector]
-	
-	public string passage;
-	
-	[Space(7)]
-	
-	public System.Collections.Generic.List<thingProperty> requiredProperties;
-	
-	
-	public bool arena;
-	
-	[Space(30)]
-	
-	//ENEMIES
-	
-	//OVERALL
-	
-	public bool enemiesAlive = true;
-	
-	public System.Collections.Generic.List<Enemy> enemies;
-	
-	[Space(10)]
-	
-	//CHECK REQUIREMENTS:
-	
-	public Array usesThings;
-	
-	
-	[Space(10)]
-	
-	public Boo.Lang.Hash thingProperties;
-	
 	/// <summary>
 	/// Experience for defeating an enemy. Spawned enemies give none, and outside a site the reward
 	/// is never below 1.

@@ -381,8 +381,8 @@ public partial class BattleController : MonoBehaviour
                                 if (willdrain) info += "\n   can drain willpower";
                                 if (lesserstun) info += "\n   can stagger you";
                                 if (greaterstun) info += "\n   can faint you"; // knock out
-                                if (abcurse) info += "\n   can curse you with " + database.things["aberration"].displayName;
-                                if (inhcurse) info += "\n   can curse you with " + database.things["inhibition"].displayName;
+                                if (abcurse) info += "\n   can curse you with " + database.things["aberration"].name;
+                                if (inhcurse) info += "\n   can curse you with " + database.things["inhibition"].name;
                                 if (area) info += "\n   can attack with an area of effect"; // multi-target
                             }
                             else info += "\n   can't inflict any effects";
@@ -448,7 +448,7 @@ public partial class BattleController : MonoBehaviour
                 // with the calculated strength as a percentage. For example 0.25 shows 25%.
                 if ((battlefieldState != string.Empty) && (battlefieldState == "inhibition"))
                 {
-                    info = "The battlefield has been cursed with " + database.things["inhibition"].displayName + ", slowing down the turns of all enemies by " + 
+                    info = "The battlefield has been cursed with " + database.things["inhibition"].name + ", slowing down the turns of all enemies by " + 
                         (dataCtrl.GetCalculation(database.things["inhibition"]) * 100).ToString("F0") + "%.";
 
                     CreateTargetInfo(info, "spirit");

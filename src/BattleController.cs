@@ -195,6 +195,7 @@ public partial class BattleController : MonoBehaviour {
 	public UnityScript.Lang.Array usesThings;
 	[Space(10)]
 	public Hash thingProperties;
+	public Dictionary<string, float> ailmentDurations = new Dictionary<string, float> { { "burning", 0 } };
 
 	/// <summary>
 	/// Resets battle selection state and pulls shared tables from the Database found by the

@@ -347,7 +347,7 @@ public partial class HubController : MonoBehaviour {
                                 else {
                                     usedWith=" using "+database.things[((String)(currentlyUsing[0]))].name+".";
                                 }
-                                actionText+="You've dealt "+(damageDealt >= 1 ? ((Object)damageDealt) : "no")+" damage to "+enemy.name+usedWith+(resistance != String.Empty ? "\nThe target resists "+resistance+", thus taking less damage." : String.Empty)+(resistance != String.Empty && inflictedAilment != String.Empty ? "\nDespite that, "+enemy.name+" has been "+inflictedAilment+"!" : inflictedAilment != String.Empty ? "\n"+dataCtrl.UppercaseFirst(enemy.name)+" has been "+inflictedAilment+"!" : String.Empty);
+                                actionText+="You've dealt "+(damageDealt >= 1 ? ((object)damageDealt) : "no")+" damage to "+enemy.name+usedWith+(resistance != String.Empty ? "\nThe target resists "+resistance+", thus taking less damage." : String.Empty)+(resistance != String.Empty && inflictedAilment != String.Empty ? "\nDespite that, "+enemy.name+" has been "+inflictedAilment+"!" : inflictedAilment != String.Empty ? "\n"+dataCtrl.UppercaseFirst(enemy.name)+" has been "+inflictedAilment+"!" : String.Empty);
                             }
                             if (Contains(dataCtrl.Inspirations, "relentless_gust") && ((((String)(database.things[((String)(currentlyUsing[0]))].properties[0])) == "air"))) {
                                 Debug.Log("applying LIFE's new UNIQUE debuff!");
@@ -375,7 +375,7 @@ public partial class HubController : MonoBehaviour {
                                     enemy.health=(Int32)(enemy.health+enemy.maxHealth*dataCtrl.GetCalculation(database.things[((String)(currentlyUsing[0]))]) <= enemy.maxHealth ? enemy.health+enemy.maxHealth*dataCtrl.GetCalculation(database.things[((String)(currentlyUsing[0]))]) : enemy.maxHealth);
                                     healthRestored=enemy.health-healthRestored;
                                     actionText+="\n"+dataCtrl.UppercaseFirst(enemy.name)+" receives a powerful healing effect.";
-                                    actionText+="\n"+(healthRestored != 0 ? ((Object)healthRestored) : "No")+" health point"+((healthRestored != 1) ? "s have" : " has")+" been restored to "+enemy.name+".";
+                                    actionText+="\n"+(healthRestored != 0 ? ((object)healthRestored) : "No")+" health point"+((healthRestored != 1) ? "s have" : " has")+" been restored to "+enemy.name+".";
                                 }
                                 else {
                                     Int32 transformRoll=UnityEngine.Random.Range(0,11);
@@ -458,7 +458,7 @@ public partial class HubController : MonoBehaviour {
                                         actionText+="\nAll of a sudden, you feel a little bit down and discouraged.";
                                         // When the loss empties willpower, the text says all
                                         // points are lost instead of quoting the nominal amount.
-                                        actionText+="\nYou lose "+(dataCtrl.Player.willpower < 1 ? "all your Willpower points." : ((Object)willpowerLost)+" Willpower points.");
+                                        actionText+="\nYou lose "+(dataCtrl.Player.willpower < 1 ? "all your Willpower points." : ((object)willpowerLost)+" Willpower points.");
                                         enemy.name="your Mother";
                                     }
                                 }
@@ -857,7 +857,7 @@ public partial class HubController : MonoBehaviour {
                                     enemyLeech=(Int32)(damageReceived*0.5f);
                                 }
                                 actionText+=enemy.attacks[attackIndex].damage >= 1 ? (mitigated <= 0 ? String.Empty : "You have mitigated "+mitigated+" damage points.\n") : String.Empty;
-                                actionText+=enemy.attacks[attackIndex].damage <= 0 ? String.Empty : dataCtrl.UppercaseFirst(enemy.name)+" has dealt "+(damageReceived <= 0 ? "no" : ((Object)damageReceived))+" damage."+(attackEffects == String.Empty ? "\n" : String.Empty);
+                                actionText+=enemy.attacks[attackIndex].damage <= 0 ? String.Empty : dataCtrl.UppercaseFirst(enemy.name)+" has dealt "+(damageReceived <= 0 ? "no" : ((object)damageReceived))+" damage."+(attackEffects == String.Empty ? "\n" : String.Empty);
                                 // When mitigation absorbs the whole hit, the effect lines are
                                 // replaced by a single line break.
                                 actionText+=enemy.attacks[attackIndex].damage >= 1 ? (!(mitigated > 0 && mitigated >= damagePreMitigation && attackEffects != String.Empty) ? (!(mitigated > 0 && mitigated >= damagePreMitigation) ? (attackEffects != String.Empty ? "\n"+attackEffects : String.Empty) : String.Empty) : "\n") : String.Empty;
