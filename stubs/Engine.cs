@@ -270,7 +270,7 @@ namespace EngineStandIn
 			type.IsPrimitive || type.IsEnum || type == typeof(string) || typeof(Object).IsAssignableFrom(type) || type.IsValueType || IsSerializableClass(type);
 
 		static bool IsSerializableClass(Type type) =>
-			type.IsClass && !type.IsAbstract && type.IsSerializable && !typeof(Object).IsAssignableFrom(type) && !typeof(IEnumerable).IsAssignableFrom(type) && type != typeof(string);
+			type.IsClass && !type.IsAbstract && type.IsSerializable && !typeof(Delegate).IsAssignableFrom(type) && !typeof(Object).IsAssignableFrom(type) && !typeof(IEnumerable).IsAssignableFrom(type) && type != typeof(string);
 
 		static void RemapFields(Object target, Dictionary<Object, Object> map)
 		{

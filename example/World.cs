@@ -1,0 +1,60 @@
+// The small world of the example: the Database lists and the hubs of game_mode, in their plainest form.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static partial class World
+{
+	public const string Start = "Hub_TaleAboutProloc";
+
+	/// <summary>The Database lists and colours, as the DataController object's inspector holds them.</summary>
+	public static void Fill(Database db)
+	{
+		db.AllThings = new List<ConstructThing>
+		{
+			Thing("fists", thingType.weapon, "Fists", t => t.damageHitPoints = 0.5f, thingProperty.physical),
+			Thing("regular_clothes", thingType.outfit, "Regular clothes", null, thingProperty.protection),
+		};
+		db.black = new Color(0, 0, 0);
+		db.white = new Color(1, 1, 1);
+		db.grey = new Color(0.5f, 0.5f, 0.5f);
+		db.transparent = new Color(0, 0, 0, 0);
+		db.healthColor = new Color(0.8f, 0.2f, 0.2f);
+		db.willpowerColor = new Color(0.2f, 0.4f, 0.9f);
+		db.meditationColor = new Color(0.6f, 0.8f, 0.9f);
+		db.arcanumColor = new Color(0.5f, 0.3f, 0.7f);
+	}
+
+	/// <summary>The hubs under the world's root; the root itself is no hub.</summary>
+	public static void Hubs(Transform root)
+	{
+		GameObject start = Hub(Start, root, "Old Mill", "You stand in the yard of an old mill. The wheel creaks in the stream.",
+			h => h.allowSaving = true);
+		Action("Wait", start.transform, MyEnum.wait, "", a => { a.buttonText = "Wait a while"; a.processingLabel = "Waiting..."; a.chooseTimeConsumed = timeType.short_time_3s; a.conclusion = "Time passes. Nothing happens."; });
+		Hub("Hub_Meadow", start.transform, "Meadow", "Tall grass sways around you.", h => h.chooseEnterTime = timeType.quick_1s);
+	}
+
+	public static ConstructThing Thing(string tag, thingType type, string name, Action<ConstructThing> set, params thingProperty[] properties)
+	{
+		ConstructThing thing = new ConstructThing
+		{
+			tag = tag, type = type, name = name, properties = new List<thingProperty>(properties), description = "",
+			ailmentInflicted = "", iterations = new List<Iteration>(), usingDescriptions = new List<string>(), fightStyles = new List<fStyle>()
+		};
+		set?.Invoke(thing);
+		return thing;
+	}
+
+	/// <summary>A hub: its object's name is its tag; its child hubs are its destinations.</summary>
+	public static GameObject Hub(string tag, Transform parent, string name, string description, Action<HubController> set = null)
+	{
+		GameObject go = Ui.Obj(tag, parent);
+		Ui.Add<HubController>(go, h => { h.HubName = name; h.HubDescription = description; set?.Invoke(h); });
+		return go;
+	}
+
+	/// <summary>An action in a hub, shown as a button.</summary>
+	public static ActionController Action(string name, Transform hub, MyEnum type, string effect, Action<ActionController> set = null) =>
+		Ui.Add<ActionController>(Ui.Obj(name, hub), a => { a.chooseActionType = type; a.actionEffect = effect; set?.Invoke(a); });
+}
