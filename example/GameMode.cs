@@ -45,20 +45,11 @@ public static partial class Scenes
 			c => { c.buttonTextView = c.transform.GetChild(0).GetComponent<Text>(); c.button = c.GetComponent<Button>(); });
 		game.DialogueButton = Prefab<DialogueButtonController>("DialogueButton", c => c.ParseButton,
 			c => c.buttonTextView = c.transform.GetChild(0).GetComponent<Text>());
+		HubJobPage(game);
+		CharacterTabs(page);
 	}
 
 	/// <summary>A button prefab tagged ActionButton, whose click calls its script.</summary>
 	static Transform Prefab<T>(string name, System.Func<T, UnityEngine.Events.UnityAction> handler, System.Action<T> set) where T : Component, new() =>
 		EngineStandIn.Engine.MakePrefab(Ui.Button(name, null, handler, set, "", "ActionButton").gameObject).transform;
-
-	/// <summary>The battle tab's controller; its tab stays hidden until a battle starts.</summary>
-	static void BattleObject()
-	{
-		BattleController battle = Ui.Add<BattleController>(Ui.Obj("BattleController", null, "BattleController"));
-		battle.battleTab = Ui.Panel("BattleTab", battle.transform, false);
-		battle.HPPanel = Ui.Panel("HPPanel", battle.battleTab.transform);
-		battle.HPText = Ui.Label("HPText", battle.HPPanel.transform);
-		battle.WPPanel = Ui.Panel("WPPanel", battle.battleTab.transform);
-		battle.WPText = Ui.Label("WPText", battle.WPPanel.transform);
-	}
 }

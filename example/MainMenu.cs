@@ -20,6 +20,7 @@ public static partial class Scenes
 		Ui.Label("DifficultyQuestion", panel.transform, "Choose the difficulty of your adventure.");
 		foreach (string level in difficulties)
 			Ui.Button<DifficultyChoiceButton>("Difficulty_" + level, panel.transform, b => b.OnClick, b => { b.difficultyLevel = level; b.difficultyChoicePanel = panel; });
+		MenuExtras(canvas);
 	}
 
 	/// <summary>The DataController object: save data, settings, sounds and the Database with the world's lists.</summary>

@@ -8,6 +8,18 @@ public static partial class World
 {
 	public const string Start = "Hub_TaleAboutProloc";
 
+	// Each part of the game adds its own things and hubs in a file of its own.
+	static partial void HubJobThings(Database db);
+	static partial void BattleThings(Database db);
+	static partial void CharacterThings(Database db);
+	static partial void MenuThings(Database db);
+	static partial void HubJobHubs(GameObject start);
+	static partial void BattleHubs(GameObject start);
+	static partial void CharacterHubs(GameObject start);
+	static partial void MenuHubs(GameObject start);
+
+	static readonly string[] schools = { "physical", "fire", "water", "earth", "air", "spirit", "life", "death", "energy", "order", "blood", "chaos" };
+
 	/// <summary>The Database lists and colours, as the DataController object's inspector holds them.</summary>
 	public static void Fill(Database db)
 	{
@@ -16,6 +28,10 @@ public static partial class World
 			Thing("fists", thingType.weapon, "Fists", t => t.damageHitPoints = 0.5f, thingProperty.physical),
 			Thing("regular_clothes", thingType.outfit, "Regular clothes", null, thingProperty.protection),
 		};
+		db.AllSchools = new List<School>();
+		foreach (string tag in schools)
+			db.AllSchools.Add(new School(tag, char.ToUpper(tag[0]) + tag.Substring(1), "The ways of " + tag + ".", new List<string> { tag }, "",
+				new Color(0.5f, 0.5f, 0.5f), new ColorBlock(), new Color(0, 0, 0)));
 		db.black = new Color(0, 0, 0);
 		db.white = new Color(1, 1, 1);
 		db.grey = new Color(0.5f, 0.5f, 0.5f);
@@ -24,6 +40,10 @@ public static partial class World
 		db.willpowerColor = new Color(0.2f, 0.4f, 0.9f);
 		db.meditationColor = new Color(0.6f, 0.8f, 0.9f);
 		db.arcanumColor = new Color(0.5f, 0.3f, 0.7f);
+		HubJobThings(db);
+		BattleThings(db);
+		CharacterThings(db);
+		MenuThings(db);
 	}
 
 	/// <summary>The hubs under the world's root; the root itself is no hub.</summary>
@@ -33,6 +53,10 @@ public static partial class World
 			h => h.allowSaving = true);
 		Action("Wait", start.transform, MyEnum.wait, "", a => { a.buttonText = "Wait a while"; a.processingLabel = "Waiting..."; a.chooseTimeConsumed = timeType.short_time_3s; a.conclusion = "Time passes. Nothing happens."; });
 		Hub("Hub_Meadow", start.transform, "Meadow", "Tall grass sways around you.", h => h.chooseEnterTime = timeType.quick_1s);
+		HubJobHubs(start);
+		BattleHubs(start);
+		CharacterHubs(start);
+		MenuHubs(start);
 	}
 
 	public static ConstructThing Thing(string tag, thingType type, string name, Action<ConstructThing> set, params thingProperty[] properties)
