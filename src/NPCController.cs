@@ -125,7 +125,7 @@ public class NPCController : MonoBehaviour {
     	List<RandomLine> possibleOnceLines = new List<RandomLine>();
 
     	foreach (RandomLine line in randomLines) {
-    		if (line.CheckCircumstance(dataCtrl, database) == true) {
+    		if (line.CheckCircumstance(dataCtrl, database) == true && line.CheckUniqueID(dataCtrl)) {
     			possibleLines.Add(line);
     		}
     	}
