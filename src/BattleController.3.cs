@@ -252,7 +252,7 @@ public partial class BattleController : MonoBehaviour
                         // otherwise it reads "[min-max]".
                         if (selectedEnemy.regeneration > 0) info += ("\n   [" + ((selectedEnemy.minimumRegeneration <= 0) ? ("up to ") : (selectedEnemy.minimumRegeneration + "-")) + selectedEnemy.regeneration + "] health regeneration per turn;");
 
-                        foreach (string damageType in database.damageTypes.Keys)
+                        foreach (object damageType in database.damageTypes.Keys)
                         {
                             resistance = database.damageTypes[damageType] as string;
 
@@ -419,7 +419,7 @@ public partial class BattleController : MonoBehaviour
                 {
                     // Without the bestiary, living enemies still show resistances and
                     // vulnerabilities, but nothing about their damage or effects.
-                    foreach (string damageType in database.damageTypes.Keys)
+                    foreach (object damageType in database.damageTypes.Keys)
                     {
                         resistance = database.damageTypes[damageType] as string;
 
@@ -466,7 +466,7 @@ public partial class BattleController : MonoBehaviour
 
                     info = ("Health: " + e.health + "/" + e.maxHealth + " (" + (((float.Parse(e.health.ToString())) / e.maxHealth) * 100).ToString("F0") + "%)");
 
-                    foreach (string damageType in database.damageTypes.Keys)
+                    foreach (object damageType in database.damageTypes.Keys)
                     {
                         resistance = database.damageTypes[damageType] as string;
 

@@ -23,9 +23,9 @@ namespace EngineStandIn
 			ActiveObjects().Where(g => !InsideButton(g)).Select(g => g.GetComponent<Text>())
 				.Where(t => t != null && !string.IsNullOrEmpty(t.text)).Select(t => t.text).ToList();
 
-		/// <summary>The active buttons, in hierarchy order.</summary>
+		/// <summary>The active buttons that a click does something with, in hierarchy order.</summary>
 		public static List<Button> Buttons() =>
-			ActiveObjects().Select(g => g.GetComponent<Button>()).Where(b => b != null).ToList();
+			ActiveObjects().Select(g => g.GetComponent<Button>()).Where(b => b != null && b.onClick.HasListeners).ToList();
 
 		/// <summary>A button's label: the texts of its children.</summary>
 		public static string Label(Button button) =>
@@ -53,15 +53,20 @@ namespace EngineStandIn
 			return true;
 		}
 
-		/// <summary>Runs frames until the screen has stayed the same for StillTime, or for MaxStepTime at most.</summary>
+		/// <summary>
+		/// Runs frames until the screen has stayed the same for StillTime, or for MaxStepTime at most, or until a
+		/// button shown unclickable becomes clickable again (a second click within a time window, as giving up takes).
+		/// </summary>
 		public static void RunUntilStill()
 		{
 			string last = Screen();
+			List<Button> unclickable = Buttons().Where(b => !b.interactable).ToList();
 			float still = 0, total = 0;
 			while (still < StillTime && total < MaxStepTime && !Engine.QuitRequested)
 			{
 				Engine.Frame();
 				total += Engine.FrameTime;
+				if (unclickable.Any(b => b != null && b.interactable && b.gameObject.activeInHierarchy)) break;
 				string now = Screen();
 				still = now == last ? still + Engine.FrameTime : 0;
 				last = now;

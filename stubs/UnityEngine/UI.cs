@@ -71,6 +71,9 @@ namespace UnityEngine.Events
 
 		public void AddListener(UnityAction call) => listeners.Add(call);
 
+		/// <summary>Whether a click has anything to call.</summary>
+		internal bool HasListeners => listeners.Count > 0;
+
 		public void Invoke()
 		{
 			foreach (UnityAction call in listeners.ToList()) call();
