@@ -64,6 +64,14 @@ public class BattleTests
 		Play.Click("Confirm the target");
 		Assert.Contains("] Fists\n", Play.Screen);
 		Assert.Contains("Ember Dart / Willpower / [-8]\n", Play.Screen);
+		Play.Click("BASIC\ninspirations");
+		Assert.DoesNotContain("] Fists\n", Play.Screen);
+		Play.Click("PHYSICAL");
+		Assert.Contains("There is no such action available to you right now (unavailable)", Play.Screen);
+		Play.Click("No\nFilter");
+		Assert.Contains("] Fists\n", Play.Screen);
+		Assert.DoesNotContain("Ember Dart", Play.Screen);
+		Play.Click("Any\nMystery");
 		Play.Click("Ember Dart");
 		Play.Click("Confirm the action");
 		Play.Click("Continue the battle");
