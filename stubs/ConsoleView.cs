@@ -73,7 +73,13 @@ namespace EngineStandIn
 			}
 		}
 
-		/// <summary>The game loop with the console: show, read a number, click, let time run; ends at the end of input or on quit.</summary>
+		/// <summary>Game time between the clicks of one typed line, as between the two clicks of a quick double click.</summary>
+		public const float ClickGap = 0.2f;
+
+		/// <summary>
+		/// The game loop with the console: show, read the numbers of the buttons to click, click them one after
+		/// another, let time run; ends at the end of input or on quit.
+		/// </summary>
 		public static void Run(TextReader input, TextWriter output)
 		{
 			RunUntilStill();
@@ -85,12 +91,18 @@ namespace EngineStandIn
 				string line = input.ReadLine();
 				if (line == null) break;
 				List<Button> buttons = Buttons();
-				if (!int.TryParse(line.Trim(), out int n) || n < 1 || n > buttons.Count)
+				string[] numbers = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+				if (numbers.Length == 0 || numbers.Any(s => !int.TryParse(s, out int n) || n < 1 || n > buttons.Count))
 				{
-					output.WriteLine("Type the number of a button.");
+					output.WriteLine("Type the number of a button, or several numbers to click them one after another.");
 					continue;
 				}
-				if (!Click(buttons[n - 1])) output.WriteLine("That button can't be clicked now.");
+				for (int i = 0; i < numbers.Length; i++)
+				{
+					if (i > 0)
+						for (float t = 0; t < ClickGap; t += Engine.FrameTime) Engine.Frame();
+					if (!Click(buttons[int.Parse(numbers[i]) - 1])) output.WriteLine("That button can't be clicked now.");
+				}
 				RunUntilStill();
 			}
 		}
