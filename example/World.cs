@@ -26,7 +26,7 @@ public static partial class World
 		db.AllThings = new List<ConstructThing>
 		{
 			Thing("fists", thingType.weapon, "Fists", t => t.damageHitPoints = 0.5f, thingProperty.physical),
-			Thing("regular_clothes", thingType.outfit, "Regular clothes", null, thingProperty.protection),
+			Thing("regular_clothes", thingType.outfit, "Regular clothes", null, thingProperty.physical, thingProperty.protection),
 		};
 		db.AllSchools = new List<School>();
 		foreach (string tag in schools)

@@ -1,6 +1,7 @@
 // Stand-in for the engine's renderer and input: a console view of the scene.
 // It prints the active texts and numbered buttons; a typed number clicks a button, and game time then runs
-// on by itself until the screen stops changing.
+// on by itself until the screen stops changing. Several numbers on a line are clicked a frame apart, as a
+// quick second click that confirms.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -79,13 +80,18 @@ namespace EngineStandIn
 				output.Flush();
 				string line = input.ReadLine();
 				if (line == null) break;
+				string[] numbers = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 				List<Button> buttons = Buttons();
-				if (!int.TryParse(line.Trim(), out int n) || n < 1 || n > buttons.Count)
+				if (numbers.Length == 0 || !numbers.All(s => int.TryParse(s, out int n) && n >= 1 && n <= buttons.Count))
 				{
 					output.WriteLine("Type the number of a button.");
 					continue;
 				}
-				if (!Click(buttons[n - 1])) output.WriteLine("That button can't be clicked now.");
+				foreach (string number in numbers)
+				{
+					if (!Click(buttons[int.Parse(number) - 1])) output.WriteLine("That button can't be clicked now.");
+					Engine.Frame();
+				}
 				RunUntilStill();
 			}
 		}
