@@ -1,6 +1,7 @@
 // Stand-in for the engine's renderer and input: a console view of the scene.
 // It prints the active texts and numbered buttons; a typed number clicks a button, and game time then runs
-// on by itself until the screen stops changing.
+// on by itself until the screen stops changing. Several numbers on a line are clicked a moment apart, as a
+// quick second click that confirms.
 using System;
 using System.Collections.Generic;
 using System.IO;
