@@ -1284,6 +1284,7 @@ public class DataController : MonoBehaviour
 
 	public virtual void PlaySound(string sound)
 	{
+		if (muteSounds) return;
 		if (sound == "button" || SoundManager.clip == bellSound)
 		{
 			nextSound = "";

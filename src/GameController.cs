@@ -1358,7 +1358,7 @@ public class GameController : MonoBehaviour {
 		// Resetting the timer makes Update call RefreshPage every frame for the next 2.5 seconds.
 		refreshTimer = 0; // make page refresh happen on start of flash so we see everything at the end of flash
 
-		if (dataCtrl.flashDuration > 0)
+		if (dataCtrl.flashDuration > 0 && !dataCtrl.flashDisabled)
 		{
 			flashPanel.SetActive(true);
 			flashTimer = dataCtrl.flashDuration;

@@ -1,6 +1,6 @@
 // Stand-in for the engine's renderer and input: a console view of the scene.
-// It prints the active texts and numbered buttons; a typed number clicks a button, and game time then runs
-// on by itself until the screen stops changing.
+// It prints the active texts and numbered buttons; a typed number clicks a button (several numbers on a line
+// click quickly one after another), and game time then runs on by itself until the screen stops changing.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -79,13 +79,18 @@ namespace EngineStandIn
 				output.Flush();
 				string line = input.ReadLine();
 				if (line == null) break;
-				List<Button> buttons = Buttons();
-				if (!int.TryParse(line.Trim(), out int n) || n < 1 || n > buttons.Count)
+				// Several numbers on a line click one after another, a frame apart, as a quick double click does.
+				foreach (string word in line.Split(' ', StringSplitOptions.RemoveEmptyEntries))
 				{
-					output.WriteLine("Type the number of a button.");
-					continue;
+					List<Button> buttons = Buttons();
+					if (!int.TryParse(word, out int n) || n < 1 || n > buttons.Count)
+					{
+						output.WriteLine("Type the number of a button.");
+						break;
+					}
+					if (!Click(buttons[n - 1])) output.WriteLine("That button can't be clicked now.");
+					Engine.Frame();
 				}
-				if (!Click(buttons[n - 1])) output.WriteLine("That button can't be clicked now.");
 				RunUntilStill();
 			}
 		}

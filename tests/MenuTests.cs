@@ -20,6 +20,8 @@ public class MenuTests
 	public void TheDifficultyIsAskedOnTheFirstRunAndKept()
 	{
 		Play.NewMachine();
+		Play.Click("Put the letter away");
+		Play.Click("Put the letter away");
 		Assert.Contains("Choose the difficulty", Play.Screen);
 		Play.Click("I am a Novice");
 		Assert.DoesNotContain("Choose the difficulty", Play.Screen);

@@ -45,10 +45,12 @@ public static class Play
 		Wait();
 	}
 
-	/// <summary>Starts a new game from the menu on a new machine, with a chosen difficulty.</summary>
+	/// <summary>Starts a new game from the menu on a new machine, after the two letters, with a chosen difficulty.</summary>
 	public static void NewGame()
 	{
 		NewMachine();
+		Click("Put the letter away");
+		Click("Put the letter away");
 		Click("I am a Mage");
 		Click("Start the adventure!");
 	}
