@@ -5,16 +5,6 @@ using Xunit;
 
 public class CharacterTests
 {
-	/// <summary>Clicks a button twice a frame apart, as the console does for "n n": a click and its confirmation; then time runs.</summary>
-	static void ClickTwice(string label)
-	{
-		Button button = Play.Button(label);
-		ConsoleView.Click(button);
-		Engine.Frame();
-		ConsoleView.Click(button);
-		ConsoleView.RunUntilStill();
-	}
-
 	static void Click(string label, int times)
 	{
 		for (int i = 0; i < times; i++) Play.Click(label);
@@ -94,7 +84,7 @@ public class CharacterTests
 	{
 		ReachTheNextBond();
 		Play.Click("Close");
-		ClickTwice("Bond your Arcanum with the Mystery of Earth");
+		Play.ClickTwice("Bond your Arcanum with the Mystery of Earth");
 		Play.Wait();
 		Assert.Equal("character_mode", Play.Scene);
 		Play.Click("You");
@@ -119,9 +109,8 @@ public class CharacterTests
 		ReachTheNextBond();
 		Play.Data.UnlockFull();
 		Play.Click("Close");
-		ClickTwice("\"Forsaken Arts\"\nexpansion to access the Mystery of Chaos");
-		// premium_menu is built by the menus' part; where it is missing, the stand-in refuses the name.
-		Assert.True(Play.Scene == "premium_menu" || Engine.Errors.Single().Message.Contains("'premium_menu'"), Play.Screen);
+		Play.ClickTwice("\"Forsaken Arts\"\nexpansion to access the Mystery of Chaos");
+		Assert.Equal("premium_menu", Play.Scene);
 	}
 
 	[Fact]
@@ -137,7 +126,7 @@ public class CharacterTests
 		Play.Click("Continue the adventure!");
 		Play.Click("Character");
 		Play.Click("You");
-		ClickTwice("I wish to reassign all my previously used inspiration points");
+		Play.ClickTwice("I wish to reassign all my previously used inspiration points");
 		Play.Wait();
 		Play.Click("You");
 		Assert.Contains("Available Inspiration points: 3", Play.Screen);

@@ -17,16 +17,6 @@ public class MenuJobTests
 		Play.Click("I am a Mage");
 	}
 
-	/// <summary>Two clicks a frame apart, as a quick double click (or "5 5" typed in the console).</summary>
-	static void ClickTwice(string label)
-	{
-		Button button = Play.Button(label);
-		ConsoleView.Click(button);
-		Engine.Frame();
-		Assert.True(ConsoleView.Click(button));
-		Play.Wait();
-	}
-
 	/// <summary>A purchase that the test itself makes the billing stand-in pay.</summary>
 	static void Buy(string label)
 	{
@@ -159,24 +149,24 @@ public class MenuJobTests
 		Buy("Remove the waiting times");
 		Play.Click("Back to the menu");
 		Play.Click("Settings");
-		ClickTwice("Current difficulty level");
+		Play.ClickTwice("Current difficulty level");
 		Play.Click("+1");
-		ClickTwice("Waiting times");
+		Play.ClickTwice("Waiting times");
 		Assert.Contains("Current difficulty level:\nAscendant", Shown);
 		Assert.Contains("Limited to 5", Shown);
 		Assert.Contains("Waiting times:\nEnabled!", Shown);
 		Play.Click("Show audio and visual settings");
-		ClickTwice("Change the font");
-		ClickTwice("The brief flash after every action:\nEnabled");
+		Play.ClickTwice("Change the font");
+		Play.ClickTwice("The brief flash after every action:\nEnabled");
 		Play.Click("+0.1s");
 		foreach (string volume in new[] { "sounds volume", "Music volume", "Ambience volume" }) Play.Click(volume);
-		ClickTwice("Sounds:");
+		Play.ClickTwice("Sounds:");
 		Assert.Contains("The brief flash after every action:\nDisabled", Shown);
 		Assert.Contains("The brief flash after every action:\n0.6s", Shown);
 		Assert.Contains("Sounds volume:\n40%", Shown);
 		Assert.Contains("Sounds: / Off!", Shown);
 		Assert.Equal(1, Play.Data.currentFont);
-		ClickTwice("Supporter button colours");
+		Play.ClickTwice("Supporter button colours");
 		Assert.False(Play.Data.premiumButtonColors);
 
 		Play.Start();
@@ -215,8 +205,8 @@ public class MenuJobTests
 		NewMenu();
 		Play.Click("Settings");
 		Play.Click("Show audio and visual settings");
-		ClickTwice("Sounds:");
-		ClickTwice("The brief flash after every action");
+		Play.ClickTwice("Sounds:");
+		Play.ClickTwice("The brief flash after every action");
 		Play.Click("Back to the menu");
 
 		ConsoleView.Click(Play.Button("Start the adventure!"));
@@ -235,7 +225,7 @@ public class MenuJobTests
 		Play.Click("Go to Meadow");
 		Play.Click("Menu");
 		Play.Click("Settings");
-		ClickTwice("Clear progress");
+		Play.ClickTwice("Clear progress");
 		Assert.Equal("main_menu", Play.Scene);
 		Assert.Contains("Choose the difficulty", Play.Screen);
 		Play.Click("I am a Mage");
@@ -260,7 +250,7 @@ public class MenuJobTests
 
 		Play.Click("Menu");
 		Play.Click("Settings");
-		ClickTwice("Start New Game Plus");
+		Play.ClickTwice("Start New Game Plus");
 		Play.Click("I am a Mage");
 		Play.Click("Continue the adventure!");
 		Assert.Contains("You stand in the yard of an old mill.", Play.Screen);
@@ -279,7 +269,7 @@ public class MenuJobTests
 		Assert.True(File.Exists(save));
 		Play.Click("Menu");
 		Play.Click("Settings");
-		ClickTwice("Hard reset");
+		Play.ClickTwice("Hard reset");
 		Assert.False(File.Exists(save));
 		Play.Start();
 		Assert.Contains("Start the adventure!", Play.Screen);

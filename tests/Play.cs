@@ -45,6 +45,16 @@ public static class Play
 		Wait();
 	}
 
+	/// <summary>Clicks a button twice a moment apart, as the console does for "n n", then lets time run.</summary>
+	public static void ClickTwice(string label)
+	{
+		Button button = Button(label);
+		Assert.True(ConsoleView.Click(button), "\"" + label + "\" can't be clicked");
+		for (float t = 0; t < ConsoleView.ClickGap; t += Engine.FrameTime) Engine.Frame();
+		Assert.True(ConsoleView.Click(button), "\"" + label + "\" can't be clicked a second time");
+		Wait();
+	}
+
 	/// <summary>Starts a new game from the menu on a new machine, after the two letters, with a chosen difficulty.</summary>
 	public static void NewGame()
 	{
