@@ -52,7 +52,6 @@ namespace EngineStandIn
 			ActiveScene = "";
 			QuitRequested = false;
 			Errors.Clear();
-			Time.time = 0;
 			PlayerPrefs.Reload();
 		}
 
@@ -66,7 +65,6 @@ namespace EngineStandIn
 		public static void Frame(float deltaTime = FrameTime)
 		{
 			Time.deltaTime = deltaTime;
-			Time.time += deltaTime;
 			foreach (Component component in LiveComponents())
 			{
 				if (!component.awoken || component.started) continue;

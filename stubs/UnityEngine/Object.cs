@@ -56,7 +56,6 @@ namespace UnityEngine
 
 		public T GetComponent<T>() => owner.GetComponent<T>();
 		public Component GetComponent(Type type) => owner.GetComponent(type);
-		public T GetComponentInChildren<T>() => owner.GetComponentInChildren<T>();
 		public void SendMessage(string methodName) => owner.SendMessage(methodName);
 	}
 
@@ -123,8 +122,6 @@ namespace UnityEngine
 
 		public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
 
-		public T GetComponentInChildren<T>() => Engine.Hierarchy(this).SelectMany(g => g.components).OfType<T>().FirstOrDefault();
-
 		public Component[] GetComponentsInChildren(Type type) =>
 			Engine.Hierarchy(this).SelectMany(g => g.components).Where(type.IsInstanceOfType).ToArray();
 
@@ -153,8 +150,6 @@ namespace UnityEngine
 			get => parentTransform;
 			set => SetParent(value, true);
 		}
-
-		public int childCount => children.Count;
 
 		public Transform GetChild(int index) => children[index];
 

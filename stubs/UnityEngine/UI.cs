@@ -32,7 +32,6 @@ namespace UnityEngine.UI
 	public struct ColorBlock
 	{
 		public Color normalColor, highlightedColor, pressedColor, selectedColor, disabledColor;
-		public float colorMultiplier, fadeDuration;
 	}
 
 	public class Selectable : MonoBehaviour
