@@ -26,9 +26,9 @@ public static partial class World
 			t.usingDescriptions.Add("You rap the ground and old bones climb out of it");
 		}, thingProperty.death, thingProperty.conjuration));
 
-		(db.AllWeaponFightMoves ??= new List<ConstructWeaponFightMove>()).Add(
+		db.AllWeaponFightMoves.Add(
 			new ConstructWeaponFightMove { style = fStyle.fists, fightMove = "You punch the target as hard as you can" });
-		(db.AllEnemies ??= new List<ConstructEnemy>()).Add(new ConstructEnemy
+		db.AllEnemies.Add(new ConstructEnemy
 		{
 			tag = "b_ash_hound", name = "Ash Hound", maxHealthHitPoints = 2, attackSpeed = 1, goldPrize = 20,
 			description = "A lean grey hound with embers for eyes.",
@@ -37,7 +37,7 @@ public static partial class World
 				new ConstructAttackMove { flavorText = "snaps at you", damageHitPoints = 0.34f, attackProperties = new List<attackProperty> { attackProperty.precise } },
 			},
 		});
-		(db.AllAllies ??= new List<ConstructAlly>()).Add(new ConstructAlly
+		db.AllAllies.Add(new ConstructAlly
 		{
 			tag = "skeleton_ranged", name = "Bone Archer", school = thingProperty.death, maxHealthHitPoints = 1, damageTaken = 1, attackSpeed = 1,
 			upgrades = new List<ConstructAllyUpgrade>(),

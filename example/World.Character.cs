@@ -22,24 +22,23 @@ public static partial class World
 		db.AllThings.Add(Thing("c_wave", thingType.inspiration, "Wave", t => t.description = "Water rises and falls at your word.", thingProperty.water, thingProperty.tier_2));
 		// The expansion's Mystery, offered for bonding only with the full game.
 		db.AllSchools.Find(s => s.tag == "chaos").requirement = "forsaken_arts";
-		db.AllQuests ??= new List<ConstructQuest>();
-		db.AllQuests.Add(CharacterQuest(questID.first_inspiration, 1, "A glowing stone in the Old Tower woke the magic in you."));
-		db.AllQuests.Add(CharacterQuest(questID.bad_news, 1, "A letter pinned in the Old Tower tells of a flood upstream.", "You burned the letter. The news stays with you."));
-		db.AllQuests.Add(CharacterQuest(questID.magic_pond, 2, "The pond below the Old Tower shows faces that are not yours.", "", "The pond is still."));
+		db.AllQuests.Add(Quest(questID.first_inspiration, "", 1, "A glowing stone in the Old Tower woke the magic in you."));
+		db.AllQuests.Add(Quest(questID.bad_news, "", 1, "A letter pinned in the Old Tower tells of a flood upstream.", "You burned the letter. The news stays with you."));
+		db.AllQuests.Add(Quest(questID.magic_pond, "", 2, "The pond below the Old Tower shows faces that are not yours.", "", "The pond is still."));
 	}
 
 	static partial void CharacterHubs(GameObject start)
 	{
 		Transform tower = Hub("Hub_CTower", start.transform, "Old Tower", "A crooked tower of grey stone leans over the stream.", h => h.chooseEnterTime = timeType.quick_1s).transform;
-		CharacterAction("c_stone", tower, MyEnum.first_inspiration, "c_spark", "Touch the glowing stone", a => a.questTrigger = CharacterQuestStep(questID.first_inspiration, 0));
+		CharacterAction("c_stone", tower, MyEnum.first_inspiration, "c_spark", "Touch the glowing stone", a => a.questTrigger = new List<QuestTrigger> { Trigger(questID.first_inspiration, 0) });
 		CharacterAction("", tower, MyEnum.experience_percentage, "10", "Read the old notes");
 		CharacterAction("c_scroll", tower, MyEnum.reward, "c_wave", "Read the wet scroll");
 		CharacterAction("c_sword", tower, MyEnum.reward, "c_sword", "Take the old sword");
 		CharacterAction("c_cloak", tower, MyEnum.reward, "c_cloak", "Take the grey cloak");
 		CharacterAction("c_tablet", tower, MyEnum.reward, "unstable_stone_tablet", "Pick up the cracked tablet");
-		CharacterAction("", tower, MyEnum.none, "", "Read the pinned letter", a => a.questTrigger = CharacterQuestStep(questID.bad_news, 0));
-		CharacterAction("", tower, MyEnum.none, "", "Burn the letter", a => { a.questTrigger = CharacterQuestStep(questID.bad_news, 1, 0); a.conclusion = "The letter curls into ash."; });
-		CharacterAction("", tower, MyEnum.none, "", "Look into the pond", a => a.questTrigger = CharacterQuestStep(questID.magic_pond, 0));
+		CharacterAction("", tower, MyEnum.none, "", "Read the pinned letter", a => a.questTrigger = new List<QuestTrigger> { Trigger(questID.bad_news, 0) });
+		CharacterAction("", tower, MyEnum.none, "", "Burn the letter", a => { a.questTrigger = new List<QuestTrigger> { Trigger(questID.bad_news, 1, 0) }; a.conclusion = "The letter curls into ash."; });
+		CharacterAction("", tower, MyEnum.none, "", "Look into the pond", a => a.questTrigger = new List<QuestTrigger> { Trigger(questID.magic_pond, 0) });
 
 		Transform top = Hub("Hub_CTowerTop", tower, "Tower Top", "Wind sweeps the flat roof. The valley lies below.", h => h.chooseEnterTime = timeType.quick_1s).transform;
 		CharacterAction("c_calm", top, MyEnum.text, "learn_meditation", "Gather your thoughts", a => { a.autoExecute = true; a.conclusion = "Up here your mind grows still. You learn to gather your thoughts."; });
@@ -53,22 +52,7 @@ public static partial class World
 		Action(label, hub, type, effect, a =>
 		{
 			a.objectID = objectID;
-			a.buttonText = label;
-			a.processingLabel = "...";
-			a.chooseTimeConsumed = timeType.quick_1s;
+			Timed(a, label, "...", timeType.quick_1s, "");
 			set?.Invoke(a);
 		});
-
-	static ConstructQuest CharacterQuest(questID id, int finishedState, params string[] stateDescriptions) =>
-		new ConstructQuest { id = id, finishedState = finishedState, name = "", stateDescriptions = new List<string>(stateDescriptions) };
-
-	/// <summary>A trigger that sets a quest's state, and whose action shows only while the quest is in the state given, if one is.</summary>
-	static List<QuestTrigger> CharacterQuestStep(questID id, int newState, params int[] ifStates) => new List<QuestTrigger>
-	{
-		new QuestTrigger
-		{
-			listening = true, id = id, newState = newState,
-			prerequisites = ifStates.Length == 0 ? new List<QuestRequired>() : new List<QuestRequired> { new QuestRequired { id = id, ifStates = ifStates } }
-		}
-	};
 }

@@ -15,13 +15,10 @@ public static partial class World
 		db.AllThings.Add(Thing("golden_current", thingType.inspiration, "Golden Current", t => t.willpowerCost = 2, thingProperty.energy, thingProperty.blessing));
 		db.predefinedLock = new List<thingProperty> { thingProperty.unlock };
 
-		db.AllQuests ??= new List<ConstructQuest>();
-		db.AllQuests.Add(new ConstructQuest { id = questID.chasing_competence, finishedState = 2, name = "Chasing competence",
-			stateDescriptions = new List<string> { "The monk in the training yard will teach you.", "Show the monk what you practised.", "The monk is pleased with you." } });
-		db.AllQuests.Add(new ConstructQuest { id = questID.herbs_for_the_witch, finishedState = 1, name = "Herbs for the witch",
-			stateDescriptions = new List<string> { "Pick the herbs in the garden for the witch.", "The witch has her herbs." } });
+		db.AllQuests.Add(Quest(questID.chasing_competence, "Chasing competence", 2,
+			"The monk in the training yard will teach you.", "Show the monk what you practised.", "The monk is pleased with you."));
+		db.AllQuests.Add(Quest(questID.herbs_for_the_witch, "Herbs for the witch", 1, "Pick the herbs in the garden for the witch.", "The witch has her herbs."));
 
-		db.AllNPCTypes ??= new List<NPCType>();
 		db.AllNPCTypes.Add(new NPCType { id = "h_villager", randomLines = new List<RandomLine> { Line("\"The harvest will be late this year.\"") } });
 	}
 
@@ -59,7 +56,7 @@ public static partial class World
 			{
 				Line("\"A new face! Come in, and mind the cat.\"", "h_witch_greeting"),
 				Line("\"Stir clockwise, never the other way.\""),
-				Line("\"Have you picked my herbs yet?\"", "h_witch_herbs", Quest(questID.herbs_for_the_witch, 0)),
+				Line("\"Have you picked my herbs yet?\"", "h_witch_herbs", InState(questID.herbs_for_the_witch, 0)),
 			};
 		});
 		Ui.Add<ExamineController>(Ui.Obj("Cauldron", hut), e =>
@@ -101,25 +98,9 @@ public static partial class World
 		Action("Sleep", cellar, MyEnum.sleep, "", a => Timed(a, "Sleep on the straw", "Sleeping...", timeType.long_time_10s, ""));
 	}
 
-	/// <summary>A timed action's button, label, time, conclusion and costs (willpower, health, gold).</summary>
-	static void Timed(ActionController a, string button, string label, timeType time, string conclusion, int w = 0, int h = 0, int g = 0)
-	{
-		a.buttonText = button; a.processingLabel = label; a.chooseTimeConsumed = time; a.conclusion = conclusion;
-		a.willpowerCost = w; a.healthCost = h; a.goldCost = g;
-	}
-
 	static RandomLine Line(string content, string uniqueID = "", QuestRequired quest = null) => new RandomLine
 	{
 		content = content, uniqueID = uniqueID,
 		circumstance = new Circumstance { questPrerequisites = quest == null ? new List<QuestRequired>() : new List<QuestRequired> { quest } }
-	};
-
-	static QuestRequired Quest(questID id, params int[] states) => new QuestRequired { id = id, ifStates = states };
-
-	/// <summary>A listening trigger that sets the quest's state; a start (state 0) needs no prerequisite.</summary>
-	static QuestTrigger Trigger(questID id, int newState, params int[] ifStates) => new QuestTrigger
-	{
-		listening = true, id = id, newState = newState,
-		prerequisites = newState == 0 ? new List<QuestRequired>() : new List<QuestRequired> { Quest(id, ifStates) }
 	};
 }

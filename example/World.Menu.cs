@@ -8,9 +8,8 @@ public static partial class World
 	static partial void MenuThings(Database db)
 	{
 		db.AllThings.Add(Thing("m_spark", thingType.inspiration, "Spark", null, thingProperty.fire));
-		db.AllQuests ??= new List<ConstructQuest>();
-		db.AllQuests.Add(Quest(questID.building_reputation, "Building reputation", "The guild has heard of you.", "The guild trusts you now."));
-		db.AllQuests.Add(Quest(questID.mature_decision, "Mature decision", "A choice waits at the shrine.", "You have made your choice."));
+		db.AllQuests.Add(Quest(questID.building_reputation, "Building reputation", 1, "The guild has heard of you.", "The guild trusts you now."));
+		db.AllQuests.Add(Quest(questID.mature_decision, "Mature decision", 1, "A choice waits at the shrine.", "You have made your choice."));
 	}
 
 	static partial void MenuHubs(GameObject start)
@@ -20,25 +19,15 @@ public static partial class World
 		{
 			a.buttonText = "Run an errand for the guild";
 			a.processingLabel = "Running the errand...";
-			a.questTrigger = QuestSteps(questID.building_reputation);
+			a.questTrigger = new List<QuestTrigger> { Trigger(questID.building_reputation, 0), Trigger(questID.building_reputation, 1) };
 		});
 		GameObject shrine = Hub("Hub_MShrine", start.transform, "Quiet Shrine", "A small shrine stands among old stones.");
 		Action("Decision", shrine.transform, MyEnum.experience_percentage, "1", a =>
 		{
 			a.buttonText = "Make a mature decision";
 			a.processingLabel = "Deciding...";
-			a.questTrigger = QuestSteps(questID.mature_decision);
+			a.questTrigger = new List<QuestTrigger> { Trigger(questID.mature_decision, 0), Trigger(questID.mature_decision, 1) };
 		});
 		Action("Carvings", shrine.transform, MyEnum.reward, "m_spark", a => { a.buttonText = "Study the carvings"; a.processingLabel = "Studying..."; });
 	}
-
-	static ConstructQuest Quest(questID id, string name, params string[] states) =>
-		new ConstructQuest { id = id, finishedState = 1, name = name, stateDescriptions = new List<string>(states) };
-
-	/// <summary>Triggers that add a quest to the journal and then finish it, in one action.</summary>
-	static List<QuestTrigger> QuestSteps(questID id) => new List<QuestTrigger>
-	{
-		new QuestTrigger { listening = true, id = id, newState = 0, prerequisites = new List<QuestRequired>() },
-		new QuestTrigger { listening = true, id = id, newState = 1, prerequisites = new List<QuestRequired>() },
-	};
 }

@@ -28,6 +28,11 @@ public static partial class World
 			Thing("fists", thingType.weapon, "Fists", t => t.damageHitPoints = 0.5f, thingProperty.physical),
 			Thing("regular_clothes", thingType.outfit, "Regular clothes", null, thingProperty.physical, thingProperty.protection),
 		};
+		db.AllQuests = new List<ConstructQuest>();
+		db.AllNPCTypes = new List<NPCType>();
+		db.AllEnemies = new List<ConstructEnemy>();
+		db.AllAllies = new List<ConstructAlly>();
+		db.AllWeaponFightMoves = new List<ConstructWeaponFightMove>();
 		db.AllSchools = new List<School>();
 		foreach (string tag in schools)
 			db.AllSchools.Add(new School(tag, char.ToUpper(tag[0]) + tag.Substring(1), "The ways of " + tag + ".", new List<string> { tag }, "",
@@ -68,6 +73,27 @@ public static partial class World
 		};
 		set?.Invoke(thing);
 		return thing;
+	}
+
+	/// <summary>A quest: its title in the journal, the state that finishes it and each state's description.</summary>
+	public static ConstructQuest Quest(questID id, string name, int finishedState, params string[] stateDescriptions) =>
+		new ConstructQuest { id = id, name = name, finishedState = finishedState, stateDescriptions = new List<string>(stateDescriptions) };
+
+	/// <summary>A quest in one of the states given.</summary>
+	public static QuestRequired InState(questID id, params int[] states) => new QuestRequired { id = id, ifStates = states };
+
+	/// <summary>A listening trigger that sets the quest's state; with states given, only while the quest is in one of them.</summary>
+	public static QuestTrigger Trigger(questID id, int newState, params int[] ifStates) => new QuestTrigger
+	{
+		listening = true, id = id, newState = newState,
+		prerequisites = ifStates.Length == 0 ? new List<QuestRequired>() : new List<QuestRequired> { InState(id, ifStates) }
+	};
+
+	/// <summary>A timed action's button, label, time, conclusion and costs (willpower, health, gold).</summary>
+	public static void Timed(ActionController a, string button, string label, timeType time, string conclusion, int w = 0, int h = 0, int g = 0)
+	{
+		a.buttonText = button; a.processingLabel = label; a.chooseTimeConsumed = time; a.conclusion = conclusion;
+		a.willpowerCost = w; a.healthCost = h; a.goldCost = g;
 	}
 
 	/// <summary>A hub: its object's name is its tag; its child hubs are its destinations.</summary>
