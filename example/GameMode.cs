@@ -41,15 +41,11 @@ public static partial class Scenes
 		game.justSavedText = Ui.Label("JustSavedText", game.justSavedPanel.transform, "Your progress has been saved.");
 		game.flashPanel = Ui.Panel("FlashPanel", page, false);
 
-		game.ActionButton = Prefab<ActionButtonController>("ActionButton", c => c.ParseButton,
+		game.ActionButton = Ui.Prefab<ActionButtonController>("ActionButton", c => c.ParseButton, "ActionButton",
 			c => { c.buttonTextView = c.transform.GetChild(0).GetComponent<Text>(); c.button = c.GetComponent<Button>(); });
-		game.DialogueButton = Prefab<DialogueButtonController>("DialogueButton", c => c.ParseButton,
+		game.DialogueButton = Ui.Prefab<DialogueButtonController>("DialogueButton", c => c.ParseButton, "ActionButton",
 			c => c.buttonTextView = c.transform.GetChild(0).GetComponent<Text>());
 		HubJobPage(game);
 		CharacterTabs(page);
 	}
-
-	/// <summary>A button prefab tagged ActionButton, whose click calls its script.</summary>
-	static Transform Prefab<T>(string name, System.Func<T, UnityEngine.Events.UnityAction> handler, System.Action<T> set) where T : Component, new() =>
-		EngineStandIn.Engine.MakePrefab(Ui.Button(name, null, handler, set, "", "ActionButton").gameObject).transform;
 }

@@ -30,10 +30,6 @@ public static partial class Scenes
 	static void CharacterTab(Transform parent, string scene, string label) =>
 		Ui.Button<TabController>(label + "Tab", parent, t => t.ChangeTab, t => t.sceneName = scene, label);
 
-	/// <summary>A row prefab: a button with its label as child 0, whose click calls its script.</summary>
-	static Transform CharacterRow<T>(string name, Func<T, UnityAction> handler, string tag, Action<T> set = null) where T : Component, new() =>
-		Engine.MakePrefab(Ui.Button(name, null, handler, set, "", tag).gameObject).transform;
-
 	/// <summary>A close button, in the panel it closes.</summary>
 	static void CharacterClose<T>(GameObject panel, Func<T, UnityAction> handler) where T : Component, new() =>
 		Ui.Button(panel.name + "Close", panel.transform, handler, null, "Close");
@@ -42,13 +38,13 @@ public static partial class Scenes
 	{
 		CharacterTabController tab = Ui.Add<CharacterTabController>(Ui.Obj("CharacterTabController", null, "CharacterTabController"));
 		tab.CharacterContent = Ui.Obj("CharacterContent", tab.transform);
-		tab.CharacterEntryPrefab = CharacterRow<CharacterEntryController>("CharacterEntry", c => c.OnHighlight, "CharacterEntry");
+		tab.CharacterEntryPrefab = Ui.Prefab<CharacterEntryController>("CharacterEntry", c => c.OnHighlight, "CharacterEntry");
 		GameObject category = Ui.Panel("EntryCategory", null, true, "CharacterEntry");
 		Ui.Label("Text", category.transform);
 		tab.EntryCategoryPrefab = Engine.MakePrefab(category).transform;
-		tab.CategoryButtonPrefab = CharacterRow<CategoryButtonController>("CategoryButton", c => c.OnHighlight, "CharacterEntry");
-		tab.TabButtonPrefab = CharacterRow<TabController>("TabButton", t => t.ChangeTab, "CharacterEntry");
-		tab.RespecButtonPrefab = CharacterRow<RespecController>("RespecButton", r => r.OnClick, "CharacterEntry",
+		tab.CategoryButtonPrefab = Ui.Prefab<CategoryButtonController>("CategoryButton", c => c.OnHighlight, "CharacterEntry");
+		tab.TabButtonPrefab = Ui.Prefab<TabController>("TabButton", t => t.ChangeTab, "CharacterEntry");
+		tab.RespecButtonPrefab = Ui.Prefab<RespecController>("RespecButton", r => r.OnClick, "CharacterEntry",
 			r => r.buttonText = r.transform.GetChild(0).GetComponent<Text>());
 
 		tab.DisplayDetailsPanel = Ui.Panel("DisplayDetailsPanel", tab.transform, false);
@@ -68,7 +64,7 @@ public static partial class Scenes
 		arcanum.inspirationPointsPanel = Ui.Panel("InspirationPointsPanel", arcanum.transform);
 		arcanum.inspirationPointsText = Ui.Label("InspirationPointsText", arcanum.inspirationPointsPanel.transform);
 		arcanum.ArcanumContent = Ui.Obj("ArcanumContent", arcanum.transform);
-		arcanum.ArcanumEntryPrefab = CharacterRow<LearnInspirationController>("ArcanumEntry", l => l.OnClick, "ArcanumEntry");
+		arcanum.ArcanumEntryPrefab = Ui.Prefab<LearnInspirationController>("ArcanumEntry", l => l.OnClick, "ArcanumEntry");
 		SpellPanel(arcanum.transform, out arcanum.DisplaySpellPanel, out arcanum.ShortSpellPanel, out arcanum.DisplaySpellNameText,
 			out arcanum.LongSpellPanel, out arcanum.DisplaySpellText);
 		CharacterClose<BackToArcanumButton>(arcanum.DisplaySpellPanel, b => b.OnClick);
@@ -81,7 +77,7 @@ public static partial class Scenes
 		bonding.BondingIntroductionPanel = bonding.inspirationPointsPanel = Ui.Panel("InspirationPointsPanel", bonding.transform);
 		bonding.inspirationPointsText = Ui.Label("InspirationPointsText", bonding.inspirationPointsPanel.transform);
 		bonding.BondingContent = Ui.Obj("BondingContent", bonding.transform);
-		bonding.BondingEntryPrefab = CharacterRow<BondMysteryController>("BondingEntry", b => b.OnClick, "BondingEntry",
+		bonding.BondingEntryPrefab = Ui.Prefab<BondMysteryController>("BondingEntry", b => b.OnClick, "BondingEntry",
 			b => b.buttonText = b.transform.GetChild(0).GetComponent<Text>());
 		Ui.Button("StayVersatileButton", bonding.transform, "Stay versatile: bond with no Mystery this time", bonding.StayVersatile);
 		SpellPanel(bonding.transform, out bonding.DisplaySpellPanel, out bonding.ShortSpellPanel, out bonding.DisplaySpellNameText,
@@ -103,7 +99,7 @@ public static partial class Scenes
 	{
 		JournalController journal = Ui.Add<JournalController>(Ui.Obj("JournalController", null, "JournalController"));
 		journal.JournalContent = Ui.Obj("JournalContent", journal.transform);
-		journal.JournalEntryPrefab = CharacterRow<JournalEntryController>("JournalEntry", j => j.OnHighlight, null);
+		journal.JournalEntryPrefab = Ui.Prefab<JournalEntryController>("JournalEntry", j => j.OnHighlight, null);
 		journal.DisplayEntryPanel = Ui.Panel("DisplayEntryPanel", journal.transform, false);
 		journal.EntryNameText = Ui.Label("EntryNameText", journal.DisplayEntryPanel.transform);
 		journal.EntryDescriptionText = Ui.Label("EntryDescriptionText", journal.DisplayEntryPanel.transform);

@@ -58,6 +58,10 @@ public static class Ui
 		return script;
 	}
 
+	/// <summary>A button prefab with its label as child 0, whose click calls its script.</summary>
+	public static Transform Prefab<T>(string name, Func<T, UnityAction> handler, string tag, Action<T> set = null) where T : Component, new() =>
+		EngineStandIn.Engine.MakePrefab(Button(name, null, handler, set, "", tag).gameObject).transform;
+
 	/// <summary>Gives every unset clip, font and sprite field a blank placeholder named after the field.</summary>
 	public static T Art<T>(T component) where T : Component
 	{
