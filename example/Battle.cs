@@ -9,6 +9,7 @@ public static partial class Scenes
 	{
 		BattleController battle = Ui.Add<BattleController>(Ui.Obj("BattleController", null, "BattleController"));
 		battle.battleTab = Ui.Panel("BattleTab", battle.transform, false);
+		Ui.Add<EngineStandIn.Covering>(battle.battleTab);
 		battle.HPPanel = Ui.Panel("HPPanel", battle.battleTab.transform);
 		battle.HPText = Ui.Label("HPText", battle.HPPanel.transform);
 		battle.WPPanel = Ui.Panel("WPPanel", battle.battleTab.transform);

@@ -31,6 +31,7 @@ public static partial class Scenes
 		game.verticalScrollbar = Ui.Add<Scrollbar>(Ui.Obj("Scrollbar", game.GameTabPanel.transform));
 
 		game.TreasureChestTab = Ui.Panel("TreasureChestTab", page);
+		Ui.Add<EngineStandIn.Covering>(game.TreasureChestTab);
 		game.TreasureTitle = Ui.Label("TreasureTitle", Ui.Panel("TitlePanel", game.TreasureChestTab.transform).transform);
 		game.TreasureText = Ui.Label("TreasureText", Ui.Panel("TextPanel", game.TreasureChestTab.transform).transform);
 		game.TreasureButtonA = Ui.Button("TreasureButtonA", game.TreasureChestTab.transform, "", game.ParseTreasureButtonA);

@@ -17,6 +17,7 @@ public static partial class Scenes
 
 		GameObject panel = Ui.Panel("DifficultyChoicePanel", canvas, false);
 		version.difficultyChoicePanel = panel;
+		Ui.Add<EngineStandIn.Covering>(panel);
 		Ui.Label("DifficultyQuestion", panel.transform, "Choose the difficulty of your adventure.");
 		foreach (string level in difficulties)
 			Ui.Button<DifficultyChoiceButton>("Difficulty_" + level, panel.transform, b => b.OnClick, b => { b.difficultyLevel = level; b.difficultyChoicePanel = panel; });

@@ -1,7 +1,8 @@
 // Stand-in for the engine's renderer and input: a console view of the scene.
 // It prints the active texts and numbered buttons; a typed number clicks a button, and game time then runs
 // on by itself until the screen stops changing. Several numbers on a line are clicked a moment apart, as a
-// quick second click that confirms.
+// quick second click that confirms. While a panel marked Covering is active, only what lies inside the last
+// active one can be seen and clicked, as a panel drawn over the screen hides what is under it.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -108,7 +109,12 @@ namespace EngineStandIn
 			}
 		}
 
-		static IEnumerable<GameObject> ActiveObjects() => Engine.SceneObjects().Where(g => g.activeInHierarchy);
+		static IEnumerable<GameObject> ActiveObjects()
+		{
+			List<GameObject> active = Engine.SceneObjects().Where(g => g.activeInHierarchy).ToList();
+			GameObject cover = active.LastOrDefault(g => g.GetComponent<Covering>() != null);
+			return cover == null ? active : Engine.Hierarchy(cover).Where(g => g.activeInHierarchy);
+		}
 
 		static bool InsideButton(GameObject go)
 		{
@@ -117,4 +123,7 @@ namespace EngineStandIn
 			return false;
 		}
 	}
+
+	/// <summary>Marks a panel drawn over the whole screen: while it is active, what lies outside it is hidden.</summary>
+	public class Covering : Component { }
 }

@@ -49,6 +49,7 @@ public class MenuJobTests
 		Assert.Equal("2nd_letter", Play.Scene);
 		Play.Click("Put the letter away");
 		Assert.Equal("main_menu", Play.Scene);
+		Play.Click("I am a Mage");
 
 		Play.Start();
 		Assert.Equal("main_menu", Play.Scene);
@@ -272,6 +273,7 @@ public class MenuJobTests
 		Play.ClickTwice("Hard reset");
 		Assert.False(File.Exists(save));
 		Play.Start();
+		Play.Click("I am a Mage");
 		Assert.Contains("Start the adventure!", Play.Screen);
 	}
 
