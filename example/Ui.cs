@@ -62,13 +62,13 @@ public static class Ui
 	public static Transform Prefab<T>(string name, Func<T, UnityAction> handler, string tag, Action<T> set = null) where T : Component, new() =>
 		EngineStandIn.Engine.MakePrefab(Button(name, null, handler, set, "", tag).gameObject).transform;
 
-	/// <summary>Gives every unset clip, font and sprite field a blank placeholder named after the field.</summary>
+	/// <summary>Gives every unset clip, font and sprite field a blank placeholder named after the field; a sound effect's clip (a field named ...Sound) lasts a second, music and ambience a minute.</summary>
 	public static T Art<T>(T component) where T : Component
 	{
 		foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
 		{
 			if (field.GetValue(component) != null) continue;
-			if (field.FieldType == typeof(AudioClip)) field.SetValue(component, new AudioClip(field.Name, 60));
+			if (field.FieldType == typeof(AudioClip)) field.SetValue(component, new AudioClip(field.Name, field.Name.EndsWith("Sound") ? 1 : 60));
 			else if (field.FieldType == typeof(Font)) field.SetValue(component, new Font(field.Name));
 			else if (field.FieldType == typeof(Sprite)) field.SetValue(component, new Sprite { name = field.Name });
 		}

@@ -156,7 +156,7 @@ public class HubJobTests
 		Go("Search the surroundings");
 		Assert.Contains("You have found a treasure chest!", Play.Screen);
 		Go("Open the treasure chest");
-		Assert.Equal("openChestSound", Play.Data.SoundManager.clip.name);
+		Assert.Equal("upliftingHarpSound", Play.Data.SoundManager.clip.name);
 		Assert.Contains("You’ve just found an antiquity", Play.Screen);
 		Assert.DoesNotContain("experience", Play.Screen);
 		int gold = Play.Data.Player.gold;
