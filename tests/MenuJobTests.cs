@@ -303,6 +303,10 @@ public class MenuJobTests
 		Play.Click("Premium store");
 		Assert.Contains("Two expansions are available.", Play.Screen);
 		Assert.DoesNotContain("This is the free trial", Play.Screen);
+
+		Play.Start();
+		Play.Click("Premium store");
+		Assert.DoesNotContain("This is the free trial", Play.Screen);
 	}
 
 	[Fact]
