@@ -989,7 +989,7 @@ public class DataController : MonoBehaviour
 	{
 		gameSaved = true;
 		BinaryFormatter formatter = new BinaryFormatter();
-		System.IO.FileStream file = File.Create(Application.persistentDataPath + "/saveInformations.dat");
+		System.IO.FileStream file = File.Create(Application.persistentDataPath + "/saveInformations.dat.tmp");
 		PlayerData data = new PlayerData();
 		data.gameSaved = gameSaved;
 		data.newGamePlus = newGamePlus;
@@ -1047,8 +1047,9 @@ public class DataController : MonoBehaviour
 		data.equippedFirstOrnament = equippedFirstOrnament;
 		data.equippedSecondOrnament = equippedSecondOrnament;
 		data.equippedCharm = equippedCharm;
-		formatter.Serialize(file, data);
-		file.Close();
+		try { formatter.Serialize(file, data); }
+		finally { file.Close(); }
+		File.Move(Application.persistentDataPath + "/saveInformations.dat.tmp", Application.persistentDataPath + "/saveInformations.dat", true);
 		Debug.Log("Succesfully saved the game");
 	}
 
@@ -1071,7 +1072,8 @@ public class DataController : MonoBehaviour
 		if (System.IO.File.Exists(Application.persistentDataPath + "/saveInformations.dat"))
 		{
 			BinaryFormatter formatter = new BinaryFormatter();
-			FileStream file = File.Open(Application.persistentDataPath +
+			formatter.Binder = new SaveBinder();
+			using FileStream file = File.Open(Application.persistentDataPath +
 			                         "/saveInformations.dat", FileMode.Open);
 
 			object loaded = formatter.Deserialize(file);
@@ -1588,4 +1590,25 @@ public class DataController : MonoBehaviour
 			}
 		}
 	}
+}
+
+/// <summary>Lets a save file hold only what Save writes: the game's own types, the engine's Array, and
+/// strings, numbers, lists and dictionaries of them. Any other type in the file stops the load.</summary>
+public class SaveBinder : System.Runtime.Serialization.SerializationBinder
+{
+	static readonly List<Type> collections = new List<Type>
+		{ typeof(List<>), typeof(Dictionary<,>), typeof(KeyValuePair<,>), typeof(object).Assembly.GetType("System.Collections.Generic.GenericEqualityComparer`1") };
+
+	public override Type BindToType(string assemblyName, string typeName)
+	{
+		Type type = Type.GetType(typeName + ", " + assemblyName);
+		if (type == null || !Saved(type))
+			throw new System.Runtime.Serialization.SerializationException("The save file holds a type that the game doesn't save: " + typeName);
+		return type;
+	}
+
+	static bool Saved(Type type) =>
+		type.IsArray ? Saved(type.GetElementType()) :
+		type.IsGenericType ? collections.Contains(type.GetGenericTypeDefinition()) && System.Array.TrueForAll(type.GetGenericArguments(), Saved) :
+		type.IsPrimitive || type == typeof(string) || type == typeof(Array) || type.Assembly == typeof(PlayerData).Assembly;
 }

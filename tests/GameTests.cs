@@ -1,3 +1,10 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
+using EngineStandIn;
+using UnityEngine;
 using Xunit;
 
 public class GameTests
@@ -27,5 +34,24 @@ public class GameTests
 		Play.Start();
 		Play.Click("Continue the adventure!");
 		Assert.Contains("You stand in the yard of an old mill.", Play.Screen);
+	}
+
+	/// <summary>A type that no save holds; it marks when a load brings it to life.</summary>
+	[Serializable]
+	class Stranger
+	{
+		public static bool read;
+		[OnDeserialized] void Read(StreamingContext context) => read = true;
+	}
+
+	[Fact]
+	public void ASaveFileHoldingATypeThatTheGameDoesntSaveIsNotRead()
+	{
+		Play.NewGame();
+		using (FileStream file = File.Create(Path.Combine(Application.persistentDataPath, "saveInformations.dat")))
+			new BinaryFormatter().Serialize(file, new PlayerData { Items = new Stranger() });
+		Assert.Throws<Xunit.Sdk.EmptyException>(Play.Start);
+		Assert.IsType<SerializationException>(Engine.Errors.Single());
+		Assert.False(Stranger.read);
 	}
 }
