@@ -311,6 +311,7 @@ public partial class BattleController : MonoBehaviour
                 CreateActionInfo(description.Trim(), string.Empty);
                 description = string.Empty;
             }
+            if (bActionButtonCount > 0) CreateActionInfo("Confirm the action to proceed.", string.Empty);
         }
     }
     public virtual void DisplayActionTab()

@@ -600,7 +600,7 @@ public partial class BattleController : MonoBehaviour {
 		}
 
 		button.GetChild(0).GetComponent<Text>().text = buttonText;
-		button.GetChild(0).GetComponent<Text>().font = dataCtrl.fonts[dataCtrl.currentFont];
+		if (buttonType != "mystery" || buttonID != "any") button.GetChild(0).GetComponent<Text>().font = dataCtrl.fonts[dataCtrl.currentFont];
 
 		bTargetButtonController BTC = button.GetComponent<bTargetButtonController>();
 		BTC.buttonID = buttonID;

@@ -261,8 +261,8 @@ public partial class BattleController : MonoBehaviour
                 } //if
                 enemy.spawnOnDeath = database.enemies[enemy.tag].spawnOnDeath;
                 Debug.Log("Refreshing hubs, enemy " + enemy.name + ": current vuln count = " + enemy.vulnerabilities.Count);
-                // Vulnerabilities are cleared for every enemy, including forgotten memories.
-                enemy.vulnerabilities = new List<string>();
+                // Vulnerabilities gained in battle are dropped and the enemy's own are restored.
+                enemy.vulnerabilities = new List<string>(database.enemies[enemy.tag].vulnerabilities);
                 Debug.Log("database vuln count = " + database.enemies[enemy.tag].vulnerabilities.Count);
                 // Health refills to the stored maxHealth, not to a value recalculated for the
                 // current difficulty.
@@ -429,7 +429,7 @@ public partial class BattleController : MonoBehaviour
                 break;
             case ("mental_exaltation"):
                 log += ("You're now blessed with " + thing.name + ". You regenerate " +
-                    ((dataCtrl.Player.maxWillpower * thing.powerFactor <= 1) ? 2 : ((int)(dataCtrl.Player.maxWillpower * thing.powerFactor))) +
+                    ((dataCtrl.Player.maxWillpower * thing.powerFactor <= 2) ? 2 : ((int)(dataCtrl.Player.maxWillpower * thing.powerFactor))) +
                     " extra Willpower points per battle turn.");
                 ChangeCurrentState(thing.tag);
                 break;

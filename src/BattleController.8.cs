@@ -298,7 +298,7 @@ public partial class BattleController : MonoBehaviour
 						enemyForAilment.ailment = thisEnemyAilment;
 					} else if (damageDealt >= enemyForAilment.maxHealth * 0.33f) {
 						if (enemyForAilment.health > 0 && enemyForAilment.ailment == string.Empty) thisEnemyAilment = GetAilment("minor"); else if (enemyForAilment.health < 1) thisEnemyAilment = GetAilment("minor fatal");
-						enemyForAilment.ailment = thisEnemyAilment;
+						if (thisEnemyAilment != string.Empty) enemyForAilment.ailment = thisEnemyAilment;
 					}
 					if (enemyForAilment.health <= 0) {
 						if (currentTarget != "all_enemies") {
@@ -480,6 +480,8 @@ public partial class BattleController : MonoBehaviour
 				if (lifeStolen == 1) selfUpdate += "You've leeched " + lifeStolen + " health point.\n"; else selfUpdate += "You've leeched " + lifeStolen + " health points.\n";
 				dataCtrl.Player.ChangeHealth(lifeStolen);
 			}
+			// Cleared so a turn without a move doesn't leech again.
+			lifeStolen = 0;
 			if (dataCtrl.currentState == "well-rested") healthRegenerated += 2; 
 			if (Contains(dataCtrl.Items, "sacred_root")) healthRegenerated += 1; 
 			if (dataCtrl.Player.equippedWeapon == "demons_horns") healthRegenerated += 2;
@@ -507,6 +509,8 @@ public partial class BattleController : MonoBehaviour
 				if (healthRegenerated == 1) selfUpdate += "You have regenerated " + healthRegenerated + " health point.\n"; else if (healthRegenerated > 1) selfUpdate = selfUpdate + "You have regenerated " + healthRegenerated + " health points.\n";
 				dataCtrl.Player.ChangeHealth(healthRegenerated);
 			}
+			// Cleared so a turn without a move doesn't add to this turn's regeneration.
+			healthRegenerated = 0;
 			if (dataCtrl.Player.willpower < dataCtrl.Player.maxWillpower) {
 				var willpowerRegen = 1;
 				if (dataCtrl.currentState == "refreshed") willpowerRegen += 1;

@@ -102,7 +102,7 @@ public virtual void CalculateBattle(string id){//calculates battle results and u
             //If timer in effect, commences attacking process:
             if (enemy.health > 0) {
                 // Kept outside the attack loop so the "retaliation" property adds at most one
-                // extra attack per enemy per round when all enemies are targeted.
+                // extra attack per enemy per round.
                 bool isRetaliating = false;//assumes enemy is not retaliating
                 //Sets player's speed, taking inhibition into consideration:
                 playerSpeed = 1;
@@ -133,10 +133,10 @@ public virtual void CalculateBattle(string id){//calculates battle results and u
                     var randomAttackChoice = UnityEngine.Random.Range(0, enemy.attacks.Count);
                     var consecutiveDamageMultiplier = 1f;
                     //Resets chosen attack if it has been used last:
-                    if (enemy.attacks.Count > 1) {
+                    if (enemy.attacks.Exists(a => a.flavorText != enemy.lastAttack)) {
                         // Rerolls until the flavor text differs from the last attack used, so two
-                        // attacks with the same flavor text count as one; if every attack shares
-                        // that text this loop never ends.
+                        // attacks with the same flavor text count as one; when every attack shares
+                        // that text there is nothing to reroll.
                         while (enemy.attacks[randomAttackChoice].flavorText == enemy.lastAttack) {
                             randomAttackChoice = UnityEngine.Random.Range(0, enemy.attacks.Count);
                         }
@@ -235,15 +235,14 @@ public virtual void CalculateBattle(string id){//calculates battle results and u
                             var stunTime = 0f;
                             var aberinhibeStunDuration=1f;
                             var bonusUpdate = string.Empty;
+                            var curse = string.Empty;
                             foreach (var attackProperty in enemy.attacks[randomAttackChoice].attackProperties) {
                                 switch (attackProperty) {
                                     case "retaliation":
-                                        // && binds tighter than ||, so this reads as "this enemy
-                                        // was engaged" or "all enemies are targeted and no
-                                        // retaliation happened yet"; an engaged enemy therefore
-                                        // retaliates on every attack with this property, each
-                                        // adding another attack's worth of timer.
-                                        if (enemy.id==id || currentTarget == "all_enemies" && !isRetaliating) {//if enemy engaged, immediately retaliates or all enemies:
+                                        // An enemy that was engaged, or any enemy while all are
+                                        // targeted, retaliates once per round, adding another
+                                        // attack's worth of timer.
+                                        if ((enemy.id==id || currentTarget == "all_enemies") && !isRetaliating) {//if enemy engaged, immediately retaliates or all enemies:
                                             isRetaliating = true;
                                             enemy.timer += playerSpeed;//adds another attack
                                             update += dataCtrl.UppercaseFirst(enemy.name) + " immediately retaliates!\n";
@@ -288,14 +287,14 @@ public virtual void CalculateBattle(string id){//calculates battle results and u
                                         }
                                         break;
                                     case "aberration curse":
-                                        // Each curse takes hold with a one in two chance and never
-                                        // replaces itself; a failed or repeated curse sets the
-                                        // drain multiplier to 3, which triples willpower drain
-                                        // from the same attack.
+                                        // Each curse takes hold with a one in two chance, once the
+                                        // attack hits, and never replaces itself; a failed or
+                                        // repeated curse sets the drain multiplier to 3, which
+                                        // triples willpower drain from the same attack.
                                         if (UnityEngine.Random.Range(0, 2) == 0 && dataCtrl.currentState != "aberration") {//if chosen value is zero and if state is not aberration,
                                             //Updates battle log:
                                             bonusUpdate += dataCtrl.UppercaseFirst(enemy.name) + " has placed a curse of Aberration on you.\n";
-                                            ChangeCurrentState("aberration");
+                                            curse = "aberration";
                                         }
 										else{//if curse fails, triples willpower drain
 											aberinhibeStunDuration=3;
@@ -305,7 +304,7 @@ public virtual void CalculateBattle(string id){//calculates battle results and u
                                         if (UnityEngine.Random.Range(0, 2) == 0 && dataCtrl.currentState != "inhibition") {
                                             //Updates battle log:
                                             bonusUpdate += dataCtrl.UppercaseFirst(enemy.name) + " has placed a curse of Inhibition on you.\n";
-                                            ChangeCurrentState("inhibition");
+                                            curse = "inhibition";
                                         }else{//if curse fails, triples willpower drain
 											aberinhibeStunDuration=3;
 										}
@@ -313,17 +312,6 @@ public virtual void CalculateBattle(string id){//calculates battle results and u
                                 }
                             }
 
-                            //Applies hit stun
-                            if (stunTime > 0) {
-                                // The stun is paid for by pushing back every living enemy's timer
-                                // by the same amount, including the attacker.
-                                playerStunnedFor += stunTime;
-                                //Delays all living enemies' timers:
-                                foreach (Enemy oEnemy in enemies) {
-                                    if (oEnemy.health <= 0) continue;
-                                    ChangeEnemyTimer(oEnemy, stunTime);
-                                }
-                            }
                             // An attack with a miss chance of zero uses 10 instead, so zero cannot
                             // express "never misses"; only the "precise" property removes dodge.
                             dodgeValue += enemy.attacks[randomAttackChoice].missChance != 0 ? enemy.attacks[randomAttackChoice].missChance : 10;//adds attack's miss chance
@@ -347,6 +335,18 @@ public virtual void CalculateBattle(string id){//calculates battle results and u
                                 // start with their own leading space.
                                 update += dataCtrl.UppercaseFirst(enemy.name) + (enemy.attacks[randomAttackChoice].missFlavorText==string.Empty? missFlavorTexts[UnityEngine.Random.Range(0, missFlavorTexts.Count)]+ ".\n":" " + enemy.attacks[randomAttackChoice].missFlavorText + ".\n");
                             }else{
+                                //Applies hit stun
+                                if (stunTime > 0) {
+                                    // The stun is paid for by pushing back every living enemy's timer
+                                    // by the same amount, including the attacker.
+                                    playerStunnedFor += stunTime;
+                                    //Delays all living enemies' timers:
+                                    foreach (Enemy oEnemy in enemies) {
+                                        if (oEnemy.health <= 0) continue;
+                                        ChangeEnemyTimer(oEnemy, stunTime);
+                                    }
+                                }
+                                if (curse != string.Empty) ChangeCurrentState(curse);
 								//Introduces enemy's attack in battle log:
                                 if (attackUpdate == string.Empty) {//if attack was not previously introduced in the battle log,
                                     // Skipped when the ally loop already introduced this attack,

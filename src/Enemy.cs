@@ -98,9 +98,6 @@ public class Enemy
 		this.id = "-1";
 	}
 
-	/// <summary>
-	/// Unlike the first constructor, goldPrize is not assigned here and stays 0.
-	/// </summary>
 	public Enemy(string newTag, string newPrefix, string newName, string newSuffix, string newNature, int newExperienceGranted, int newGoldPrize, int newMaxHealth, int newHealth, int newMinimumRegeneration, int newRegeneration, int newDamage, float newAttackSpeed, float newTimer, bool newPredictableTimer, List<attackMove> newAttacks, List<string> newVulnerabilities, List<string> newResistances, List<string> newSpawnOnDeath, string newDescription, string newID, bool newSpawned)
 	{
 		this.tag = newTag;
@@ -109,6 +106,7 @@ public class Enemy
 		this.suffix = newSuffix;
 		this.nature = newNature;
 		this.experienceGranted = newExperienceGranted;
+		this.goldPrize = newGoldPrize;
 		this.maxHealth = newMaxHealth;
 		this.health = newHealth;
 		this.minimumRegeneration = newMinimumRegeneration;
@@ -119,7 +117,8 @@ public class Enemy
 		this.timer = newTimer;
 		this.predictableTimer = newPredictableTimer;
 		this.attacks = newAttacks;
-		this.vulnerabilities = newVulnerabilities;
+		// A list of its own, so a vulnerability gained in battle stays with this enemy.
+		this.vulnerabilities = new List<string>(newVulnerabilities);
 		this.resistances = newResistances;
 		this.spawnOnDeath = newSpawnOnDeath;
 		this.description = newDescription;

@@ -343,7 +343,7 @@ public partial class HubController : MonoBehaviour
 				}
 				enemy.spawnOnDeath = database.enemies [enemy.tag].spawnOnDeath;
 				Debug.Log ("Refreshing hubs, enemy " + enemy.name + ": current vuln count = " + enemy.vulnerabilities.Count);
-				enemy.vulnerabilities = new List<string> ();
+				enemy.vulnerabilities = new List<string> (database.enemies [enemy.tag].vulnerabilities);
 				Debug.Log ("database vuln count = " + database.enemies [enemy.tag].vulnerabilities.Count);
 				// Restores full health and clears battle state, so a revisited hub starts fresh.
 				enemy.health = enemy.maxHealth;
@@ -445,7 +445,7 @@ public partial class HubController : MonoBehaviour
 				enemy.ailment = string.Empty;
 				enemy.lastAttack = string.Empty;
 				enemy.overdueBurningDamage = 0;
-				enemy.vulnerabilities = new List<string>();
+				enemy.vulnerabilities = new List<string>(database.enemies[enemy.tag].vulnerabilities);
 				enemy.timer = 0.9999f;
 			}
 		}

@@ -3,7 +3,10 @@ using Xunit;
 public class BattleTests
 {
 	/// <summary>A new game: takes the shrine's gifts, then engages the hound at the watchtower.</summary>
-	static void Engage(params string[] gifts)
+	static void Engage(params string[] gifts) => EngageAt("Go to Old Watchtower", gifts);
+
+	/// <summary>A new game: takes the shrine's gifts, then engages the enemy of the hub the button leads to.</summary>
+	static void EngageAt(string hub, params string[] gifts)
 	{
 		Play.NewGame();
 		if (gifts.Length > 0)
@@ -12,7 +15,7 @@ public class BattleTests
 			foreach (string gift in gifts) Play.Click(gift);
 			Play.Click("Go to Old Mill");
 		}
-		Play.Click("Go to Old Watchtower");
+		Play.Click(hub);
 		Play.Click("Engage the enemy...");
 	}
 
@@ -162,5 +165,65 @@ public class BattleTests
 			Turn("Wait", "Don't target anyone");
 		}
 		Assert.Equal("death_screen", Play.Scene);
+	}
+
+	[Fact]
+	public void TheSentinelStrikesBackOnceARoundWithItsOneAttackAndItsMissesCurseNoOne()
+	{
+		EngageAt("Go to Sentinel Gate");
+		Play.Click("Stone Sentinel");
+		Turn("Fists");
+		Play.Click("Continue the battle");
+		Play.Click("Confirm the target");
+		Play.Click("Fists");
+		Play.ClickInTime("Confirm the action");
+		Assert.Contains("Stone Sentinel immediately retaliates!", Play.Screen);
+		Assert.DoesNotContain("swings a heavy stone arm", Play.Screen);
+		Assert.Equal("normal", Play.Data.currentState);
+	}
+
+	[Fact]
+	public void AWoundStaysWhenTheNextBlowIsNoHarder()
+	{
+		EngageAt("Go to Sentinel Gate");
+		Play.Click("Stone Sentinel");
+		Turn("Fists");
+		Assert.Matches("Stone Sentinel has been (hurt|injured|wounded)!", Play.Screen);
+		Play.Click("Continue the battle");
+		Turn("Fists");
+		Play.Click("Continue the battle");
+		Assert.Matches("(hurt|injured|wounded) Stone Sentinel\nHealth: [1-3]/9", Play.Screen);
+	}
+
+	[Fact]
+	public void AnEnemyKeepsItsOwnVulnerabilityWhenItsHubIsRefreshed()
+	{
+		Play.NewGame();
+		Play.Click("Wait a while");
+		Play.Click("Go to Sentinel Gate");
+		Play.Click("Engage the enemy...");
+		Play.Click("Stone Sentinel");
+		Assert.Contains("resists 10% of elemental damage\n   has elemental vulnerability", Play.Screen);
+	}
+
+	[Fact]
+	public void LeechingAndRegenerationCountOnlyForTheirOwnTurn()
+	{
+		Engage("Read the leech scroll", "Sleep on the cold stones");
+		for (int turn = 0; turn < 4; turn++)
+		{
+			if (turn > 0) Play.Click("Continue the battle");
+			Turn("Wait", "Don't target anyone");
+			Assert.DoesNotMatch(@"You have regenerated ([3-9]|\d\d) health points", Play.Screen);
+		}
+		Assert.Contains("You have regenerated", Play.Screen);
+		Play.Click("Continue the battle");
+		Play.Click("Ash Hound");
+		Turn("Leeching Touch");
+		Assert.Matches(@"You've leeched [1-9] health points?\.", Play.Screen);
+		Play.Click("Continue the battle");
+		Play.Click("Ash Hound");
+		Turn("Wait", "Don't target anyone");
+		Assert.DoesNotContain("You've leeched", Play.Screen);
 	}
 }

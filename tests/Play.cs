@@ -45,6 +45,10 @@ public static class Play
 		Wait();
 	}
 
+	/// <summary>Clicks, and fails instead of hanging when the game doesn't come back within ten seconds.</summary>
+	public static void ClickInTime(string label) =>
+		Assert.True(System.Threading.Tasks.Task.Run(() => Click(label)).Wait(TimeSpan.FromSeconds(10)), "\"" + label + "\" hangs the game");
+
 	/// <summary>Clicks a button twice a moment apart, as the console does for "n n", then lets time run.</summary>
 	public static void ClickTwice(string label)
 	{
