@@ -62,7 +62,11 @@ public static partial class World
 		Ui.Add<ExamineController>(Ui.Obj("Cauldron", hut), e =>
 		{
 			e.examinationSubject = "the cauldron"; e.chooseExaminingTime = timeType.quick_1s;
-			e.randomLines = new List<RandomLine> { Line("Something green bubbles inside."), Line("The iron is warm to the touch.") };
+			e.randomLines = new List<RandomLine>
+			{
+				Line("Something green bubbles inside."), Line("The iron is warm to the touch."),
+				Line("Water simmers, waiting for the herbs.", "", InState(questID.herbs_for_the_witch, 0)),
+			};
 		});
 		Action("Offer", hut, MyEnum.start_quest, "Herbs for the witch", a => { Timed(a, "Offer to pick herbs", "Offering...", timeType.quick_1s, ""); a.objectID = "offer"; });
 

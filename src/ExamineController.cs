@@ -161,13 +161,13 @@ public class ExamineController : MonoBehaviour {
 		} else {
 			RandomLine finalLine = null;
 
-			// Redraws until it finds an unseen line; with a single available line it accepts that
-			// line even if seen.
+			// Redraws until it finds an unseen line; once every available line has been seen (a
+			// single one, or circumstances that left only seen lines) it accepts a seen line.
 			while (true){
 				
 				finalLine = availableContent [Random.Range(0, availableContent.Count)];
 				
-				if (!ListContains (examinedLines, finalLine.content) || availableContent.Count <= 1) { break; }
+				if (!ListContains (examinedLines, finalLine.content) || availableContent.TrueForAll (line => ListContains (examinedLines, line.content))) { break; }
 			}
 
 			Debug.Log ("finalLine.content belongs to already examined lines? = " + ListContains (examinedLines, finalLine.content));

@@ -1,3 +1,5 @@
+using System.Linq;
+using System.Threading.Tasks;
 using EngineStandIn;
 using Xunit;
 
@@ -99,10 +101,21 @@ public class HubJobTests
 		Go("Offer to pick herbs", "Talk to the witch");
 		Assert.Contains("\"Have you picked my herbs yet?\"", Play.Screen);
 
-		Go("Examine the cauldron [1.00s]");
-		string first = Play.Screen.Contains("Something green bubbles inside.") ? "Something green bubbles inside." : "The iron is warm to the touch.";
+		// Each of the cauldron's three lines comes once before any comes again; look until the
+		// two plain ones are the last seen, then the herbs' line goes with the quest.
+		string first = Look(), second = Look();
+		Assert.NotEqual(first, second);
+		for (int i = 0; i < 9 && (first == Simmers || second == Simmers); i++) { Look(); first = Look(); second = Look(); }
+		Go("Go to Village square", "Go to Herb garden", "Pick herbs for the witch", "Go to Village square", "Go to Witch's hut");
+		Assert.True(Task.Run(Look).Wait(10000), "The look at the cauldron never ends");
+	}
+
+	const string Simmers = "Water simmers, waiting for the herbs.";
+
+	static string Look()
+	{
 		Go("Examine the cauldron");
-		Assert.DoesNotContain(first, Play.Screen);
+		return new[] { "Something green bubbles inside.", "The iron is warm to the touch.", Simmers }.Single(Play.Screen.Contains);
 	}
 
 	[Fact]
