@@ -65,7 +65,8 @@ public static partial class World
 			e.randomLines = new List<RandomLine>
 			{
 				Line("Something green bubbles inside."), Line("The iron is warm to the touch."),
-				Line("Water simmers, waiting for the herbs.", "", InState(questID.herbs_for_the_witch, 0)),
+				// For the monk's pupil (his quest in any state) while the witch waits for her herbs.
+				Line("Water simmers, waiting for the herbs.", "", InState(questID.chasing_competence), InState(questID.herbs_for_the_witch, 0)),
 			};
 		});
 		Action("Offer", hut, MyEnum.start_quest, "Herbs for the witch", a => { Timed(a, "Offer to pick herbs", "Offering...", timeType.quick_1s, ""); a.objectID = "offer"; });
@@ -102,9 +103,8 @@ public static partial class World
 		Action("Sleep", cellar, MyEnum.sleep, "", a => Timed(a, "Sleep on the straw", "Sleeping...", timeType.long_time_10s, ""));
 	}
 
-	static RandomLine Line(string content, string uniqueID = "", QuestRequired quest = null) => new RandomLine
+	static RandomLine Line(string content, string uniqueID = "", params QuestRequired[] quests) => new RandomLine
 	{
-		content = content, uniqueID = uniqueID,
-		circumstance = new Circumstance { questPrerequisites = quest == null ? new List<QuestRequired>() : new List<QuestRequired> { quest } }
+		content = content, uniqueID = uniqueID, circumstance = new Circumstance { questPrerequisites = new List<QuestRequired>(quests) }
 	};
 }

@@ -29,8 +29,8 @@ public class Circumstance {
 	}
 
 	/// <summary>
-	/// Same rules as QuestTrigger.Check, but without the newState rule. Empty ifStates ends the
-	/// loop early with true.
+	/// Same rules as QuestTrigger.Check, but without the newState rule. Empty ifStates passes as
+	/// soon as the quest is held, and the next prerequisites are still checked.
 	/// </summary>
 	public virtual bool CheckQuests(DataController dataCtrl, Database database){
 
@@ -49,7 +49,7 @@ public class Circumstance {
                     if ( prereq.ifStates.Length < 1 ){
                         
                         boolean = true;
-                        break;
+                        continue;
                     }
 
                     foreach (int stateNumber in prereq.ifStates){

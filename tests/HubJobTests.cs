@@ -90,13 +90,14 @@ public class HubJobTests
 	public void TheWitchSaysHerUniqueLinesOnceAndOneOnlyWhileTheQuestIsOn()
 	{
 		Play.NewGame();
-		Go("Walk down to the village", "Go to Witch's hut", "Talk to the witch [1.00s]");
+		Go("Walk down to the village", "Go to Training yard", "Back to the square", "Go to Witch's hut", "Talk to the witch [1.00s]");
 		Assert.Contains("\"A new face! Come in, and mind the cat.\"", Play.Screen);
 		for (int i = 0; i < 4; i++)
 		{
 			Go("Talk to the witch");
 			Assert.DoesNotContain("A new face!", Play.Screen);
 			Assert.DoesNotContain("Have you picked my herbs yet?", Play.Screen);
+			Assert.NotEqual(Simmers, Look());
 		}
 		Go("Offer to pick herbs", "Talk to the witch");
 		Assert.Contains("\"Have you picked my herbs yet?\"", Play.Screen);
