@@ -72,7 +72,13 @@ public static partial class World
 		Action("Offer", hut, MyEnum.start_quest, "Herbs for the witch", a => { Timed(a, "Offer to pick herbs", "Offering...", timeType.quick_1s, ""); a.objectID = "offer"; });
 
 		Transform garden = Hub("Hub_HGarden", village, "Herb garden", "Rows of herbs grow behind a low fence.", h => h.enableTreasures = true).transform;
-		Action("Herbs", garden, MyEnum.gold, "20", a => { Timed(a, "Pick herbs for the witch", "Picking...", timeType.short_time_3s, "The witch pays you from afar."); a.questTrigger = new List<QuestTrigger> { Trigger(questID.herbs_for_the_witch, 1, 0) }; });
+		Action("Herbs", garden, MyEnum.gold, "20", a =>
+		{
+			Timed(a, "Pick herbs for the witch", "Picking...", timeType.short_time_3s, "The witch pays you from afar.");
+			// Only the monk's pupil (his quest in any state) picks them, while the witch waits for them.
+			a.questTrigger = new List<QuestTrigger> { new QuestTrigger { listening = true, id = questID.herbs_for_the_witch, newState = 1,
+				prerequisites = new List<QuestRequired> { InState(questID.chasing_competence), InState(questID.herbs_for_the_witch, 0) } } };
+		});
 		Action("Ring", garden, MyEnum.reward, "h_old_ring", a => { Timed(a, "Dig by the fence", "Digging...", timeType.short_time_3s, ""); a.objectID = "ring"; });
 		Action("Meditate", garden, MyEnum.meditate, "", a => Timed(a, "Meditate among the herbs", "Meditating...", timeType.meditation_time_7s, ""));
 

@@ -95,12 +95,12 @@ public class QuestTrigger{
 
                     boolean = false;
 
-                    // An empty ifStates list passes as soon as the quest is held. Because of the
-                    // break, later prerequisites are not checked at all.
+                    // An empty ifStates list passes as soon as the quest is held; the later
+                    // prerequisites are still checked.
                     if ( prereq.ifStates.Length < 1 ){
                         
                         boolean = true;
-                        break;
+                        continue;
                     }
 
                     foreach (int stateNumber in prereq.ifStates){

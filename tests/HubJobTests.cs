@@ -137,6 +137,7 @@ public class HubJobTests
 		Assert.DoesNotContain("Offer to pick herbs", Play.Screen);
 		Go("Go to Village square", "Go to Herb garden", "Pick herbs for the witch");
 		Assert.Contains("Quest has been succesfully completed:\n\"Herbs for the witch\"", Play.Screen);
+		Assert.DoesNotContain("Pick herbs for the witch", Play.Screen);
 	}
 
 	[Fact]
