@@ -18,6 +18,7 @@ public static partial class World
 		db.AllQuests.Add(Quest(questID.chasing_competence, "Chasing competence", 2,
 			"The monk in the training yard will teach you.", "Show the monk what you practised.", "The monk is pleased with you."));
 		db.AllQuests.Add(Quest(questID.herbs_for_the_witch, "Herbs for the witch", 1, "Pick the herbs in the garden for the witch.", "The witch has her herbs."));
+		db.AllQuests.Add(Quest(questID.excavating_the_past, "Excavating the past", 1, "The witch lost a ring by the garden fence.", "You dug up the ring."));
 
 		db.AllNPCTypes.Add(new NPCType { id = "h_villager", randomLines = new List<RandomLine> { Line("\"The harvest will be late this year.\"") } });
 	}
@@ -70,6 +71,7 @@ public static partial class World
 			};
 		});
 		Action("Offer", hut, MyEnum.start_quest, "Herbs for the witch", a => { Timed(a, "Offer to pick herbs", "Offering...", timeType.quick_1s, ""); a.objectID = "offer"; });
+		Action("Lost ring", hut, MyEnum.start_quest, "Excavating the past", a => { Timed(a, "Ask about her lost ring", "Asking...", timeType.quick_1s, ""); a.objectID = "lost_ring"; });
 
 		Transform garden = Hub("Hub_HGarden", village, "Herb garden", "Rows of herbs grow behind a low fence.", h => h.enableTreasures = true).transform;
 		Action("Herbs", garden, MyEnum.gold, "20", a =>
@@ -79,7 +81,12 @@ public static partial class World
 			a.questTrigger = new List<QuestTrigger> { new QuestTrigger { listening = true, id = questID.herbs_for_the_witch, newState = 1,
 				prerequisites = new List<QuestRequired> { InState(questID.chasing_competence), InState(questID.herbs_for_the_witch, 0) } } };
 		});
-		Action("Ring", garden, MyEnum.reward, "h_old_ring", a => { Timed(a, "Dig by the fence", "Digging...", timeType.short_time_3s, ""); a.objectID = "ring"; });
+		// Digging finishes the witch's quest for her ring once she has asked; before that it only finds the ring.
+		Action("Ring", garden, MyEnum.reward, "h_old_ring", a =>
+		{
+			Timed(a, "Dig by the fence", "Digging...", timeType.short_time_3s, ""); a.objectID = "ring";
+			a.questTrigger = new List<QuestTrigger> { Trigger(questID.excavating_the_past, 1) };
+		});
 		Action("Meditate", garden, MyEnum.meditate, "", a => Timed(a, "Meditate among the herbs", "Meditating...", timeType.meditation_time_7s, ""));
 
 		Transform yard = Hub("Hub_HTrainingYard", village, "Training yard", "Straw dummies stand in a row. An old monk watches.", h => h.leaveText = "Back to the square").transform;

@@ -41,9 +41,8 @@ public class QuestTrigger{
 			}
 		}
 		
-		// Indexing PlayerQuests throws if the quest was never added. This happens when Check
-		// passes but the player doesn't hold the quest yet.
-		if (Check(dataCtrl,database)){
+		// A quest the player doesn't hold yet is left alone: only newState 0 adds it, above.
+		if (Check(dataCtrl,database) && dataCtrl.PlayerQuests.ContainsKey((string)((Hashtable)database.questIDs)[id])){
 			
 			int fState = dataCtrl.PlayerQuests[(string)((Hashtable)database.questIDs)[id]];
 

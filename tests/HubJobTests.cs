@@ -138,6 +138,9 @@ public class HubJobTests
 		Go("Go to Village square", "Go to Herb garden", "Pick herbs for the witch");
 		Assert.Contains("Quest has been succesfully completed:\n\"Herbs for the witch\"", Play.Screen);
 		Assert.DoesNotContain("Pick herbs for the witch", Play.Screen);
+		Go("Dig by the fence");
+		Assert.Contains("Old ring!", Play.Screen);
+		Assert.False(Play.Data.PlayerQuests.ContainsKey("Excavating the past"));
 	}
 
 	[Fact]
