@@ -88,6 +88,7 @@ public static partial class World
 			a.questTrigger = new List<QuestTrigger> { Trigger(questID.excavating_the_past, 1) };
 		});
 		Action("Meditate", garden, MyEnum.meditate, "", a => Timed(a, "Meditate among the herbs", "Meditating...", timeType.meditation_time_7s, ""));
+		Action("Back", garden, MyEnum.travel, "back", a => Timed(a, "Leave the way you came", "Leaving...", timeType.quick_1s, ""));
 
 		Transform yard = Hub("Hub_HTrainingYard", village, "Training yard", "Straw dummies stand in a row. An old monk watches.", h => h.leaveText = "Back to the square").transform;
 		Action("Lesson", yard, MyEnum.text, "learn_meditation", a =>

@@ -981,7 +981,7 @@ public class GameController : MonoBehaviour {
 					dataCtrl.overrideTravel = false;
 					effect = dataCtrl.nextHub;
 				}
-				tempList = hubs[effect].GetComponent<HubController>().music;
+				tempList = hubs[effect == "back" ? dataCtrl.previousHub : effect].GetComponent<HubController>().music;
 				if (tempList.Count > 0)
 				{
 					tempString = tempList[UnityEngine.Random.Range(0, tempList.Count)];
@@ -992,8 +992,8 @@ public class GameController : MonoBehaviour {
 					Debug.Log("travel action sets music = none");
 					dataCtrl.ChangeMusic("none", tempList);
 				}
-				// "back" needs no hub of its own name in hubs, since the music lookup above uses
-				// effect before this branch; the lookup must succeed for the travel to proceed.
+				// "back" needs no hub of its own name in hubs: the music above is the previous
+				// hub's, and this branch travels there.
 				if (effect == "back")
 				{
 					// SetCurrentHub copies currentHub into previousHub first, so going back twice

@@ -44,6 +44,8 @@ public class HubJobTests
 		Assert.DoesNotContain("Go to Cellar", Play.Screen);
 		Assert.Contains("The path back up to the mill starts here.", Play.Screen);
 		See("Your current location is the Village square.");
+		Go("Go to Herb garden", "Leave the way you came");
+		Assert.Contains("Houses lean around a well in the middle of the square.", Play.Screen);
 
 		Go("Climb back up to the mill");
 		Assert.Contains("You stand in the yard of an old mill.", Play.Screen);
