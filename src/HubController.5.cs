@@ -690,9 +690,10 @@ public partial class HubController : MonoBehaviour {
                             Single curseMultiplier=1;
                             String attackEffects=String.Empty;
                             Int32 attackIndex=UnityEngine.Random.Range(0,enemy.attacks.Count);
-                            if (enemy.attacks.Count>1) {
+                            if (enemy.attacks.Exists(a => a.flavorText != enemy.lastAttack)) {
                                 // The enemy rerolls until it picks an attack whose text differs
-                                // from its last one, so attacks do not repeat back to back.
+                                // from its last one, so attacks do not repeat back to back; when
+                                // every attack has its last text, the first pick stays.
                                 while (enemy.attacks[attackIndex].flavorText == enemy.lastAttack)
                                     attackIndex=UnityEngine.Random.Range(0,enemy.attacks.Count);
                             }
