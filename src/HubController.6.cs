@@ -46,7 +46,6 @@ public partial class HubController : MonoBehaviour {
 			}
 			else
 				gold = 0;
-			gold = (int) (gold * ((arena == false)?1:0.67f));
 			gold = (gold > 0) ? (int) ((arena == false) ? gold : (gold * 0.67f)) : gold;
 			reward = gold;
 		}
