@@ -500,7 +500,7 @@ public class CharacterTabController : MonoBehaviour
 			} else {
 				go.GetChild(0).GetComponent<Text>().color = database.black;
 			}
-			playerEquipment = "Your currently equipped outfit:\n" + database.things[dataCtrl.Player.equippedOutfit].name + "\nProtection: " + dataCtrl.GetProtection("outfit") + "%" + "\n" + (dataCtrl.GetAmplification("outfit") <= 0 ? string.Empty : "Amplification: " + dataCtrl.GetAmplification("outfit") + "℅ ") + (dataCtrl.GetAuthority("outfit") <= 0 ? string.Empty : "Authority: " + dataCtrl.GetAuthority("outfit"));
+			playerEquipment = "Your currently equipped outfit:\n" + database.things[dataCtrl.Player.equippedOutfit].name + "\nProtection: " + dataCtrl.GetProtection("outfit") + "%" + "\n" + (dataCtrl.GetAmplification("outfit") <= 0 ? string.Empty : "Amplification: " + dataCtrl.GetAmplification("outfit") + "% ") + (dataCtrl.GetAuthority("outfit") <= 0 ? string.Empty : "Authority: " + dataCtrl.GetAuthority("outfit"));
 			go.GetChild(0).GetComponent<Text>().fontSize = 18;
 			go.GetChild(0).GetComponent<Text>().font = dataCtrl.fonts[dataCtrl.currentFont];
 			// Trim removes the trailing newline or space left when amplification and authority are
@@ -519,7 +519,7 @@ public class CharacterTabController : MonoBehaviour
 			// Only in the symbiotic_overgrowth state, a boosted damage figure is added in
 			// brackets. Base damage is scaled by 1 + powerFactor + total protection as a float,
 			// then rounded. For example, 10 × (1 + 0.5 + 0.2) = 17.
-			playerEquipment = "Your currently equipped weapon:\n" + database.things[dataCtrl.Player.equippedWeapon].name + "\nBase damage: " + database.things[dataCtrl.Player.equippedWeapon].damage + (dataCtrl.currentState == "symbiotic_overgrowth" ? " (" + Mathf.RoundToInt(database.things[dataCtrl.Player.equippedWeapon].damage * (1 + database.things["symbiotic_overgrowth"].powerFactor + dataCtrl.GetProtection("all_float"))) + ")" + "\n" : "\n") + (dataCtrl.GetAmplification("weapon") <= 0 ? string.Empty : "Amplification: " + dataCtrl.GetAmplification("weapon") + "℅ ") + (dataCtrl.GetAuthority("weapon") <= 0 ? string.Empty : "Authority: " + dataCtrl.GetAuthority("weapon"));
+			playerEquipment = "Your currently equipped weapon:\n" + database.things[dataCtrl.Player.equippedWeapon].name + "\nBase damage: " + database.things[dataCtrl.Player.equippedWeapon].damage + (dataCtrl.currentState == "symbiotic_overgrowth" ? " (" + Mathf.RoundToInt(database.things[dataCtrl.Player.equippedWeapon].damage * (1 + database.things["symbiotic_overgrowth"].powerFactor + dataCtrl.GetProtection("all_float"))) + ")" + "\n" : "\n") + (dataCtrl.GetAmplification("weapon") <= 0 ? string.Empty : "Amplification: " + dataCtrl.GetAmplification("weapon") + "% ") + (dataCtrl.GetAuthority("weapon") <= 0 ? string.Empty : "Authority: " + dataCtrl.GetAuthority("weapon"));
 			go.GetChild(0).GetComponent<Text>().fontSize = 18;
 			go.GetChild(0).GetComponent<Text>().font = dataCtrl.fonts[dataCtrl.currentFont];
 			go.GetChild(0).GetComponent<Text>().text = playerEquipment.Trim();
