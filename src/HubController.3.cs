@@ -236,7 +236,7 @@ public partial class HubController : MonoBehaviour {
                     //Change button text depending on Health Points/Willpower actually recovered at time of button drawing.
                     buttonText = Mathf.RoundToInt(database.things[inspiredResource].powerFactor * averageAmplification) + dataCtrl.Player.health < dataCtrl.Player.maxHealth ?
                       "Recover " + Mathf.RoundToInt(database.things[inspiredResource].powerFactor * averageAmplification) //whether will or health
-                      + " health points" + GetDurationText(timeRequired) : "Fully heal yourself";
+                      + " health points" + GetDurationText(timeRequired) : "Fully heal yourself" + GetDurationText(timeRequired);
 
                     //NEW: some Things may be used in addition to an Action to amplify it.
                     //if this action requires any Items to be used, state so in the Button.
