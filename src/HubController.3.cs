@@ -472,12 +472,11 @@ public partial class HubController : MonoBehaviour {
                         break;
                     case "mental_exaltation":
                         // The regeneration is maxWillpower times powerFactor cut to an int, with a
-                        // floor of 2. For example, 40 × 0.1 gives 4. The button uses "<= 2" but
-                        // the status uses "<= 1", so a product between 1 and 2 shows 2 on the
-                        // button and 1 in the status.
+                        // floor of 2. For example, 40 × 0.1 gives 4. The button and the status
+                        // both use "<= 2", as the regeneration itself does.
                         buttonText = "Inspire yourself with a blessing called " + analyzedThing.name + GetDurationText(timeRequired) + ", which will increase your willpower regeneration by " + (dataCtrl.Player.maxWillpower * analyzedThing.powerFactor <= 2 ? 2 : (int)(dataCtrl.Player.maxWillpower * analyzedThing.powerFactor)) + " per battle turn";
                         buttonText += dataCtrl.GetAmplifiedWillpowerCost(analyzedThing.tag) <= 0 ? string.Empty : "\n[" + dataCtrl.GetAmplifiedWillpowerCost(analyzedThing.tag) + " Willpower]";
-                        statusText = "You're now blessed with " + analyzedThing.name + ". You regenerate " + (dataCtrl.Player.maxWillpower * analyzedThing.powerFactor <= 1 ? 2 : (int)(dataCtrl.Player.maxWillpower * analyzedThing.powerFactor)) + " extra Willpower points per battle turn.";
+                        statusText = "You're now blessed with " + analyzedThing.name + ". You regenerate " + (dataCtrl.Player.maxWillpower * analyzedThing.powerFactor <= 2 ? 2 : (int)(dataCtrl.Player.maxWillpower * analyzedThing.powerFactor)) + " extra Willpower points per battle turn.";
 
                         break;
                     case "hemic_retribution":
