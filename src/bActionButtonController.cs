@@ -377,9 +377,13 @@ public class bActionButtonController : MonoBehaviour
             buttonText.color = database.black;
             alpha = .55f;
             buttonText.color = ChangeAlpha(buttonText.color, alpha);
-            // Nothing in this method sets buttonPanel back to interactable, so once it is disabled
-            // it stays disabled through later calls even if the player can afford the cost again.
+            // The panel follows the button, so it turns interactable again once the player can
+            // afford the cost.
             buttonPanel.interactable = false;
+        }
+        else
+        {
+            buttonPanel.interactable = true;
         }
     }
 
