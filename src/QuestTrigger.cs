@@ -41,9 +41,8 @@ public class QuestTrigger{
 			}
 		}
 		
-		// Indexing PlayerQuests throws if the quest was never added. This happens when Check
-		// passes but the player doesn't hold the quest yet.
-		if (Check(dataCtrl,database)){
+		// A quest the player doesn't hold yet is left alone: only newState 0 adds it, above.
+		if (Check(dataCtrl,database) && dataCtrl.PlayerQuests.ContainsKey((string)((Hashtable)database.questIDs)[id])){
 			
 			int fState = dataCtrl.PlayerQuests[(string)((Hashtable)database.questIDs)[id]];
 
@@ -95,12 +94,12 @@ public class QuestTrigger{
 
                     boolean = false;
 
-                    // An empty ifStates list passes as soon as the quest is held. Because of the
-                    // break, later prerequisites are not checked at all.
+                    // An empty ifStates list passes as soon as the quest is held; the later
+                    // prerequisites are still checked.
                     if ( prereq.ifStates.Length < 1 ){
                         
                         boolean = true;
-                        break;
+                        continue;
                     }
 
                     foreach (int stateNumber in prereq.ifStates){

@@ -1,3 +1,5 @@
+using System.Linq;
+using System.Threading.Tasks;
 using EngineStandIn;
 using Xunit;
 
@@ -42,6 +44,8 @@ public class HubJobTests
 		Assert.DoesNotContain("Go to Cellar", Play.Screen);
 		Assert.Contains("The path back up to the mill starts here.", Play.Screen);
 		See("Your current location is the Village square.");
+		Go("Go to Herb garden", "Leave the way you came");
+		Assert.Contains("Houses lean around a well in the middle of the square.", Play.Screen);
 
 		Go("Climb back up to the mill");
 		Assert.Contains("You stand in the yard of an old mill.", Play.Screen);
@@ -88,21 +92,33 @@ public class HubJobTests
 	public void TheWitchSaysHerUniqueLinesOnceAndOneOnlyWhileTheQuestIsOn()
 	{
 		Play.NewGame();
-		Go("Walk down to the village", "Go to Witch's hut", "Talk to the witch [1.00s]");
+		Go("Walk down to the village", "Go to Training yard", "Back to the square", "Go to Witch's hut", "Talk to the witch [1.00s]");
 		Assert.Contains("\"A new face! Come in, and mind the cat.\"", Play.Screen);
 		for (int i = 0; i < 4; i++)
 		{
 			Go("Talk to the witch");
 			Assert.DoesNotContain("A new face!", Play.Screen);
 			Assert.DoesNotContain("Have you picked my herbs yet?", Play.Screen);
+			Assert.NotEqual(Simmers, Look());
 		}
 		Go("Offer to pick herbs", "Talk to the witch");
 		Assert.Contains("\"Have you picked my herbs yet?\"", Play.Screen);
 
-		Go("Examine the cauldron [1.00s]");
-		string first = Play.Screen.Contains("Something green bubbles inside.") ? "Something green bubbles inside." : "The iron is warm to the touch.";
+		// Each of the cauldron's three lines comes once before any comes again; look until the
+		// two plain ones are the last seen, then the herbs' line goes with the quest.
+		string first = Look(), second = Look();
+		Assert.NotEqual(first, second);
+		for (int i = 0; i < 9 && (first == Simmers || second == Simmers); i++) { Look(); first = Look(); second = Look(); }
+		Go("Go to Village square", "Go to Herb garden", "Pick herbs for the witch", "Go to Village square", "Go to Witch's hut");
+		Assert.True(Task.Run(Look).Wait(10000), "The look at the cauldron never ends");
+	}
+
+	const string Simmers = "Water simmers, waiting for the herbs.";
+
+	static string Look()
+	{
 		Go("Examine the cauldron");
-		Assert.DoesNotContain(first, Play.Screen);
+		return new[] { "Something green bubbles inside.", "The iron is warm to the touch.", Simmers }.Single(Play.Screen.Contains);
 	}
 
 	[Fact]
@@ -123,6 +139,10 @@ public class HubJobTests
 		Assert.DoesNotContain("Offer to pick herbs", Play.Screen);
 		Go("Go to Village square", "Go to Herb garden", "Pick herbs for the witch");
 		Assert.Contains("Quest has been succesfully completed:\n\"Herbs for the witch\"", Play.Screen);
+		Assert.DoesNotContain("Pick herbs for the witch", Play.Screen);
+		Go("Dig by the fence");
+		Assert.Contains("Old ring!", Play.Screen);
+		Assert.False(Play.Data.PlayerQuests.ContainsKey("Excavating the past"));
 	}
 
 	[Fact]
