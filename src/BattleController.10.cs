@@ -63,9 +63,7 @@ public partial class BattleController : MonoBehaviour
 			{
 				num = 0;
 			}
-			// In an arena the 0.67 factor is applied here and again below, so arena gold ends near
-			// 45%. For example, 100 becomes 67 and then 44.
-			num = (int)((float)num * ((!arena) ? 1 : 0.67f));
+			// In an arena the gold is cut to 67%. For example, 100 becomes 67.
 			bool flag2 = num > 0;
 			if (flag2)
 			{

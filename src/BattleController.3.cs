@@ -83,7 +83,7 @@ public partial class BattleController : MonoBehaviour
                 CreateTargetInfo(info, "healthColor");
 
                 info = "Your currently equipped outfit: " + database.things[dataCtrl.Player.equippedOutfit].name;
-                info += "\n   Protection: " + (dataCtrl.GetProtection("outfit")) + "%" + "\n   Amplification: " + database.things[dataCtrl.Player.equippedOutfit].amplification + "℅" + "\n   Authority: " + dataCtrl.GetAuthority("outfit");
+                info += "\n   Protection: " + (dataCtrl.GetProtection("outfit")) + "%" + "\n   Amplification: " + database.things[dataCtrl.Player.equippedOutfit].amplification + "%" + "\n   Authority: " + dataCtrl.GetAuthority("outfit");
                 // The entry takes its style from the outfit's first property, so every outfit in
                 // the database needs at least one property or this indexing throws.
                 CreateTargetInfo(info, database.things[dataCtrl.Player.equippedOutfit].properties[0]);
@@ -94,7 +94,7 @@ public partial class BattleController : MonoBehaviour
                 // For example 10 * (1.5 + 0.2) = 17.
                 info += "\n   Base damage: " + database.things[dataCtrl.Player.equippedWeapon].damage + ((dataCtrl.currentState != ("symbiotic_overgrowth")) ? (string.Empty) :
                     (" (" + (Mathf.RoundToInt(database.things[dataCtrl.Player.equippedWeapon].damage * (database.things["symbiotic_overgrowth"].powerFactor + 
-                    dataCtrl.GetProtection("all_float")))) + ")")) + "\n   Amplification: " + database.things[dataCtrl.Player.equippedWeapon].amplification + "℅" + "\n   Authority: " + dataCtrl.GetAuthority("weapon");
+                    dataCtrl.GetProtection("all_float")))) + ")")) + "\n   Amplification: " + database.things[dataCtrl.Player.equippedWeapon].amplification + "%" + "\n   Authority: " + dataCtrl.GetAuthority("weapon");
                 // Same rule as the outfit: the weapon needs at least one property for its style.
                 CreateTargetInfo(info, database.things[dataCtrl.Player.equippedWeapon].properties[0]);
 

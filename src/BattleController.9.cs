@@ -335,7 +335,7 @@ public virtual void CalculateBattle(string id){//calculates battle results and u
                                 // start with their own leading space.
                                 update += dataCtrl.UppercaseFirst(enemy.name) + (enemy.attacks[randomAttackChoice].missFlavorText==string.Empty? missFlavorTexts[UnityEngine.Random.Range(0, missFlavorTexts.Count)]+ ".\n":" " + enemy.attacks[randomAttackChoice].missFlavorText + ".\n");
                             }else{
-                                //Applies hit stun
+                                //Applies hit stun (stuns and curses take hold only when the attack hits)
                                 if (stunTime > 0) {
                                     // The stun is paid for by pushing back every living enemy's timer
                                     // by the same amount, including the attacker.

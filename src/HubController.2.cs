@@ -112,10 +112,9 @@ public partial class HubController : MonoBehaviour {
 				string enemyMusic = null;
 				enemyMusic = battleMusic[Random.Range(0, battleMusic.Count)];
 
-				// This rerolls until the pick differs from the last battle track. The guard
-				// against a single-track list keeps it from looping forever, but a list whose
-				// every entry equals the previous track would still never exit.
-				if ( battleMusic.Count > 1 )
+				// This rerolls until the pick differs from the last battle track, as long as the
+				// list holds another track to pick.
+				if ( battleMusic.Exists(track => track != dataCtrl.previousBattleMusic) )
 					while ( enemyMusic == dataCtrl.previousBattleMusic )
 						enemyMusic = battleMusic[Random.Range(0, battleMusic.Count)];
 

@@ -689,6 +689,7 @@ public partial class HubController : MonoBehaviour {
                             Single stun=0f;
                             Single curseMultiplier=1;
                             String attackEffects=String.Empty;
+                            String curse=String.Empty;
                             Int32 attackIndex=UnityEngine.Random.Range(0,enemy.attacks.Count);
                             if (enemy.attacks.Exists(a => a.flavorText != enemy.lastAttack)) {
                                 // The enemy rerolls until it picks an attack whose text differs
@@ -746,7 +747,7 @@ public partial class HubController : MonoBehaviour {
                                 else if ((attackProperty).Equals("aberration curse")) {
                                     if (UnityEngine.Random.Range(0,2)==0 && !(dataCtrl.currentState).Equals("aberration")) {
                                         attackEffects+=dataCtrl.UppercaseFirst(enemy.name)+" has placed a curse of Aberration on you.\n";
-                                        gCtrl.ChangeCurrentState("aberration");
+                                        curse="aberration";
                                     }
                                     else {
                                         // Once the curse state is already active or the coin flip
@@ -758,21 +759,10 @@ public partial class HubController : MonoBehaviour {
                                 else if ((attackProperty).Equals("inhibition curse")) {
                                     if (UnityEngine.Random.Range(0,2)==0 && !(dataCtrl.currentState).Equals("inhibition")) {
                                         attackEffects+=dataCtrl.UppercaseFirst(enemy.name)+" has placed a curse of Inhibition on you.\n";
-                                        gCtrl.ChangeCurrentState("inhibition");
+                                        curse="inhibition";
                                     }
                                     else {
                                         curseMultiplier=3;
-                                    }
-                                }
-                            }
-                            if (stun>0) {
-                                stunApplied+=stun;
-
-                                foreach (Enemy stunnedEnemy in enemies) {
-                                    if (stunnedEnemy.health>0) {
-                                        // A stun on the player is applied as a timer change to
-                                        // every living enemy, not just the attacker.
-                                        ChangeEnemyTimer(stunnedEnemy, stun);
                                     }
                                 }
                             }
@@ -804,6 +794,21 @@ public partial class HubController : MonoBehaviour {
                                 actionText+=dataCtrl.UppercaseFirst(enemy.name)+(enemy.attacks[attackIndex].missFlavorText != String.Empty ? " "+enemy.attacks[attackIndex].missFlavorText+".\n" : missTexts[UnityEngine.Random.Range(0,missTexts.Count)]+".\n");
                             }
                             else {
+                                // Stuns and curses take hold only when the attack hits.
+                                if (stun>0) {
+                                    stunApplied+=stun;
+
+                                    foreach (Enemy stunnedEnemy in enemies) {
+                                        if (stunnedEnemy.health>0) {
+                                            // A stun on the player is applied as a timer change to
+                                            // every living enemy, not just the attacker.
+                                            ChangeEnemyTimer(stunnedEnemy, stun);
+                                        }
+                                    }
+                                }
+                                if (curse != String.Empty) {
+                                    gCtrl.ChangeCurrentState(curse);
+                                }
                                 actionText+=dataCtrl.UppercaseFirst(enemy.name)+(enemy.attacks[attackIndex].flavorText != String.Empty ? " "+enemy.attacks[attackIndex].flavorText+(enemy.attacks[attackIndex].damage <= 0 ? "." : "!") : " attacks you!")+"\n\n";
                                 if (piercing) {
                                     Debug.Log("damageMitigated BEFORE BEING PIERCED = "+damageMitigated);

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Threading.Tasks;
 using EngineStandIn;
 using Xunit;
 
@@ -110,7 +109,7 @@ public class HubJobTests
 		Assert.NotEqual(first, second);
 		for (int i = 0; i < 9 && (first == Simmers || second == Simmers); i++) { Look(); first = Look(); second = Look(); }
 		Go("Go to Village square", "Go to Herb garden", "Pick herbs for the witch", "Go to Village square", "Go to Witch's hut");
-		Assert.True(Task.Run(Look).Wait(10000), "The look at the cauldron never ends");
+		Play.ClickInTime("Examine the cauldron");
 	}
 
 	const string Simmers = "Water simmers, waiting for the herbs.";
