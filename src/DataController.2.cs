@@ -989,7 +989,8 @@ public class DataController : MonoBehaviour
 	{
 		gameSaved = true;
 		BinaryFormatter formatter = new BinaryFormatter();
-		System.IO.FileStream file = File.Create(Application.persistentDataPath + "/saveInformations.dat.tmp");
+		string save = Application.persistentDataPath + "/saveInformations.dat";
+		System.IO.FileStream file = File.Create(save + ".tmp");
 		PlayerData data = new PlayerData();
 		data.gameSaved = gameSaved;
 		data.newGamePlus = newGamePlus;
@@ -1049,7 +1050,7 @@ public class DataController : MonoBehaviour
 		data.equippedCharm = equippedCharm;
 		try { formatter.Serialize(file, data); }
 		finally { file.Close(); }
-		File.Move(Application.persistentDataPath + "/saveInformations.dat.tmp", Application.persistentDataPath + "/saveInformations.dat", true);
+		File.Move(save + ".tmp", save, true);
 		Debug.Log("Succesfully saved the game");
 	}
 
