@@ -143,19 +143,19 @@ public partial class BattleController : MonoBehaviour
 
                 // First pass counts the damaging moves so the array is sized exactly and holds no
                 // zeros that would drag the minimum down.
-                int numOfDamageArray = 0;
+                int damagingMoveCount = 0;
                 foreach (allyMove move in selectedAlly.allyMoves)
                 {
-                    if (move.damage > 0) ++numOfDamageArray;
+                    if (move.damage > 0) ++damagingMoveCount;
                 }
 
                 // An ally with no damaging moves gets an empty array; the min/max below is skipped
                 // in that case through hasDmgMove.
-                damageArray = new int[numOfDamageArray];
+                damageArray = new int[damagingMoveCount];
                 int n = 0;
                 bool hasDmgMove = false;
                 bool hasHealMove = false;
-                float healeable = 0f;
+                float healFactor = 0f;
                 bool hasAreaOfEffect = false;
 
                 foreach (allyMove move in selectedAlly.allyMoves)
@@ -175,7 +175,7 @@ public partial class BattleController : MonoBehaviour
                                 hasHealMove = true;
                                 // With several healing moves, only the last one's power factor is
                                 // shown.
-                                healeable = move.powerFactor;
+                                healFactor = move.powerFactor;
                                 break;
                             case "area of effect":
                                 hasAreaOfEffect = true;
@@ -186,7 +186,7 @@ public partial class BattleController : MonoBehaviour
 
                 // Move summaries are gathered separately so they come after the damage and
                 // targeting lines.
-                string infoTwo = ("\n\nAvailable moves:\n");
+                string movesInfo = ("\n\nAvailable moves:\n");
                 if (hasDmgMove)
                 {
                     dmgMin = Mathf.Min(damageArray);
@@ -198,20 +198,20 @@ public partial class BattleController : MonoBehaviour
                     info += ((selectedAlly.priority != string.Empty) ? ("\nRegular offensive moves will target " + FindEnemyByID(selectedAlly.priority).name + " until the enemy dies.") : 
                         ("\nRegular offensive moves will target a random enemy every turn."));
 
-                    infoTwo += "\n   - has a move with lethal damage;";
+                    movesInfo += "\n   - has a move with lethal damage;";
                 }
 
                 if (hasAreaOfEffect)
                 {
-                    infoTwo += "\n   - has a move with an area of effect;";
+                    movesInfo += "\n   - has a move with an area of effect;";
                 }
 
                 if (hasHealMove)
                 {
-                    infoTwo += ("\n   - has a move which heals for up to " + ((healeable * 100).ToString("F0")) + "% health;");
+                    movesInfo += ("\n   - has a move which heals for up to " + ((healFactor * 100).ToString("F0")) + "% health;");
                 }
 
-                info += infoTwo;
+                info += movesInfo;
 
                 CreateTargetInfo(info, selectedAlly.school);
                 info = string.Empty;
@@ -244,8 +244,8 @@ public partial class BattleController : MonoBehaviour
                         bool willdrain = false;
                         bool lesserstun = false;
                         bool greaterstun = false;
-                        bool abcurse = false;
-                        bool inhcurse = false;
+                        bool aberrationCurse = false;
+                        bool inhibitionCurse = false;
                         bool area = false;
 
                         // With a minimum regeneration of zero or below, the line reads "up to N";
@@ -272,9 +272,9 @@ public partial class BattleController : MonoBehaviour
                             // Every attack counts here, including zero-damage ones, so a harmless
                             // move can set the minimum to 0.
                             damageArray = new int[selectedEnemy.attacks.Count];
-                            List<string> DEPRECATEDproperties = null;
+                            List<string> properties = null;
                             int n = 0;
-                            bool attackedBefore = false;
+                            bool hasAttackProperties = false;
 
                             foreach (attackMove move in selectedEnemy.attacks)
                             {
@@ -282,7 +282,7 @@ public partial class BattleController : MonoBehaviour
 
                                 // Tracks whether any attack carries properties, so the effect scan
                                 // below can be skipped when none do.
-                                if (move.attackProperties.Count > 0) attackedBefore = true;
+                                if (move.attackProperties.Count > 0) hasAttackProperties = true;
 
                                 ++n;
                             }
@@ -345,33 +345,33 @@ public partial class BattleController : MonoBehaviour
                                 info += "\n   can't harm you";
                             }
 
-                            if (attackedBefore)
+                            if (hasAttackProperties)
                             {
                                 // Each flag is set if any single attack has the property, so every
                                 // effect is listed once no matter how many attacks share it.
                                 foreach (attackMove move in selectedEnemy.attacks)
                                 {
-                                    DEPRECATEDproperties = move.attackProperties;
+                                    properties = move.attackProperties;
 
-                                    if (ListContains(DEPRECATEDproperties, "retaliation")) retaliation = true;
+                                    if (ListContains(properties, "retaliation")) retaliation = true;
 
-                                    if (ListContains(DEPRECATEDproperties, "piercing")) piercing = true;
+                                    if (ListContains(properties, "piercing")) piercing = true;
 
-                                    if (ListContains(DEPRECATEDproperties, "precise")) precision = true;
+                                    if (ListContains(properties, "precise")) precision = true;
 
-                                    if (ListContains(DEPRECATEDproperties, "lifesteal")) lifesteal = true;
+                                    if (ListContains(properties, "lifesteal")) lifesteal = true;
 
-                                    if (ListContains(DEPRECATEDproperties, "willpower drain")) willdrain = true;
+                                    if (ListContains(properties, "willpower drain")) willdrain = true;
 
-                                    if (ListContains(DEPRECATEDproperties, "lesser stun")) lesserstun = true;
+                                    if (ListContains(properties, "lesser stun")) lesserstun = true;
 
-                                    if (ListContains(DEPRECATEDproperties, "great stun")) greaterstun = true;
+                                    if (ListContains(properties, "great stun")) greaterstun = true;
 
-                                    if (ListContains(DEPRECATEDproperties, "aberration curse")) abcurse = true;
+                                    if (ListContains(properties, "aberration curse")) aberrationCurse = true;
 
-                                    if (ListContains(DEPRECATEDproperties, "inhibition curse")) inhcurse = true;
+                                    if (ListContains(properties, "inhibition curse")) inhibitionCurse = true;
 
-                                    if (ListContains(DEPRECATEDproperties, "area of effect")) area = true;
+                                    if (ListContains(properties, "area of effect")) area = true;
                                 }
 
                                 if (retaliation) info += "\n   can retaliate";
@@ -381,8 +381,8 @@ public partial class BattleController : MonoBehaviour
                                 if (willdrain) info += "\n   can drain willpower";
                                 if (lesserstun) info += "\n   can stagger you";
                                 if (greaterstun) info += "\n   can faint you"; // knock out
-                                if (abcurse) info += "\n   can curse you with " + database.things["aberration"].name;
-                                if (inhcurse) info += "\n   can curse you with " + database.things["inhibition"].name;
+                                if (aberrationCurse) info += "\n   can curse you with " + database.things["aberration"].name;
+                                if (inhibitionCurse) info += "\n   can curse you with " + database.things["inhibition"].name;
                                 if (area) info += "\n   can attack with an area of effect"; // multi-target
                             }
                             else info += "\n   can't inflict any effects";
