@@ -8,7 +8,6 @@ public partial class BattleController : MonoBehaviour
 {
     public virtual void DisplayActionInfo()
     {
-        bool bw = true;
         Flash();
         // Clears the previous info entries before rebuilding, so repeated calls do not stack
         // duplicate text.
@@ -29,46 +28,46 @@ public partial class BattleController : MonoBehaviour
             {
                 // The literal "null" marks "no ally seen yet" and is kept apart from string.Empty,
                 // which means an ally has no preferred enemy.
-                string priorityMax = "null";
-                bool priorityDiffers = false;
+                string sharedPriority = "null";
+                bool prioritiesMatch = false;
                 name = currentTarget != "all_allies" ? FindAllyByID(currentTarget).name : "all the allies";
                 target = currentTarget != "all_allies" ? FindAllyByID(currentTarget).name + "'s" : "all the allies'";
                 if (currentTarget == "all_allies")
                 {
-                    // The first ally seeds priorityMax and sets priorityDiffers to true, and the
+                    // The first ally seeds sharedPriority and sets prioritiesMatch to true, and the
                     // first ally with a different priority resets it to false. So true means every
                     // ally shares the first ally's priority. With no allies it stays false and
-                    // priorityMax stays "null".
+                    // sharedPriority stays "null".
                     foreach (Ally a in allies)
                     {
-                        if (priorityMax == "null")
+                        if (sharedPriority == "null")
                         {
-                            priorityMax = a.priority;
-                            priorityDiffers = true;
+                            sharedPriority = a.priority;
+                            prioritiesMatch = true;
                         }
-                        else if (priorityMax != a.priority)
+                        else if (sharedPriority != a.priority)
                         {
-                            priorityDiffers = false;
+                            prioritiesMatch = false;
                             break;
                         }
                     }
                 }
                 else
-                    priorityMax = FindAllyByID(currentTarget).priority;
-                if (priorityMax == string.Empty)
+                    sharedPriority = FindAllyByID(currentTarget).priority;
+                if (sharedPriority == string.Empty)
                 {
                     // The text is shown for a single ally, or for all allies only when they all
                     // share one priority. Mixed priorities show no preference text, only the
                     // closing prompt.
-                    if (currentTarget == "all_allies" && priorityDiffers != false || currentTarget != "all_allies")
+                    if (currentTarget == "all_allies" && prioritiesMatch != false || currentTarget != "all_allies")
                         CreateActionInfo(dataCtrl.UppercaseFirst(target) + " regular offensive moves will target a random enemy every turn.", string.Empty);
                 }
-                else if (currentTarget == "all_allies" && priorityDiffers != false || currentTarget != "all_allies")
+                else if (currentTarget == "all_allies" && prioritiesMatch != false || currentTarget != "all_allies")
                 {
-                    // priorityMax is an enemy ID here, and the enemy it names becomes the subject
+                    // sharedPriority is an enemy ID here, and the enemy it names becomes the subject
                     // of the detail block below.
-                    CreateActionInfo(dataCtrl.UppercaseFirst(target) + " regular offensive moves will target " + FindEnemyByID(priorityMax).name + " until the enemy dies.", string.Empty);
-                    enemy = FindEnemyByID(priorityMax);
+                    CreateActionInfo(dataCtrl.UppercaseFirst(target) + " regular offensive moves will target " + FindEnemyByID(sharedPriority).name + " until the enemy dies.", string.Empty);
+                    enemy = FindEnemyByID(sharedPriority);
                     description = (enemy.ailment != string.Empty ? enemy.ailment + " " : string.Empty) + database.enemies[enemy.tag].prefix + enemy.name + database.enemies[enemy.tag].suffix;
                     CreateActionInfo(description, "middleTitle");
                     // parseFloat forces float division, so a health of 30 with a max of 120 shows
@@ -118,7 +117,7 @@ public partial class BattleController : MonoBehaviour
             switch (currentActionType)
             {
                 case "item":
-                    item = (Thing)database.things[currentAction];
+                    item = database.things[currentAction];
                     CreateActionInfo(item.name, "middleTitle");
                     switch (currentTargetType)
                     {
@@ -155,7 +154,7 @@ public partial class BattleController : MonoBehaviour
                     break;
                 case "inspiration":
                     Debug.Log("Trying to display an inspiration.");
-                    item = (Thing)database.things[currentAction];
+                    item = database.things[currentAction];
                     CreateActionInfo(item.name, "middleTitle");
                     switch (currentTargetType)
                     {
@@ -238,7 +237,7 @@ public partial class BattleController : MonoBehaviour
                                     description += "\nSwaps health with the target.\nThe minimal resulting health for you and the target afterwards: " + (dataCtrl.GetCalculation(item) * 100).ToString("F0") + "%";
                                 if (item.tag == "inhibition")
                                     description += "\nCurses the battlefield, slowing down the turns of all enemies by " + (dataCtrl.GetCalculation(database.things["inhibition"]) * 100).ToString("F0") + "%.";
-                                if (this.ListContains(item.properties, "lifesteal") == bw)
+                                if (this.ListContains(item.properties, "lifesteal"))
                                     description += "\nLife leech rate: " + (item.powerFactor * 100).ToString("F0") + "% of damage dealt.";
                             }
                             CreateActionInfo(description, string.Empty);
@@ -316,7 +315,6 @@ public partial class BattleController : MonoBehaviour
     }
     public virtual void DisplayActionTab()
     {
-        bool bb = true;
         // The old Mystery and filter buttons are removed first, so a rebuild does not duplicate
         // them.
         DestroyGameObjects("bMysteryButton");
@@ -333,7 +331,7 @@ public partial class BattleController : MonoBehaviour
             foreach (object o in dataCtrl.arcanumBonds)
             {
                 string tag = (string)o;
-                school = (School)database.schools[tag];
+                school = database.schools[tag];
                 schoolList.Add(school.tag);
                 CreateTargetButton(school.tag, school.name.ToUpper(), "mystery");
             }
@@ -342,7 +340,7 @@ public partial class BattleController : MonoBehaviour
                 // The first property of every held item is used as a schools key, so it must name
                 // a school. schoolList prevents duplicates with the arcanum bonds and with other
                 // items.
-                school = (School)database.schools[((Thing)database.things[(string)o]).properties[0]];
+                school = database.schools[database.things[(string)o].properties[0]];
                 if (!(this.ListContains(schoolList, school.tag)))
                 {
                     schoolList.Add(school.tag);
@@ -361,8 +359,8 @@ public partial class BattleController : MonoBehaviour
             // branch.
             foreach (object o in dataCtrl.Inspirations)
             {
-                string actionButton = (string)o;
-                if (ListContains(((Thing)database.things[actionButton]).properties, "conjuration"))
+                string inspiration = (string)o;
+                if (ListContains(database.things[inspiration].properties, "conjuration"))
                 {
                     conjurationFound = true;
                     break;
@@ -377,8 +375,8 @@ public partial class BattleController : MonoBehaviour
                 {
                     string tag = (string)o;
                     // The flags latch true once found, so later inspirations cannot clear them.
-                    if (!selfCastFound && ListContains(((Thing)database.things[tag]).properties, "self-cast") == bb) selfCastFound = true;
-                    if (!blessingFound && ListContains(((Thing)database.things[tag]).properties, "blessing") == bb) blessingFound = true;
+                    if (!selfCastFound && ListContains(database.things[tag].properties, "self-cast")) selfCastFound = true;
+                    if (!blessingFound && ListContains(database.things[tag].properties, "blessing")) blessingFound = true;
                 }
                 if (selfCastFound) CreateTargetButton("self-cast", "SELF-CAST\ninspirations", "filter");
                 if (blessingFound) CreateTargetButton("blessing", "BLESSING\ninspirations", "filter");
@@ -420,18 +418,18 @@ public partial class BattleController : MonoBehaviour
             {
                 foreach (object o in dataCtrl.Inspirations)
                 {
-                    string actionButton = (string)o;
+                    string inspiration = (string)o;
                     // The else-if chain lets one inspiration set at most one flag per pass. An
                     // inspiration whose tier flag was already found falls through to the later
                     // checks.
-                    if (!basicFound && ListContains(((Thing)database.things[actionButton]).properties, "Basic Inspiration") == bb) basicFound = true;
-                    else if (!advancedFound && ListContains(((Thing)database.things[actionButton]).properties, "Advanced Inspiration") == bb) advancedFound = true;
-                    else if (!expertFound && ListContains(((Thing)database.things[actionButton]).properties, "Expert Inspiration") == bb) expertFound = true;
+                    if (!basicFound && ListContains(database.things[inspiration].properties, "Basic Inspiration")) basicFound = true;
+                    else if (!advancedFound && ListContains(database.things[inspiration].properties, "Advanced Inspiration")) advancedFound = true;
+                    else if (!expertFound && ListContains(database.things[inspiration].properties, "Expert Inspiration")) expertFound = true;
                     else if (!singleTargetUniqueInspirationFound)
                     {
-                        if (ListContains(((Thing)database.things[actionButton]).properties, "Unique Inspiration") == bb)
-                            if (((Thing)database.things[actionButton]).damage > 0 || this.ListContains(((Thing)database.things[actionButton]).properties, "non-lethal"))
-                                if (!this.ListContains(((Thing)database.things[actionButton]).properties, "area of effect"))
+                        if (ListContains(database.things[inspiration].properties, "Unique Inspiration"))
+                            if (database.things[inspiration].damage > 0 || this.ListContains(database.things[inspiration].properties, "non-lethal"))
+                                if (!this.ListContains(database.things[inspiration].properties, "area of effect"))
                                 {
                                     singleTargetUniqueInspirationFound = true;
                                     // continue skips the named-tag check below once this
@@ -440,7 +438,7 @@ public partial class BattleController : MonoBehaviour
                                 }
                         // These three tags count as single-target unique inspirations regardless
                         // of their damage or properties.
-                        if (actionButton == "glacial_arrest" || actionButton == "jinx" || actionButton == "fate_quake")
+                        if (inspiration == "glacial_arrest" || inspiration == "jinx" || inspiration == "fate_quake")
                             singleTargetUniqueInspirationFound = true;
                     }
                 }
@@ -449,16 +447,16 @@ public partial class BattleController : MonoBehaviour
             {
                 foreach (object o in dataCtrl.Items)
                 {
-                    string actionButton = (string)o;
-                    if (!impactFound && this.ListContains(((Thing)database.things[actionButton]).properties, "area of effect") == bb) impactFound = true;
+                    string item = (string)o;
+                    if (!impactFound && this.ListContains(database.things[item].properties, "area of effect")) impactFound = true;
                 }
                 foreach (object o in dataCtrl.Inspirations)
                 {
-                    string actionButton = (string)o;
+                    string inspiration = (string)o;
                     // When all enemies are targeted, the same flag instead means a unique
                     // inspiration with area of effect, so the UNIQUE button's meaning depends on
                     // the target.
-                    if (!singleTargetUniqueInspirationFound && ListContains(((Thing)database.things[actionButton]).properties, "Unique Inspiration") == bb && ListContains(((Thing)database.things[actionButton]).properties, "area of effect") == bb) singleTargetUniqueInspirationFound = true;
+                    if (!singleTargetUniqueInspirationFound && ListContains(database.things[inspiration].properties, "Unique Inspiration") && ListContains(database.things[inspiration].properties, "area of effect")) singleTargetUniqueInspirationFound = true;
                 }
             }
             // Buttons are created from Unique down to Basic, which fixes their order on screen.
