@@ -10,8 +10,6 @@ public partial class BattleController : MonoBehaviour {
 	/// routing and that filter agree.
 	/// </summary>
 	public virtual void DisplayActionButtons() {
-		
-		bool tru = true;
 
 		// Clearing first also resets bActionButtonCount to zero, which the "no action available"
 		// check at the end relies on.
@@ -156,7 +154,7 @@ public partial class BattleController : MonoBehaviour {
 						
 						// The dragon bond can be used only outdoors and only while the dragon has
 						// not been called yet.
-						if (outdoors == tru && !dataCtrl.calledDragon) CreateActionButton(thing.tag, thing.name, "item", string.Empty);
+						if (outdoors && !dataCtrl.calledDragon) CreateActionButton(thing.tag, thing.name, "item", string.Empty);
 							
 					}
 
@@ -262,12 +260,9 @@ public partial class BattleController : MonoBehaviour {
 	/// </summary>
 	public virtual void ConfirmBattleAction () {
 
-		bool tru = true;
-
-
 		GameObject[] objects;
 		
-		int ais;
+		int itemIndex;
 
 		// Choosing a primary target only sets ally priority and returns, so it costs no turn: no
 		// flash, no costs and no battle step.
@@ -315,11 +310,11 @@ public partial class BattleController : MonoBehaviour {
 		if (currentActionExpend != string.Empty) {
 
 			// Removes only the first matching entry, so one use spends one copy of a stacked item.
-			for (ais = 0; ais < dataCtrl.Items.length; ais++) {
+			for (itemIndex = 0; itemIndex < dataCtrl.Items.length; itemIndex++) {
 
-				if (object.Equals(dataCtrl.Items[ais], currentActionExpend)) {
+				if (object.Equals(dataCtrl.Items[itemIndex], currentActionExpend)) {
 
-					dataCtrl.Items.RemoveAt(ais);
+					dataCtrl.Items.RemoveAt(itemIndex);
 					break;
 
 				}
@@ -430,7 +425,7 @@ public partial class BattleController : MonoBehaviour {
 
 		// The battle ends only when every enemy has health of zero or below; an empty enemy list
 		// also counts as ended.
-		bool noOneAlive = tru;
+		bool noOneAlive = true;
 
 		foreach (Enemy enemy in enemies) {
 
@@ -602,10 +597,10 @@ public partial class BattleController : MonoBehaviour {
 		button.GetChild(0).GetComponent<Text>().text = buttonText;
 		if (buttonType != "mystery" || buttonID != "any") button.GetChild(0).GetComponent<Text>().font = dataCtrl.fonts[dataCtrl.currentFont];
 
-		bTargetButtonController BTC = button.GetComponent<bTargetButtonController>();
-		BTC.buttonID = buttonID;
-		BTC.buttonLabel = buttonText;
-		BTC.buttonType = buttonType;
+		bTargetButtonController buttonController = button.GetComponent<bTargetButtonController>();
+		buttonController.buttonID = buttonID;
+		buttonController.buttonLabel = buttonText;
+		buttonController.buttonType = buttonType;
 
 	}
 	
@@ -615,8 +610,6 @@ public partial class BattleController : MonoBehaviour {
 	/// created.
 	/// </summary>
 	public virtual void CreateActionButton (string buttonID, string buttonText, string buttonType, string buttonLog) {
-		
-		bool tru = true;
 
 		if (buttonType == "inspiration" || buttonType == "item") {
 
@@ -624,9 +617,9 @@ public partial class BattleController : MonoBehaviour {
 			if (currentTargetType == "allied") {
 
 				// Damaging or non-lethal things are never offered on allied targets.
-				if (database.things[buttonID].damage > 0 || ListContains(database.things[buttonID].properties, "non-lethal") == tru) return;
+				if (database.things[buttonID].damage > 0 || ListContains(database.things[buttonID].properties, "non-lethal")) return;
 				if (currentTarget == "player") {
-					if (buttonType == "inspiration" && ListContains(database.things[buttonID].properties, "utility") == tru) return;
+					if (buttonType == "inspiration" && ListContains(database.things[buttonID].properties, "utility")) return;
 					if (buttonType == "item" && !ListContains(database.things[buttonID].properties, "consumable") && !ListContains(database.things[buttonID].properties, "self-cast")) return;
 				}
 
@@ -634,7 +627,7 @@ public partial class BattleController : MonoBehaviour {
 
 					if (!ListContains(database.things[buttonID].properties, "conjuration")) return;
 
-				} else if (ListContains(database.things[buttonID].properties, "conjuration") == tru) return;
+				} else if (ListContains(database.things[buttonID].properties, "conjuration")) return;
 
 			}
 
@@ -644,7 +637,7 @@ public partial class BattleController : MonoBehaviour {
 
 					if (!ListContains(database.things[buttonID].properties, "area of effect")) return;
 
-				} else if (ListContains(database.things[buttonID].properties, "area of effect") == tru) return;
+				} else if (ListContains(database.things[buttonID].properties, "area of effect")) return;
 
 				// On hostile targets, an item needs either damage or the non-lethal property to be
 				// offered.
@@ -658,7 +651,7 @@ public partial class BattleController : MonoBehaviour {
 			if (buttonType == "inspiration") {
 
 				if (currentFilter != "none" && !ListContains(database.things[buttonID].properties, currentFilter)) return;
-				if (ListContains(database.things[buttonID].properties, "passive") == tru) return;
+				if (ListContains(database.things[buttonID].properties, "passive")) return;
 
 			} else {
 
@@ -682,11 +675,11 @@ public partial class BattleController : MonoBehaviour {
 		// bActionButtonCount.
 		if (buttonID == "none" && buttonType == "none") button.GetComponent<Button>().interactable = false;
 
-		bActionButtonController BTC = button.GetComponent<bActionButtonController>();
-		BTC.buttonID = buttonID;
-		BTC.buttonLabel = buttonText;
-		BTC.buttonType = buttonType;
-		BTC.buttonLog = buttonLog;
+		bActionButtonController buttonController = button.GetComponent<bActionButtonController>();
+		buttonController.buttonID = buttonID;
+		buttonController.buttonLabel = buttonText;
+		buttonController.buttonType = buttonType;
+		buttonController.buttonLog = buttonLog;
 		
 		bActionButtonCount++;
 		
@@ -771,9 +764,9 @@ public partial class BattleController : MonoBehaviour {
 
 
 
-		bTargetInfoController BTC = info.GetComponent<bTargetInfoController>();
-		BTC.updateInfo = true;
-		BTC.timer = 0.03f;
+		bTargetInfoController infoController = info.GetComponent<bTargetInfoController>();
+		infoController.updateInfo = true;
+		infoController.timer = 0.03f;
 			
 		generationSettings = info.GetChild(0).GetComponent<Text>().GetGenerationSettings(info.GetChild(0).GetComponent<Text>().rectTransform.rect.size);
 

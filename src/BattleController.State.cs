@@ -63,9 +63,9 @@ public partial class BattleController : MonoBehaviour
 
         // The entry's controller is told to refresh on a short timer so it can update after
         // layout.
-        bTargetInfoController btic = obj.GetComponent<bTargetInfoController>();
-        btic.updateInfo = true;
-        btic.timer = 0.03f;
+        bTargetInfoController infoController = obj.GetComponent<bTargetInfoController>();
+        infoController.updateInfo = true;
+        infoController.timer = 0.03f;
         // The row height is measured from the text at the current font and width. Add 11 units of
         // padding, so a 20-unit text block gives a 31-unit row. Keep the font set before this
         // line, or the measured height will be wrong.
@@ -109,9 +109,9 @@ public partial class BattleController : MonoBehaviour
                 obj.GetChild(0).GetComponent<Text>().color = database.black;
                 break;
         }
-        bTargetInfoController btic = obj.GetComponent<bTargetInfoController>();
-        btic.updateInfo = true;
-        btic.timer = 0.03f;
+        bTargetInfoController infoController = obj.GetComponent<bTargetInfoController>();
+        infoController.updateInfo = true;
+        infoController.timer = 0.03f;
         generationSettings = obj.GetChild(0).GetComponent<Text>().GetGenerationSettings(obj.GetChild(0).GetComponent<Text>().rectTransform.rect.size);
         obj.GetComponent<RectTransform>().sizeDelta = new Vector2(0, 10 + textGen.GetPreferredHeight(logText, generationSettings));
     }

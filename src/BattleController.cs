@@ -396,8 +396,7 @@ public partial class BattleController : MonoBehaviour {
 	/// already cleared.
 	/// </summary>
 	public virtual void DeactivateBattleTab (){
-		bool yes  =  true;
-		if (cHubCtrl.clearable==yes
+		if (cHubCtrl.clearable
 		     && !(AreEnemiesAlive()) && !(cHubCtrl.CheckCleared())) {
 			dataCtrl.DisabledObjects.Add(cHubCtrl.clearedFlag);
 		}
