@@ -101,7 +101,7 @@ public partial class BattleController : MonoBehaviour {
 
 	public virtual void CalculateAllyBattleTurn(Ally ally) {
 		int maximum;
-		int deductedHealth;
+		int currentHealth;
 
 		// Each full point of timer buys one action; the timer drops by 1 per pass, so a timer of
 		// 2.3 gives two actions and keeps 0.3.
@@ -131,10 +131,10 @@ public partial class BattleController : MonoBehaviour {
 			
 			string destinationName = null;
 			string pronoun = null;
-			string heal2hv = null;
+			string verb = null;
 			
-			int canBeHealed = 0;
-			float ammount;
+			int healAmount = 0;
+			float amount;
 			
 			//Determining what move this ally will use
 			if (ally.allyMoves.Count > 1) {
@@ -149,7 +149,7 @@ public partial class BattleController : MonoBehaviour {
 			ally.lastMove = allyMove.flavorText;
 
 			//This float variable will, most of the time, count for whatever purpose this move will have.
-			ammount = allyMove.powerFactor;
+			amount = allyMove.powerFactor;
 
 			//Determining the target that this move activates its effects on or towards
 			targets = new List<string> {};
@@ -210,18 +210,18 @@ public partial class BattleController : MonoBehaviour {
 						if (target == "player") {
 							destinationName = "you";
 							pronoun = "your";
-							heal2hv = "have";
+							verb = "have";
 							
 							maximum = dataCtrl.Player.maxHealth;
-							deductedHealth = dataCtrl.Player.health;
+							currentHealth = dataCtrl.Player.health;
 							
 							// A heal of at least 1 point is granted, then capped to the missing
 							// health. At 40/50 health with factor 0.3, 15 is trimmed to 10; at
 							// full health it becomes 0 and the log reads "no".
-							canBeHealed = (int)((maximum * ammount) <= 1 ? 1 : (maximum * ammount));
-							canBeHealed = deductedHealth + canBeHealed <= maximum ? canBeHealed : maximum - deductedHealth;
+							healAmount = (int)((maximum * amount) <= 1 ? 1 : (maximum * amount));
+							healAmount = currentHealth + healAmount <= maximum ? healAmount : maximum - currentHealth;
 							
-							dataCtrl.Player.ChangeHealth(canBeHealed);
+							dataCtrl.Player.ChangeHealth(healAmount);
 						}
 
 						// The possessive forms are replaced before the plain ones, so "the
@@ -230,10 +230,10 @@ public partial class BattleController : MonoBehaviour {
 						allyUpdate = allyUpdate.Replace("the target", destinationName);
 						allyUpdate = allyUpdate.Replace("The target's", dataCtrl.UppercaseFirst(pronoun));
 						allyUpdate = allyUpdate.Replace("The target", dataCtrl.UppercaseFirst(destinationName));
-						allyUpdate = allyUpdate.Replace("%hv", heal2hv);
+						allyUpdate = allyUpdate.Replace("%hv", verb);
 
-						allyUpdate = allyUpdate.Replace("%value", canBeHealed <= 0 ? "no" : string.Empty + canBeHealed);
-						allyUpdate = allyUpdate.Replace("%point", canBeHealed != 1 ? "points" : "point");
+						allyUpdate = allyUpdate.Replace("%value", healAmount <= 0 ? "no" : string.Empty + healAmount);
+						allyUpdate = allyUpdate.Replace("%point", healAmount != 1 ? "points" : "point");
 						break;
 
 					default:
@@ -308,7 +308,7 @@ public partial class BattleController : MonoBehaviour {
 		allyUpdate = string.Empty;
 		int regen = 0;
 		maximum = ally.maxHealth;
-		deductedHealth = ally.health;
+		currentHealth = ally.health;
 		
 		if (ally.regeneration > 0) {
 			// Range's upper bound is exclusive with ints, so the +1 makes the regeneration value
@@ -316,7 +316,7 @@ public partial class BattleController : MonoBehaviour {
 			regen += UnityEngine.Random.Range(ally.minimumRegeneration, 1 + ally.regeneration);
 		}
 		// Capping to the missing health makes regen 0 at full health, so no log line is written.
-		regen = deductedHealth + regen <= maximum ? regen : maximum - deductedHealth;
+		regen = currentHealth + regen <= maximum ? regen : maximum - currentHealth;
 		
 		if (regen > 0) {
 			allyUpdate += dataCtrl.UppercaseFirst(ally.name) + " has regenerated " + regen + " health %point.\n";	
