@@ -78,20 +78,20 @@ public partial class BattleController : MonoBehaviour
 			}
 				if ((currentlyUsing[0] as string) == "emerald_dragon_bond") dataCtrl.calledDragon = true; 
 			if (Contains(dataCtrl.Inspirations, "mist_cloak")) dodgeChance += 10;
-			var enemyId = 0;
+			var livingEnemyCount = 0;
 			// This counts the living enemies only. Its single use is at the end of each target:
 			// the blank-line separator goes in only when more than one foe can appear in the log.
 			foreach (Enemy enemyCounter in enemies) {
 				if (enemyCounter.health < 1) {
 					continue;
-				} else enemyId += 1;
+				} else livingEnemyCount += 1;
 			}
-			string rndmType = string.Empty;
+			string randomNature = string.Empty;
 			if ((currentlyUsing[0] as string) ==  "deranged_dart" || (currentlyUsing[0] as string) ==  "phantom_whips") {
 				// The integer Random.Range excludes its upper bound, so only 0, 1 or 2 come out.
 				// Each of the three natures is equally likely.
-				int rndmIndex =  Random.Range(0, 3);
-				if (rndmIndex == 0) rndmType = "physical"; else if (rndmIndex == 1) rndmType = "elemental"; else if (rndmIndex == 2) rndmType = "magical";
+				int randomIndex =  Random.Range(0, 3);
+				if (randomIndex == 0) randomNature = "physical"; else if (randomIndex == 1) randomNature = "elemental"; else if (randomIndex == 2) randomNature = "magical";
 			}
 			foreach (Enemy enemyForAilment in enemies) {
 				if (enemyForAilment.id == id || currentTarget == "all_enemies") {
@@ -149,8 +149,8 @@ public partial class BattleController : MonoBehaviour
 					}
 					if ((currentlyUsing[0] as string) ==  "deranged_dart" || (currentlyUsing[0] as string) ==  "phantom_whips") {
 						// "elemental" takes "an", while the other natures take "a".
-						fightMove = fightMove.Replace("%arndNtr", rndmType == "elemental" ? "an " + rndmType : "a " + rndmType);
-						fightMove = fightMove.Replace("%rndNtr", rndmType);
+						fightMove = fightMove.Replace("%arndNtr", randomNature == "elemental" ? "an " + randomNature : "a " + randomNature);
+						fightMove = fightMove.Replace("%rndNtr", randomNature);
 					}
 					if (enemyForAilment.nature == "immaterial") {
 						// Immaterial foes get their body words rewritten. Words that contain these
@@ -186,7 +186,7 @@ public partial class BattleController : MonoBehaviour
 					// phantomWhips
 
 					if ((currentlyUsing[0] as string) == "phantom_whips") {
-						resistanceName = CheckEnemyResistance(rndmType, enemyForAilment); 
+						resistanceName = CheckEnemyResistance(randomNature, enemyForAilment); 
 						attackMove whipAttack = null;
 						var whipDamage = 0;
 						string forIndividualWhip = string.Empty;
@@ -217,29 +217,28 @@ public partial class BattleController : MonoBehaviour
 					foreach (string enemyVulnerability in enemyForAilment.vulnerabilities) {
 						// A random nature from dart or whips matches on its own name before any
 						// property checks.
-						if (rndmType != string.Empty && rndmType == enemyVulnerability) {
+						if (randomNature != string.Empty && randomNature == enemyVulnerability) {
 							vulnerable = true;
-							vulnerabilityName = rndmType; 
+							vulnerabilityName = randomNature; 
 							break;
 						}
-						string check = enemyVulnerability; 
 						// if you hit an enemy vulnerable to your attack type by IMMEDIATELY using a weapon or a spell
-						if (check == "physical") {
+						if (enemyVulnerability == "physical") {
 							if ("physical" == database.schools[database.things[currentlyUsing[0] as string].properties[0]].tag || ListContains(database.things[currentlyUsing[0] as string].properties, "blood")) {
 								vulnerable = true;
 								vulnerabilityName = enemyVulnerability;
 							} else continue; 
-						} else if (check == "elemental") {
+						} else if (enemyVulnerability == "elemental") {
 							if (ListContains(database.things[currentlyUsing[0] as string].properties, "fire") || ListContains(database.things[currentlyUsing[0] as string].properties, "water") || ListContains(database.things[currentlyUsing[0] as string].properties, "earth") || ListContains(database.things[currentlyUsing[0] as string].properties, "air")) {
 								vulnerable = true;
 								vulnerabilityName = enemyVulnerability;
 							} else continue; 
-						} else if (check == "magical") {
+						} else if (enemyVulnerability == "magical") {
 							if (ListContains(database.things[currentlyUsing[0] as string].properties, "life") || ListContains(database.things[currentlyUsing[0] as string].properties, "death") || ListContains(database.things[currentlyUsing[0] as string].properties, "spirit") || ListContains(database.things[currentlyUsing[0] as string].properties, "energy") || ListContains(database.things[currentlyUsing[0] as string].properties, "order")) {
 								vulnerable = true;
 								vulnerabilityName = enemyVulnerability;
 							} else continue; 
-						} else if (check == database.schools[database.things[currentlyUsing[0] as string].properties[0]].tag) {
+						} else if (enemyVulnerability == database.schools[database.things[currentlyUsing[0] as string].properties[0]].tag) {
 							vulnerable = true;
 							vulnerabilityName = enemyVulnerability; 
 						}
@@ -249,8 +248,8 @@ public partial class BattleController : MonoBehaviour
 					}
 					// The random nature replaces the move's first property for resistance, so the
 					// whips re-check the same nature they checked earlier.
-					if (rndmType != string.Empty) {
-						resistanceName = CheckEnemyResistance(rndmType, enemyForAilment);
+					if (randomNature != string.Empty) {
+						resistanceName = CheckEnemyResistance(randomNature, enemyForAilment);
 					} else resistanceName = CheckEnemyResistance(database.things[currentlyUsing[0] as string].properties[0], enemyForAilment);
 					if (amplify) {
 						Debug.Log("damageDealt before amplification = " + damageDealt);
@@ -360,8 +359,8 @@ public partial class BattleController : MonoBehaviour
 							Debug.Log("applying JINX's new UNIQUE debuff!");
 							// There is a 1-in-5 chance to heal the enemy, capped at its maximum
 							// health. Otherwise one of 11 transformations is picked evenly.
-							int jinxForAilment = Random.Range(0, 5);
-							if (jinxForAilment == 0) {
+							int jinxRoll = Random.Range(0, 5);
+							if (jinxRoll == 0) {
 								var jinxedHealthBefore = enemyForAilment.health;
 								enemyForAilment.health = (int) (enemyForAilment.health + enemyForAilment.maxHealth * dataCtrl.GetCalculation(database.things[currentlyUsing[0] as string]) <= enemyForAilment.maxHealth ? enemyForAilment.health + enemyForAilment.maxHealth * dataCtrl.GetCalculation(database.things[currentlyUsing[0] as string]) : enemyForAilment.maxHealth);
 								// This variable now holds the health actually gained, not the
@@ -370,24 +369,24 @@ public partial class BattleController : MonoBehaviour
 								update += "\n" + dataCtrl.UppercaseFirst(enemyForAilment.name) + " receives a powerful healing effect.";
 								update += "\n" + (jinxedHealthBefore != 0 ? jinxedHealthBefore.ToString() : "No") + " health point" + (jinxedHealthBefore != 1 ? "s have" : " has") + " been restored to " + enemyForAilment.name + ".";
 							} else {
-								int jinxProtect = Random.Range(0, 11);
-								if (jinxProtect == 0) {
+								int transformation = Random.Range(0, 11);
+								if (transformation == 0) {
 									enemyForAilment.timer = enemyForAilment.timer - enemyForAilment.attackSpeed * database.things[currentlyUsing[0] as string].powerFactor * Random.Range(dataCtrl.GetAmplification("min"), dataCtrl.GetAmplification("max"));
 									update += "\n" + dataCtrl.UppercaseFirst(enemyForAilment.name) + " has been turned into a Chicken.";
 									enemyForAilment.name = "Chicken";
-								} else if (jinxProtect == 1) {
+								} else if (transformation == 1) {
 									enemyForAilment.timer = enemyForAilment.timer - enemyForAilment.attackSpeed * database.things[currentlyUsing[0] as string].powerFactor * Random.Range(dataCtrl.GetAmplification("min"), dataCtrl.GetAmplification("max"));
 									update += "\n" + dataCtrl.UppercaseFirst(enemyForAilment.name) + " has been turned into a Sheep.";
 									enemyForAilment.name = "Sheep";
-								} else if (jinxProtect == 2) {
+								} else if (transformation == 2) {
 									enemyForAilment.timer = enemyForAilment.timer - enemyForAilment.attackSpeed * database.things[currentlyUsing[0] as string].powerFactor * Random.Range(dataCtrl.GetAmplification("min"), dataCtrl.GetAmplification("max"));
 									update = update + "\n" + dataCtrl.UppercaseFirst(enemyForAilment.name) + " has been turned into a Frog.";
 									enemyForAilment.name = "Frog";
-								} else if (jinxProtect == 3) {
+								} else if (transformation == 3) {
 									enemyForAilment.timer = enemyForAilment.timer - enemyForAilment.attackSpeed * database.things[currentlyUsing[0] as string].powerFactor * Random.Range(dataCtrl.GetAmplification("min"), dataCtrl.GetAmplification("max"));
 									update = update + "\n" + dataCtrl.UppercaseFirst(enemyForAilment.name) + " has been turned into a Broom.";
 									enemyForAilment.name = "Broom";
-								} else if (jinxProtect == 4) {
+								} else if (transformation == 4) {
 									// This outcome raises the timer, speeding the enemy up instead
 									// of slowing it. Zero or negative attack speed falls back to
 									// flat amounts, and higher difficulty and new game plus add
@@ -399,27 +398,27 @@ public partial class BattleController : MonoBehaviour
 									if (dataCtrl.newGamePlus) enemyForAilment.timer = enemyForAilment.timer + (enemyForAilment.attackSpeed <= 0 ? 0.15f : enemyForAilment.attackSpeed * 0.15f);
 									update += "\n" + dataCtrl.UppercaseFirst(enemyForAilment.name) + " for a split of a second has turned into the most nightmarish thing you have ever seen.";
 									enemyForAilment.name = "Doombringer";
-								} else if (jinxProtect == 5) {
+								} else if (transformation == 5) {
 									enemyForAilment.timer = enemyForAilment.timer - enemyForAilment.attackSpeed * database.things[currentlyUsing[0] as string].powerFactor * Random.Range(dataCtrl.GetAmplification("min"), dataCtrl.GetAmplification("max"));
 									update = update + "\n" + dataCtrl.UppercaseFirst(enemyForAilment.name) + " has been turned into a Cauldron.";
 									enemyForAilment.name = "Cauldron";
-								} else if (jinxProtect == 6) {
+								} else if (transformation == 6) {
 									enemyForAilment.timer = enemyForAilment.timer - enemyForAilment.attackSpeed * database.things[currentlyUsing[0] as string].powerFactor * Random.Range(dataCtrl.GetAmplification("min"), dataCtrl.GetAmplification("max"));
 									update = update + "\n" + dataCtrl.UppercaseFirst(enemyForAilment.name) + " has been turned into a Shoe.";
 									enemyForAilment.name = "Shoe";
-								} else if (jinxProtect == 7) {
+								} else if (transformation == 7) {
 									enemyForAilment.timer = enemyForAilment.timer - enemyForAilment.attackSpeed * database.things[currentlyUsing[0] as string].powerFactor * Random.Range(dataCtrl.GetAmplification("min"), dataCtrl.GetAmplification("max"));
 									update += "\n" + dataCtrl.UppercaseFirst(enemyForAilment.name) + " has been turned into a bottle of Crazy Charlatan.";
 									enemyForAilment.name = "Crazy Charlatan";
-								} else if (jinxProtect == 8) {
+								} else if (transformation == 8) {
 									enemyForAilment.timer = enemyForAilment.timer - enemyForAilment.attackSpeed * database.things[currentlyUsing[0] as string].powerFactor * Random.Range(dataCtrl.GetAmplification("min"), dataCtrl.GetAmplification("max"));
 									update = update + "\n" + dataCtrl.UppercaseFirst(enemyForAilment.name) + " has been turned into a Bee.";
 									enemyForAilment.name = "Bee";
-								} else if (jinxProtect == 9) {
+								} else if (transformation == 9) {
 									enemyForAilment.timer = enemyForAilment.timer - enemyForAilment.attackSpeed * database.things[currentlyUsing[0] as string].powerFactor * Random.Range(dataCtrl.GetAmplification("min"), dataCtrl.GetAmplification("max"));
 									update = update + "\n" + dataCtrl.UppercaseFirst(enemyForAilment.name) + " has been turned into a Pig.";
 									enemyForAilment.name = "Pig";
-								} else if (jinxProtect == 10) {
+								} else if (transformation == 10) {
 									var jinxWillpowerCost = (int) (dataCtrl.Player.maxWillpower * 0.25f);
 									dataCtrl.Player.ChangeWillpower(-jinxWillpowerCost);
 									// This one costs a quarter of maximum willpower, truncated,
@@ -466,7 +465,7 @@ public partial class BattleController : MonoBehaviour
 						}
 					}
 					// Consecutive targets of an area attack are split by a blank line.
-					if (enemyId > 1 && currentTarget == "all_enemies") update = update + (update != string.Empty ? "\n\n" : string.Empty);
+					if (livingEnemyCount > 1 && currentTarget == "all_enemies") update = update + (update != string.Empty ? "\n\n" : string.Empty);
 				}
 			}
 			if (update != string.Empty) {
