@@ -233,7 +233,7 @@ public virtual void CalculateBattle(string id){//calculates battle results and u
                             var hasLifesteal = false;
                             var addsWillpowerDrain = false;
                             var stunTime = 0f;
-                            var aberinhibeStunDuration=1f;
+                            var drainMultiplier=1f;
                             var bonusUpdate = string.Empty;
                             var curse = string.Empty;
                             foreach (var attackProperty in enemy.attacks[randomAttackChoice].attackProperties) {
@@ -297,7 +297,7 @@ public virtual void CalculateBattle(string id){//calculates battle results and u
                                             curse = "aberration";
                                         }
 										else{//if curse fails, triples willpower drain
-											aberinhibeStunDuration=3;
+											drainMultiplier=3;
 										}
                                         break;
                                     case "inhibition curse":
@@ -306,7 +306,7 @@ public virtual void CalculateBattle(string id){//calculates battle results and u
                                             bonusUpdate += dataCtrl.UppercaseFirst(enemy.name) + " has placed a curse of Inhibition on you.\n";
                                             curse = "inhibition";
                                         }else{//if curse fails, triples willpower drain
-											aberinhibeStunDuration=3;
+											drainMultiplier=3;
 										}
                                         break;
                                 }
@@ -366,7 +366,7 @@ public virtual void CalculateBattle(string id){//calculates battle results and u
                                 if (addsWillpowerDrain) {
                                     //Determines willpower to be deducted and deducts it from player's willpower:
                                     reducedWillpower = (int)(damageReceived * 0.34f <= 1 ? 1 : damageReceived * 0.34f);
-                                    reducedWillpower = (int)(reducedWillpower * aberinhibeStunDuration);
+                                    reducedWillpower = (int)(reducedWillpower * drainMultiplier);
                                     reducedWillpower=dataCtrl.Player.willpower-reducedWillpower<0?
 													dataCtrl.Player.willpower:
 													reducedWillpower;
