@@ -22,19 +22,18 @@ public partial class BattleController : MonoBehaviour
 		{
 			// Health adds a tenth of itself to the base, truncated. For example, 95 max health
 			// adds 9.
-			int num = (int)((float)enemy.maxHealth / 10f);
+			int healthShare = (int)((float)enemy.maxHealth / 10f);
 			// The player's level plus the health share, varied by ±20% and scaled by difficulty.
 			// For example, level 5 plus 9 at roll 1.0 on "high" (×2) gives 28.
-			int num2 = (int)((float)(dataCtrl.Player.level + num) * UnityEngine.Random.Range(0.8f, 1.2f) * GetEnemyExperienceMultiplier());
-			num2 = ((num2 < 1) ? 1 : num2);
-			bool flag = num2 > 0;
-			if (flag)
+			int experience = (int)((float)(dataCtrl.Player.level + healthShare) * UnityEngine.Random.Range(0.8f, 1.2f) * GetEnemyExperienceMultiplier());
+			experience = ((experience < 1) ? 1 : experience);
+			if (experience > 0)
 			{
 				// On a site the reward is zeroed after the floor of 1, so sites never give
 				// experience.
-				num2 = (int)(((!site) ? 1 : 0) * num2);
+				experience = ((!site) ? 1 : 0) * experience;
 			}
-			result = num2;
+			result = experience;
 		}
 		return result;
 	}
@@ -45,33 +44,30 @@ public partial class BattleController : MonoBehaviour
 	/// </summary>
 	public virtual int GetGoldReward(Enemy  enemy)
 	{
-		int i;
+		int result;
 		if (enemy.spawned)
 		{
-			i = 0;
+			result = 0;
 		}
 		else
 		{
-			int num = 0;
-			bool flag = database.enemies[enemy.tag].goldPrize > 0;
-			if (flag)
+			int gold = 0;
+			if (database.enemies[enemy.tag].goldPrize > 0)
 			{
-				float num2 = database.enemies[enemy.tag].goldPrize * UnityEngine.Random.Range(0.85f, 1.15f);
-				num = (int)num2;
+				gold = (int)(database.enemies[enemy.tag].goldPrize * UnityEngine.Random.Range(0.85f, 1.15f));
 			}
 			else
 			{
-				num = 0;
+				gold = 0;
 			}
 			// In an arena the gold is cut to 67%. For example, 100 becomes 67.
-			bool flag2 = num > 0;
-			if (flag2)
+			if (gold > 0)
 			{
-				num = (int)((!arena) ? num : ((float)num * 0.67f));
+				gold = (int)((!arena) ? gold : ((float)gold * 0.67f));
 			}
-			i = num;
+			result = gold;
 		}
-		return i;
+		return result;
 	}
 	
 	/// <summary>
@@ -81,39 +77,38 @@ public partial class BattleController : MonoBehaviour
 	public virtual float GetEnemyExperienceMultiplier()
 	{
 		float result = 1f;
-		string text = dataCtrl.gameDifficulty;
-		string text2 = text;
-		if (text2 == "lowest")
+		string difficulty = dataCtrl.gameDifficulty;
+		if (difficulty == "lowest")
 		{
 			result = 0.8f;
 		}
 		else
 		{
-			if (text2 == "low")
+			if (difficulty == "low")
 			{
 				result = 0.9f;
 			}
 			else
 			{
-				if (text2 == "normal")
+				if (difficulty == "normal")
 				{
 					result = 1f;
 				}
 				else
 				{
-					if (text2 == "high")
+					if (difficulty == "high")
 					{
 						result = 2f;
 					}
 					else
 					{
-						if (text2 == "higher")
+						if (difficulty == "higher")
 						{
 							result = 5f;
 						}
 						else
 						{
-							if (text2 == "extreme")
+							if (difficulty == "extreme")
 							{
 								result = 10f;
 							}
@@ -122,8 +117,7 @@ public partial class BattleController : MonoBehaviour
 				}
 			}
 		}
-		bool newGamePlus = dataCtrl.newGamePlus;
-		if (newGamePlus)
+		if (dataCtrl.newGamePlus)
 		{
 			result *= 2f;
 		}
@@ -136,7 +130,7 @@ public partial class BattleController : MonoBehaviour
 	/// </summary>
 	public virtual void ChangeAllyHealth(float  value, Ally ally)
 	{
-		ally.health = (int)((float)(ally.health + (float)((ally.health + value > ally.maxHealth) ? (ally.maxHealth - ally.health) : ((ally.health + value < 0f) ? (0f - (float)ally.health) : value))));
+		ally.health = (int)(ally.health + ((ally.health + value > ally.maxHealth) ? (ally.maxHealth - ally.health) : ((ally.health + value < 0f) ? (0f - (float)ally.health) : value)));
 	}
 	
 	/// <summary>
@@ -146,7 +140,7 @@ public partial class BattleController : MonoBehaviour
 	public virtual void ChangeAllyTimer(Ally  ally, float  multiplier)
 	{
 		ally.gracePeriod = false;
-		ally.timer = (float)(ally.timer + (float)(((float)ally.attackSpeed <= 0f) ? (1f * multiplier) : ((float)ally.attackSpeed * multiplier)));
+		ally.timer = ally.timer + ((ally.attackSpeed <= 0f) ? (1f * multiplier) : (ally.attackSpeed * multiplier));
 	}
 	
 	/// <summary>
@@ -155,25 +149,22 @@ public partial class BattleController : MonoBehaviour
 	/// </summary>
 	public virtual void ChangeEnemyTimer(Enemy  enemy, float  multiplier)
 	{
-		enemy.timer = (float)(enemy.timer + (float)(((float)enemy.attackSpeed <= 0f) ? (1f * multiplier) : ((float)enemy.attackSpeed * multiplier)));
-		bool b = dataCtrl.gameDifficulty == "high";
-		if (b)
+		enemy.timer = enemy.timer + ((enemy.attackSpeed <= 0f) ? (1f * multiplier) : (enemy.attackSpeed * multiplier));
+		if (dataCtrl.gameDifficulty == "high")
 		{
-			enemy.timer = (float)(enemy.timer + (float)(((float)enemy.attackSpeed <= 0f) ? (0.1f * multiplier) : ((float)enemy.attackSpeed * 0.1f * multiplier)));
+			enemy.timer = enemy.timer + ((enemy.attackSpeed <= 0f) ? (0.1f * multiplier) : (enemy.attackSpeed * 0.1f * multiplier));
 		}
-		b = dataCtrl.gameDifficulty == "higher";
-		if (b)
+		if (dataCtrl.gameDifficulty == "higher")
 		{
-			enemy.timer = (float)(enemy.timer + (float)(((float)enemy.attackSpeed <= 0f) ? (0.15f * multiplier) : ((float)enemy.attackSpeed * 0.15f * multiplier)));
+			enemy.timer = enemy.timer + ((enemy.attackSpeed <= 0f) ? (0.15f * multiplier) : (enemy.attackSpeed * 0.15f * multiplier));
 		}
-		b = dataCtrl.gameDifficulty == "extreme";
-		if (b)
+		if (dataCtrl.gameDifficulty == "extreme")
 		{
-			enemy.timer = (float)(enemy.timer + (float)(((float)enemy.attackSpeed <= 0f) ? (0.3f * multiplier) : ((float)enemy.attackSpeed * 0.3f * multiplier)));
+			enemy.timer = enemy.timer + ((enemy.attackSpeed <= 0f) ? (0.3f * multiplier) : (enemy.attackSpeed * 0.3f * multiplier));
 		}
 		if (dataCtrl.newGamePlus)
 		{
-			enemy.timer = (float)(enemy.timer + (float)(((float)enemy.attackSpeed <= 0f) ? (0.15f * multiplier) : ((float)enemy.attackSpeed * 0.15f * multiplier)));
+			enemy.timer = enemy.timer + ((enemy.attackSpeed <= 0f) ? (0.15f * multiplier) : (enemy.attackSpeed * 0.15f * multiplier));
 		}
 	}
 	
@@ -189,45 +180,43 @@ public partial class BattleController : MonoBehaviour
 		System.Collections.IEnumerator enumerator = enemy.resistances.GetEnumerator();
 		while (enumerator.MoveNext())
 		{
-		object __item = enumerator.Current;
+		object entry = enumerator.Current;
 		// Resistance entries are untyped and are coerced to string before comparing.
-		if(!(__item is string)) __item = Boo.Lang.Runtime.RuntimeServices.Coerce(__item, typeof(string));
-		string text = (string) __item;
-		string text2 = text;
-		string text3 = text2;
-		if (text3 == "physical")
+		if(!(entry is string)) entry = Boo.Lang.Runtime.RuntimeServices.Coerce(entry, typeof(string));
+		string resistance = (string) entry;
+		if (resistance == "physical")
 		{
 			if ((dmgType == "physical") || (dmgType == "blood"))
 			{
-				result = text;
+				result = resistance;
 				break;
 			}
 		}
 		else
 		{
-			if (text3 == "elemental")
+			if (resistance == "elemental")
 			{
 				if ((dmgType == "elemental") || (dmgType == "fire") || (dmgType == "water") || (dmgType == "earth") || (dmgType == "air"))
 				{
-					result = text;
+					result = resistance;
 					break;
 				}
 			}
 			else
 			{
-				if (text3 == "magical")
+				if (resistance == "magical")
 				{
 					if ((dmgType == "magical") || (dmgType == "life") || (dmgType == "death") || (dmgType == "spirit") || (dmgType == "energy") || (dmgType == "order"))
 					{
-						result = text;
+						result = resistance;
 						break;
 					}
 				}
 				else
 				{
-					if (text == dmgType)
+					if (resistance == dmgType)
 					{
-						result = text;
+						result = resistance;
 						break;
 					}
 				}
@@ -251,18 +240,15 @@ public partial class BattleController : MonoBehaviour
 	public virtual string GetDamageType(string dmg)
 	{
 		string result = "physical";
-		bool flag = (((dmg == "physical") || (dmg == "blood"))?1:0) != 0;
-		if (flag)
+		if ((dmg == "physical") || (dmg == "blood"))
 		{
 			result = "physical";
 		}
-		bool flag2 = (dmg == "elemental") || (dmg == "fire") || (dmg == "water") || (dmg == "earth") || (dmg == "air");
-		if (flag2)
+		if ((dmg == "elemental") || (dmg == "fire") || (dmg == "water") || (dmg == "earth") || (dmg == "air"))
 		{
 			result = "elemental";
 		}
-		bool flag3 = (dmg == "magical") || (dmg == "life") || (dmg == "death") || (dmg == "spirit") || (dmg == "energy") || (dmg == "order");
-		if (flag3)
+		if ((dmg == "magical") || (dmg == "life") || (dmg == "death") || (dmg == "spirit") || (dmg == "energy") || (dmg == "order"))
 		{
 			result = "magical";
 		}
@@ -277,24 +263,22 @@ public partial class BattleController : MonoBehaviour
 	public virtual string GetAilment(string type)
 	{
 		string result = null;
-		string text = type;
-		string text2 = text;
-		if (text2 == "minor")
+		if (type == "minor")
 		{
-			int num = UnityEngine.Random.Range(0, 3);
-			if (num == 0)
+			int roll = UnityEngine.Random.Range(0, 3);
+			if (roll == 0)
 			{
 				result = "hurt";
 			}
 			else
 			{
-				if (num == 1)
+				if (roll == 1)
 				{
 					result = "injured";
 				}
 				else
 				{
-					if (num == 2)
+					if (roll == 2)
 					{
 						result = "wounded";
 					}
@@ -303,47 +287,47 @@ public partial class BattleController : MonoBehaviour
 		}
 		else
 		{
-			if (text2 == "minor fatal")
+			if (type == "minor fatal")
 			{
 				result = "finished off";
 			}
 			else
 			{
-				if (text2 == "major")
+				if (type == "major")
 				{
-					int num2 = UnityEngine.Random.Range(0, 3);
-					if (num2 == 0)
+					int adverbRoll = UnityEngine.Random.Range(0, 3);
+					if (adverbRoll == 0)
 					{
 						result = "badly ";
 					}
 					else
 					{
-						if (num2 == 1)
+						if (adverbRoll == 1)
 						{
 							result = "seriously ";
 						}
 						else
 						{
-							if (num2 == 2)
+							if (adverbRoll == 2)
 							{
 								result = "mortally ";
 							}
 						}
 					}
-					int num3 = UnityEngine.Random.Range(0, 3);
-					if (num3 == 0)
+					int nounRoll = UnityEngine.Random.Range(0, 3);
+					if (nounRoll == 0)
 					{
 						result = Boo.Lang.Runtime.RuntimeServices.op_Addition(result, "hurt");
 					}
 					else
 					{
-						if (num3 == 1)
+						if (nounRoll == 1)
 						{
 							result = Boo.Lang.Runtime.RuntimeServices.op_Addition(result, "injured");
 						}
 						else
 						{
-							if (num3 == 2)
+							if (nounRoll == 2)
 							{
 								result = Boo.Lang.Runtime.RuntimeServices.op_Addition(result, "wounded");
 							}
@@ -352,7 +336,7 @@ public partial class BattleController : MonoBehaviour
 				}
 				else
 				{
-					if (text2 == "major fatal")
+					if (type == "major fatal")
 					{
 						result = "obliterated";
 					}
@@ -368,9 +352,7 @@ public partial class BattleController : MonoBehaviour
 	/// </summary>
 	public virtual string CureAilment(string type, string currentAilment)
 	{
-		string text = type;
-		string text2 = text;
-		if (text2 == "partially")
+		if (type == "partially")
 		{
 			// currentAilment must not be null on these paths, because Replace is called on it.
 			currentAilment = currentAilment.Replace("badly ", string.Empty);
@@ -379,7 +361,7 @@ public partial class BattleController : MonoBehaviour
 		}
 		else
 		{
-			if (text2 == "fully")
+			if (type == "fully")
 			{
 				currentAilment = string.Empty;
 			}
@@ -393,14 +375,13 @@ public partial class BattleController : MonoBehaviour
 	/// </summary>
 	public virtual void TryAddingVulnerability(string dmgType, Enemy  enemy)
 	{
-		bool flag = false;
-		bool flag2 = !ListContains(enemy.vulnerabilities, dmgType);
-		if (flag2)
+		bool added = false;
+		if (!ListContains(enemy.vulnerabilities, dmgType))
 		{
 			enemy.vulnerabilities.Add(dmgType);
-			flag = true;
+			added = true;
 		}
-		if (flag)
+		if (added)
 		{
 			dataCtrl.HubsEnemies[this.HubTag] = enemies;
 		}
@@ -411,8 +392,7 @@ public partial class BattleController : MonoBehaviour
 	/// </summary>
 	public virtual bool TryTraveling(HubController  hub)
 	{
-		bool flag = (((((hub.passage == "enter") || (hub.passage == "both_ways")))?1:0) != 0 && !enemiesAlive) ? true : false;
-		return flag;
+		return ((hub.passage == "enter") || (hub.passage == "both_ways")) && !enemiesAlive;
 	}
 	
 	/// <summary>
@@ -422,34 +402,30 @@ public partial class BattleController : MonoBehaviour
 	/// </summary>
 	public virtual bool CheckRequirements(string method)
 	{
-		bool[] array = new bool[requiredProperties.Count];
+		bool[] requirementsMet = new bool[requiredProperties.Count];
 		int i;
-		for (i = 0; i < array.Length; i++)
+		for (i = 0; i < requirementsMet.Length; i++)
 		{
-			array[i] = false;
+			requirementsMet[i] = false;
 		}
 		// usesThings is rebuilt on every call, so it only reflects the most recent check.
 		usesThings = new Array();
-		string text = method;
-		string text2 = text;
-		if (text2 == "inspiration")
+		if (method == "inspiration")
 		{
 			for (i = 0; i < requiredProperties.Count; i++)
 			{
 				System.Collections.IEnumerator enumerator = dataCtrl.Inspirations.GetEnumerator();
 				while (enumerator.MoveNext())
 				{
-				object __item = enumerator.Current;
-				if(!(__item is string)) __item = Boo.Lang.Runtime.RuntimeServices.Coerce(__item, typeof(string));
-				string text5 = (string) __item;
-				bool flag2 = database.PassRequirement(text5, (string) thingProperties[requiredProperties[i]]);
-				if (flag2)
+				object entry = enumerator.Current;
+				if(!(entry is string)) entry = Boo.Lang.Runtime.RuntimeServices.Coerce(entry, typeof(string));
+				string inspiration = (string) entry;
+				if (database.PassRequirement(inspiration, (string) thingProperties[requiredProperties[i]]))
 				{
-					array[i] = true;
-					bool flag3 = !Contains(usesThings, text5);
-					if (flag3)
+					requirementsMet[i] = true;
+					if (!Contains(usesThings, inspiration))
 					{
-						usesThings.Add(text5);
+						usesThings.Add(inspiration);
 					}
 					// Only the first thing that meets each requirement is recorded.
 					break;
@@ -460,24 +436,22 @@ public partial class BattleController : MonoBehaviour
 		}
 		else
 		{
-			if (text2 == "item")
+			if (method == "item")
 			{
 				for (i = 0; i < requiredProperties.Count; i++)
 				{
-					System.Collections.IEnumerator enumerator2 = dataCtrl.Items.GetEnumerator();
-					while (enumerator2.MoveNext())
+					System.Collections.IEnumerator enumerator = dataCtrl.Items.GetEnumerator();
+					while (enumerator.MoveNext())
 					{
-					object __item = enumerator2.Current;
-					if(!(__item is string)) __item = Boo.Lang.Runtime.RuntimeServices.Coerce(__item, typeof(string));
-					string text6 = (string) __item;
-					bool flag4 = database.PassRequirement(text6, (string) thingProperties[requiredProperties[i]]);
-					if (flag4)
+					object entry = enumerator.Current;
+					if(!(entry is string)) entry = Boo.Lang.Runtime.RuntimeServices.Coerce(entry, typeof(string));
+					string item = (string) entry;
+					if (database.PassRequirement(item, (string) thingProperties[requiredProperties[i]]))
 					{
-						array[i] = true;
-						bool flag5 = !Contains(usesThings, text6);
-						if (flag5)
+						requirementsMet[i] = true;
+						if (!Contains(usesThings, item))
 						{
-							usesThings.Add(text6);
+							usesThings.Add(item);
 						}
 						break;
 					}
@@ -488,10 +462,9 @@ public partial class BattleController : MonoBehaviour
 		}
 		bool result = true;
 		
-		bool[] array3 = array;
-		for (i = 0; i < array3.Length; i++)
+		for (i = 0; i < requirementsMet.Length; i++)
 		{
-			if (!array3[i])
+			if (!requirementsMet[i])
 			{
 				result = false;
 				break;
@@ -504,13 +477,11 @@ public partial class BattleController : MonoBehaviour
 	public virtual void FindDataController()
 	{
 		GameObject gameObject = GameObject.FindWithTag("DataController");
-		bool flag = gameObject != null;
-		if (flag)
+		if (gameObject != null)
 		{
 			dataCtrl = (DataController) gameObject.GetComponent(typeof(DataController));
 		}
-		bool flag2 = dataCtrl == null;
-		if (flag2)
+		if (dataCtrl == null)
 		{
 			Debug.Log("Cannot find 'DataController' script");
 		}
@@ -523,8 +494,7 @@ public partial class BattleController : MonoBehaviour
 	{
 		for (int i = 0; i < a.length; i++)
 		{
-			bool flag = Boo.Lang.Runtime.RuntimeServices.EqualityOperator(a[i], obj);
-			if (flag)
+			if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(a[i], obj))
 			{
 				return true;
 			}
@@ -536,8 +506,7 @@ public partial class BattleController : MonoBehaviour
 	{
 		for (int i = 0; i < l.Count; i++)
 		{
-			bool flag = System.Convert.ToString(l[i]) == obj;
-			if (flag)
+			if (System.Convert.ToString(l[i]) == obj)
 			{
 				return true;
 			}
