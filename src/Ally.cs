@@ -156,11 +156,11 @@ public class Ally
 		// 100 the roll is 66 to 134, so one ally may pass an upgrade another misses.
 		float inputFactor = (this.authority / 100);
 		authority = UnityEngine.Random.Range(authority * 0.66f, authority * 1.34f);
-		float stat = maxHealth;
+		float scaledHealth = maxHealth;
 		// inputFactor is the unrolled authority over 100, so 100 authority with
 		// healthAuthorityFactor 0.5 scales health by 1.33 to 1.67.
-		stat *= (1 + (UnityEngine.Random.Range(inputFactor*0.66f, inputFactor*1.34f) * healthAuthorityFactor));
-		float stat2 = 1;
+		scaledHealth *= (1 + (UnityEngine.Random.Range(inputFactor*0.66f, inputFactor*1.34f) * healthAuthorityFactor));
+		float damageMultiplier = 1;
 	
 		// Every upgrade whose threshold is met applies, in list order, so multipliers stack and
 		// the last qualifying upgrade's name wins.
@@ -170,10 +170,10 @@ public class Ally
 			{
 					this.name = upgrade.name;
 
-					stat *= upgrade.healthMultiplier;
+					scaledHealth *= upgrade.healthMultiplier;
 					this.damageTaken += upgrade.dmgTakenValue;
 					this.attackSpeed *= upgrade.attSpdMultiplier;
-					stat2 *= upgrade.dmgDealtMultiplier;
+					damageMultiplier *= upgrade.dmgDealtMultiplier;
 					
 					foreach(allyMove move in upgrade.extraMoves)
 					{
@@ -195,12 +195,12 @@ public class Ally
 		// move, damage scaled 3 times and by the combined dmgDealtMultiplier.
 		foreach(allyMove move in this.allyMoves)
 		{
-			move.damage = (move.damage > 0) ? (int)(move.damage * (1 + (UnityEngine.Random.Range(inputFactor*0.66f, inputFactor*1.34f) * 3 * stat2))) : 0;
+			move.damage = (move.damage > 0) ? (int)(move.damage * (1 + (UnityEngine.Random.Range(inputFactor*0.66f, inputFactor*1.34f) * 3 * damageMultiplier))) : 0;
 			move.powerFactor = (move.powerFactor > 0) ? move.powerFactor * (1 + (UnityEngine.Random.Range(inputFactor*0.66f, inputFactor*1.34f) * 1.75f)) : 0;
 		}
 
 		// Health is set to the new maximum here, so newHealth is overwritten for this constructor.
-		this.maxHealth = (int)stat;
+		this.maxHealth = (int)scaledHealth;
 		this.health = this.maxHealth;
 	}
 }
