@@ -120,7 +120,7 @@ public class VictoryText : MonoBehaviour
     /// Runs before Start, so dataCtrl and database are set before the text is built. Both lookups
     /// use the "DataController" tag.
     /// </summary>
-    public virtual new void Awake()
+    public virtual void Awake()
     {
         FindDataController();
         database = GameObject.FindGameObjectWithTag("DataController").GetComponent<Database>();
@@ -244,17 +244,17 @@ public class VictoryText : MonoBehaviour
         // Counts family quests in state 1. Two or more of the three gives the fandalKing paragraph
         // and the Kingmaker title. With fewer, yolaRegent is used. When "Game of chess" is absent,
         // neither paragraph appears and no Kingmaker title is given.
-        int tregCounter = 0;
+        int familySupportCount = 0;
         if (dataCtrl.PlayerQuests.ContainsKey("Game of chess"))
         {
-            tregCounter = 0;
+            familySupportCount = 0;
             if (DetermineQuest("Hettan Family's support", 1))
-                tregCounter += 1;
+                familySupportCount += 1;
             if (DetermineQuest("Kahir Family's support", 1))
-                tregCounter += 1;
+                familySupportCount += 1;
             if (DetermineQuest("Tundi Family's support", 1))
-                tregCounter += 1;
-            if (tregCounter >= 2)
+                familySupportCount += 1;
+            if (familySupportCount >= 2)
             {
                 returnString = RuntimeServices.op_Addition(returnString, fandalKing);
                 returnString = RuntimeServices.op_Addition(returnString, "\n\n");
@@ -399,20 +399,20 @@ public class VictoryText : MonoBehaviour
         // The threshold is 55% of the inspirations, truncated, and a counter must be strictly
         // above it. For example, 10 inspirations give 5, so 6 are needed. With no inspirations the
         // threshold is 0, and no counter can exceed it.
-        int half = (int)((float)dataCtrl.Inspirations.length * 0.55f);
-        if (fireCounter > half)
+        int threshold = (int)((float)dataCtrl.Inspirations.length * 0.55f);
+        if (fireCounter > threshold)
         {
             titles = RuntimeServices.op_Addition(titles, "Elementalist...");
             titles = RuntimeServices.op_Addition(titles, "\n");
         }
 
-        if (airCounter > half)
+        if (airCounter > threshold)
         {
             titles = RuntimeServices.op_Addition(titles, "Magician...");
             titles = RuntimeServices.op_Addition(titles, "\n");
         }
 
-        if (deathCounter > half)
+        if (deathCounter > threshold)
         {
             titles = RuntimeServices.op_Addition(titles, "Annihilator...");
             titles = RuntimeServices.op_Addition(titles, "\n");
@@ -423,13 +423,13 @@ public class VictoryText : MonoBehaviour
             titles = RuntimeServices.op_Addition(titles, "Maniac...");
             titles = RuntimeServices.op_Addition(titles, "\n");
         }
-        if (waterCounter > half)
+        if (waterCounter > threshold)
         {
             titles = RuntimeServices.op_Addition(titles, "Druid...");
             titles = RuntimeServices.op_Addition(titles, "\n");
         }
 
-        if (lifeCounter > half)
+        if (lifeCounter > threshold)
         {
             titles = RuntimeServices.op_Addition(titles, "Witch doctor...");
             titles = RuntimeServices.op_Addition(titles, "\n");
@@ -475,7 +475,7 @@ public class VictoryText : MonoBehaviour
             titles = RuntimeServices.op_Addition(titles, "\n");
         }
 
-        if (tregCounter >= 2)
+        if (familySupportCount >= 2)
         {
             titles = RuntimeServices.op_Addition(titles, "Kingmaker...");
             titles = RuntimeServices.op_Addition(titles, "\n");
