@@ -2,7 +2,6 @@ using Boo.Lang;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityScript.Lang;
-using UnityEngine.UI;
 
 public partial class BattleController : MonoBehaviour
 {

@@ -93,8 +93,6 @@ public class bActionButtonController : MonoBehaviour
     {
         bool interactable = true;
 
-        Color textColor = new Color();
-
         float alpha = 1;
 
         // Clear Any old values

@@ -51,14 +51,14 @@ public class bTargetInfoController : MonoBehaviour {
 		displaying = true;
 		displayTimer = 0;
 		Color color = infoImage.color;
-		Color color2 = infoText.color;
+		Color colorText = infoText.color;
 		
 		// Starts fully transparent so the fade in Update begins from invisible.
 		color.a = 0;
-		color2.a = color.a;
+		colorText.a = color.a;
 		
 		infoImage.color = color;
-		infoText.color = color2;
+		infoText.color = colorText;
 	}
 
 	public virtual void  Update (){
