@@ -19,10 +19,10 @@ public partial class BattleController : MonoBehaviour
 			var inspirationEnumerator = UnityRuntimeServices.GetEnumerator(dataCtrl.Inspirations);
 			while (inspirationEnumerator.MoveNext())
 			{
-				string x = (string)inspirationEnumerator.Current;
+				string inspiration = (string)inspirationEnumerator.Current;
 				// One inspiration with the "conjuration" property is enough, so the search stops
 				// at the first match.
-				if (ListContains(database.things[x].properties, "conjuration"))
+				if (ListContains(database.things[inspiration].properties, "conjuration"))
 				{
 					haveConjurationInspiration = true;
 					break;

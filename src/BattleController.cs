@@ -290,18 +290,18 @@ public partial class BattleController : MonoBehaviour {
 	public virtual void Start (){
 		RefreshTopBar();
 
-		int en  =  0;
+		int enemyIndex  =  0;
 
 		enemies  =  new List <Enemy>();
 
 		foreach (string enemyTag in enemyList) {
-			// en never reaches enemyList.Count inside this loop, so every tag is added; ids run
+			// enemyIndex never reaches enemyList.Count inside this loop, so every tag is added; ids run
 			// "0", "1", … in list order.
-			if ((en<enemyList.Count)) {
+			if ((enemyIndex<enemyList.Count)) {
 				Enemy chosenEnemy = database.enemies[enemyTag];
 
-				enemies.Add(new Enemy(chosenEnemy.tag, chosenEnemy.prefix,chosenEnemy.name, chosenEnemy.suffix, chosenEnemy.nature, chosenEnemy.experienceGranted, chosenEnemy.goldPrize, GetEnemyMaxHealth(chosenEnemy), GetEnemyMaxHealth(chosenEnemy), chosenEnemy.minimumRegeneration, chosenEnemy.regeneration, chosenEnemy.damage, chosenEnemy.attackSpeed, chosenEnemy.timer, chosenEnemy.predictableTimer, chosenEnemy.attacks, chosenEnemy.vulnerabilities, chosenEnemy.resistances, chosenEnemy.spawnOnDeath,chosenEnemy.description,RuntimeServices.op_Addition("", en), false));
-				en += 1;
+				enemies.Add(new Enemy(chosenEnemy.tag, chosenEnemy.prefix,chosenEnemy.name, chosenEnemy.suffix, chosenEnemy.nature, chosenEnemy.experienceGranted, chosenEnemy.goldPrize, GetEnemyMaxHealth(chosenEnemy), GetEnemyMaxHealth(chosenEnemy), chosenEnemy.minimumRegeneration, chosenEnemy.regeneration, chosenEnemy.damage, chosenEnemy.attackSpeed, chosenEnemy.timer, chosenEnemy.predictableTimer, chosenEnemy.attacks, chosenEnemy.vulnerabilities, chosenEnemy.resistances, chosenEnemy.spawnOnDeath,chosenEnemy.description,RuntimeServices.op_Addition("", enemyIndex), false));
+				enemyIndex += 1;
 			}
 		}
 
