@@ -324,7 +324,7 @@ public virtual void CalculateBattle(string id){//calculates battle results and u
                             // keeps the damage as it is apart from truncation.
                             damageReceived = (int)(damageReceived * consecutiveDamageMultiplier);
                             Debug.Log("damage received after spread = " + damageReceived);
-                            var damageRedirectedToSoulWeave = 0;//assumes no damage points should be deducted from soul weave
+                            var damagePastSoulWeave = 0;//assumes no damage gets past the soul weave
                             var damageAbsorbedBySoulWeave = 0;
                             //Deals damage considering miss chances:
                             if (dodgeValue > enemyAccuracy && !addsPreciseShot) {
@@ -383,8 +383,8 @@ public virtual void CalculateBattle(string id){//calculates battle results and u
                                     // The barrier absorbs up to its capacity and only the excess
                                     // moves on; for example 12 damage against 5 capacity absorbs
                                     // 5, leaves 7, and the barrier drops to zero.
-                                    damageRedirectedToSoulWeave = (int)(damageReceived-dataCtrl.capacitySoulWeave < 1 ? 0 : damageReceived - dataCtrl.capacitySoulWeave);
-                                    damageAbsorbedBySoulWeave=(damageReceived - damageRedirectedToSoulWeave<1?0:damageReceived - damageRedirectedToSoulWeave);
+                                    damagePastSoulWeave = (int)(damageReceived-dataCtrl.capacitySoulWeave < 1 ? 0 : damageReceived - dataCtrl.capacitySoulWeave);
+                                    damageAbsorbedBySoulWeave=(damageReceived - damagePastSoulWeave<1?0:damageReceived - damagePastSoulWeave);
                                     dataCtrl.capacitySoulWeave = Mathf.RoundToInt(dataCtrl.capacitySoulWeave-damageReceived < 1 ? 0 : dataCtrl.capacitySoulWeave-damageReceived);
 									//Updates battle log with soul weave status:
 									update += (damageAbsorbedBySoulWeave <= 0 ? "Your Soul Weave hasn't absorbed any damage.\n" : "Your Soul Weave has absorbed " + damageAbsorbedBySoulWeave + " points of damage.\n");
