@@ -7,13 +7,13 @@ public partial class HubController : MonoBehaviour {
   
   public virtual void GetItemSelling ()
   {
-      Thing thing = null;int cost=0;string title=null; Array issue = new Array();List<QuestTrigger> triggers=new List<QuestTrigger>();
-      string value=null; Array dialog = new Array();
+      Thing thing = null;int cost=0;string title=null; Array usedThings = new Array();List<QuestTrigger> triggers=new List<QuestTrigger>();
+      string value=null; Array listed = new Array();
       // "none" means selling mode is off, so only the button that opens it is shown. Any other
       // filter value lists the saleable items and a cancel button.
       if(sellingFilter=="none")
       {
-          gCtrl.CreateActionButton(string.Empty, string.Empty,"Sell items...","selling_filter","items",0,0,0,0,"Filtering...",issue,string.Empty,triggers);
+          gCtrl.CreateActionButton(string.Empty, string.Empty,"Sell items...","selling_filter","items",0,0,0,0,"Filtering...",usedThings,string.Empty,triggers);
       }
       else{
           foreach(string item in dataCtrl.Items)
@@ -25,11 +25,11 @@ public partial class HubController : MonoBehaviour {
               // The sale price is 30% of value, truncated. A value of 10 sells for 3 gold, and a
               // value of 3 sells for 0.
               int price=(int)(thing.value*0.3f);
-              // dialog holds the tags already listed, so an item held more than once gets only one
+              // listed holds the tags already shown, so an item held more than once gets only one
               // sell button.
-              if(!Contains(dialog, item))
+              if(!Contains(listed, item))
               {
-                  dialog.Add(item);
+                  listed.Add(item);
                   // The time cost is timeFactor times 3, truncated, or 0 when waiting is removed.
                   // For example, a timeFactor of 1.5 gives 4.
                   cost=(int)(dataCtrl.removeWaiting==true?(0):(thing.timeFactor*3.0f));
@@ -39,10 +39,10 @@ public partial class HubController : MonoBehaviour {
                   title = title+(((thing.protection<=0)?(string.Empty):("[Protection: "+(thing.protection*100)+"%] ")));
                   title = title+(((thing.amplification<=0)?(string.Empty):("[Amplification: "+thing.amplification+"%] ")));
                   title = title+(((thing.authority<=0)?(string.Empty):("[Authority: "+thing.authority+"] ")));
-                  gCtrl.CreateActionButton(string.Empty, string.Empty,title.Trim(),"sell",item,1,0,0,0,"Selling...",issue,string.Empty,triggers);
+                  gCtrl.CreateActionButton(string.Empty, string.Empty,title.Trim(),"sell",item,1,0,0,0,"Selling...",usedThings,string.Empty,triggers);
               }
           }
-          gCtrl.CreateActionButton(string.Empty, string.Empty,"Cancel selling...","selling_filter","none",0,0,0,0,"Filtering...",issue,string.Empty,triggers);
+          gCtrl.CreateActionButton(string.Empty, string.Empty,"Cancel selling...","selling_filter","none",0,0,0,0,"Filtering...",usedThings,string.Empty,triggers);
       }
   }
   
@@ -57,49 +57,46 @@ public partial class HubController : MonoBehaviour {
   
   public virtual void GetAoE ()
   {
-      bool cond, problem=true;
-      Thing thing = null;int damage=0,cost=0;string title=null; Array issue = null;
+      bool areaOfEffect;
+      Thing thing = null;int damage=0,cost=0;string title=null; Array usedThings = null;
       List<QuestTrigger> triggers = new List<QuestTrigger>();
-      // problem is always true here, so this reads as "outdoors is true". The dragon option is
-      // offered only outdoors, only while the bond item is held, and only before the dragon has
-      // been called.
-      if(Contains(dataCtrl.Items, "emerald_dragon_bond") && outdoors==problem && !(dataCtrl.calledDragon==true))
+      // The dragon option is offered only outdoors, only while the bond item is held, and only
+      // before the dragon has been called.
+      if(Contains(dataCtrl.Items, "emerald_dragon_bond") && outdoors==true && !(dataCtrl.calledDragon==true))
       {
           thing=database.things["emerald_dragon_bond"];
-          issue=new Array();
-          issue.Add(thing.tag);
+          usedThings=new Array();
+          usedThings.Add(thing.tag);
           cost=(int)(dataCtrl.removeWaiting==true?(0):(thing.timeFactor*3.0f));
           title = "Communicate with Issir and demand he aids you in battle"+GetDurationText(cost);
           title = title+("\n [Up to -"+(thing.powerFactor*100).ToString("F0"));
           title = title+("% of enemies' health]");
           title = title+(((thing.willpowerCost<=0)?(string.Empty):(" ["+thing.willpowerCost+" Willpower]")));
-          gCtrl.CreateActionButton(string.Empty,string.Empty,title,"attack","all",cost,0,0,0,"Communicating...",issue,string.Empty,triggers);
+          gCtrl.CreateActionButton(string.Empty,string.Empty,title,"attack","all",cost,0,0,0,"Communicating...",usedThings,string.Empty,triggers);
       }
-      Array dialog = new Array();
-      string item;
-      foreach(string _item in dataCtrl.Items)
+      Array listed = new Array();
+      foreach(string item in dataCtrl.Items)
       {
-          item=_item;
-          cond=false;
+          areaOfEffect=false;
           thing=database.things[item];
-          issue=new Array();
+          usedThings=new Array();
           if(thing.damage>0 || thing.type=="character") continue;
           foreach(string property in thing.properties)
           {
               if(property=="area of effect")
               {
                   UnityEngine.Debug.Log(("prop = " +property));
-                  cond=true;
+                  areaOfEffect=true;
                   break;
               }
           }
-          if(cond==false) continue;
-          // An item held more than once gets only one button. The same dialog array is shared with
+          if(areaOfEffect==false) continue;
+          // An item held more than once gets only one button. The same listed array is shared with
           // the next loop, so an item listed here is not listed again there.
-          if(!Contains(dialog, item))
+          if(!Contains(listed, item))
           {
-              issue.Add(item);
-              dialog.Add(item);
+              usedThings.Add(item);
+              listed.Add(item);
           }
           else continue;
           damage=thing.damage;
@@ -112,31 +109,29 @@ public partial class HubController : MonoBehaviour {
               title = title+("\nuse: ["+thing.name);
               title = title+("]");
               title = title+(((thing.willpowerCost<=0)?(string.Empty):(" ["+thing.willpowerCost+" Willpower]")));
-              gCtrl.CreateActionButton(string.Empty,string.Empty,title,"attack","all",cost,0,0,0,"Throwing...",issue,string.Empty,triggers);
+              gCtrl.CreateActionButton(string.Empty,string.Empty,title,"attack","all",cost,0,0,0,"Throwing...",usedThings,string.Empty,triggers);
           }
       }
-      string item2;
-      foreach(string _item2 in dataCtrl.Items)
+      foreach(string item in dataCtrl.Items)
       {
-          item2=_item2;
-          cond=false;
-          thing=database.things[item2];
-          issue=new Array();
+          areaOfEffect=false;
+          thing=database.things[item];
+          usedThings=new Array();
           if(thing.damage<1 || thing.type=="character") continue;
           foreach(string property in thing.properties)
           {
               if(property=="area of effect")
               {
                   UnityEngine.Debug.Log(("prop = " +property));
-                  cond=true;
+                  areaOfEffect=true;
                   break;
               }
           }
-          if(cond==false) continue;
-          if(!Contains(dialog, item2))
+          if(areaOfEffect==false) continue;
+          if(!Contains(listed, item))
           {
-              issue.Add(item2);
-              dialog.Add(item2);
+              usedThings.Add(item);
+              listed.Add(item);
           }
           else continue;
           damage=thing.damage;
@@ -148,34 +143,32 @@ public partial class HubController : MonoBehaviour {
               title = title+("\n [Base damage: "+damage+" points + up to "+(thing.powerFactor*100).ToString("F0"));
               title = title+("% of enemies' health]");
               title = title+(((thing.willpowerCost<=0)?(string.Empty):(" ["+thing.willpowerCost+" Willpower]")));
-              gCtrl.CreateActionButton(string.Empty,string.Empty,title,"attack","all",cost,0,0,0,"Throwing...",issue,string.Empty,triggers);
+              gCtrl.CreateActionButton(string.Empty,string.Empty,title,"attack","all",cost,0,0,0,"Throwing...",usedThings,string.Empty,triggers);
           }
           else{
               title = "Attack all enemies with "+thing.name+GetDurationText(cost);
               title = title+("\n [Base damage: "+damage+"]");
               title = title+(((thing.willpowerCost<=0)?(string.Empty):(" ["+thing.willpowerCost+" Willpower]")));
-              gCtrl.CreateActionButton(string.Empty,string.Empty,title,"attack","all",cost,0,0,0,"Throwing...",issue,string.Empty,triggers);
+              gCtrl.CreateActionButton(string.Empty,string.Empty,title,"attack","all",cost,0,0,0,"Throwing...",usedThings,string.Empty,triggers);
           }
       }
-      string item3;
       // Area inspirations are not deduplicated, so each entry in Inspirations gets its own button.
-      foreach(string _item3 in dataCtrl.Inspirations)
+      foreach(string item in dataCtrl.Inspirations)
       {
-          item3=_item3;
-          cond=false;
-          thing=database.things[item3];
-          issue=new Array();
+          areaOfEffect=false;
+          thing=database.things[item];
+          usedThings=new Array();
           if(thing.damage<1) continue;
           foreach(string property in thing.properties)
           {
               if(property=="area of effect")
               {
-                  cond=true;
+                  areaOfEffect=true;
                   break;
               }
           }
-          if(cond==false) continue;
-          issue.Add(item3);
+          if(areaOfEffect==false) continue;
+          usedThings.Add(item);
           damage=thing.damage;
           cost=(int)(dataCtrl.removeWaiting==true?(0):(thing.timeFactor*3.0f));
           title = "Inspire all enemies with "+thing.name+GetDurationText(cost);
@@ -183,32 +176,29 @@ public partial class HubController : MonoBehaviour {
           // Inspirations show the amplified willpower cost, while items show their raw
           // willpowerCost.
           title = title+(((dataCtrl.GetAmplifiedWillpowerCost(thing.tag)<=0)?(string.Empty):(" ["+dataCtrl.GetAmplifiedWillpowerCost(thing.tag)+" Willpower]")));
-          gCtrl.CreateActionButton(string.Empty,string.Empty,title,"attack","all",cost,0,0,0,"Invoking...",issue,string.Empty,triggers);
+          gCtrl.CreateActionButton(string.Empty,string.Empty,title,"attack","all",cost,0,0,0,"Invoking...",usedThings,string.Empty,triggers);
       }
   }
   
   public virtual void GetAttackActions ( Enemy enemy, string singleAction)
   {
-      bool problem=true;
-      Thing thing = null;int damage=0,cost=0;string title=null; Array dialog = null;List<QuestTrigger> triggers = new List<QuestTrigger>();
+      Thing thing = null;int damage=0,cost=0;string title=null; Array usedThings = null;List<QuestTrigger> triggers = new List<QuestTrigger>();
       Array done = new Array();
-      bool condition;
+      bool areaOfEffect;
       string type=null;
-      string item2;
-      foreach(string _item2 in dataCtrl.Inspirations)
+      foreach(string item in dataCtrl.Inspirations)
       {
-          item2=_item2;
-          condition=false;
+          areaOfEffect=false;
           // A singleAction other than "none" builds a button for that one inspiration and no
           // others. It must also appear in Inspirations, or no button is made.
           if(singleAction!="none"){
-              if(singleAction!=item2) continue;
+              if(singleAction!=item) continue;
               thing=database.things[singleAction];
           }
           else{
-              thing=database.things[item2];
+              thing=database.things[item];
           }
-          dialog=new Array();
+          usedThings=new Array();
           // glacial_arrest, jinx and fate_quake are kept even with no damage because their effects
           // (freeze, random outcome, health swap) are added to the label further down.
           if(thing.damage<1 && thing.tag!="glacial_arrest" && thing.tag!="jinx" && thing.tag!="fate_quake") continue;
@@ -216,19 +206,18 @@ public partial class HubController : MonoBehaviour {
           {
               if(property=="area of effect")
               {
-                  condition=true;
+                  areaOfEffect=true;
                   break;
               }
           }
-          // problem is always true, so any inspiration tagged "area of effect" is skipped here;
-          // GetAoE lists those instead.
-          if(condition==problem) continue;
+          // Any inspiration tagged "area of effect" is skipped here; GetAoE lists those instead.
+          if(areaOfEffect==true) continue;
           // The inspiration filter applies only to the full menu. When singleAction names one
           // inspiration, that inspiration is shown whatever the filter holds.
           if(!ListContains(thing.properties, inspirationFilter) && singleAction=="none") continue;
-          dialog.Add(item2);
+          usedThings.Add(item);
           cost=(int)(dataCtrl.removeWaiting==true?(0):(thing.timeFactor*3.0f));
-          done.Add(item2);
+          done.Add(item);
           if(thing.tag=="zealous_execution"){
               title = "Attack "+enemy.name+" with "+thing.name+" using "+database.things[dataCtrl.Player.equippedWeapon].name;
               // The label shows the share of resistance ignored. For example, a powerFactor of
@@ -260,63 +249,61 @@ public partial class HubController : MonoBehaviour {
           else{
               title = title+(((dataCtrl.GetAmplifiedWillpowerCost(thing.tag)<=0)?(string.Empty):(" ["+dataCtrl.GetAmplifiedWillpowerCost(thing.tag)+" Willpower]")));
           }
-          int cost2=0;
+          int healthCost=0;
           // Blood inspirations also cost health, a share of max health truncated to an int. For
           // example, 200 max health at powerFactor 0.1 costs 20. A result of 0 shows no health
           // cost. Each inspiration needs at least one property, since properties[0] is read here.
           if(thing.properties[0]=="blood"){
-              cost2=(int)(dataCtrl.Player.maxHealth*thing.powerFactor);
-              title = title+((cost2<=0)?(string.Empty):(" ["+cost2+" health]"));
+              healthCost=(int)(dataCtrl.Player.maxHealth*thing.powerFactor);
+              title = title+((healthCost<=0)?(string.Empty):(" ["+healthCost+" health]"));
           }
-          gCtrl.CreateActionButton(string.Empty,string.Empty,title,"attack",enemy.id,cost,0,0,0,"Invoking...",dialog,string.Empty,triggers);
+          gCtrl.CreateActionButton(string.Empty,string.Empty,title,"attack",enemy.id,cost,0,0,0,"Invoking...",usedThings,string.Empty,triggers);
       }
       // With a singleAction, the fists and weapon buttons are left out, so the menu holds only the
       // requested inspiration.
       if(singleAction!="none") return;
       if(dataCtrl.Player.equippedWeapon=="fists"){
           thing=database.things["fists"];
-          dialog=new Array();
-          dialog.Add("fists");
+          usedThings=new Array();
+          usedThings.Add("fists");
           damage=thing.damage;
           cost=(int)(dataCtrl.removeWaiting==true?(0):(thing.timeFactor*3.0f));
           done.Add("fists");
           title = "Attack "+enemy.name+" with "+thing.name+GetDurationText(cost);
           title = title+("\n [Base damage: "+dataCtrl.GetWeaponDamage("weapon")+" ("+dataCtrl.GetWeaponDamage("all")+")]");
           title = title+(((thing.willpowerCost<=0)?(string.Empty):(" ["+thing.willpowerCost+" Willpower]")));
-          gCtrl.CreateActionButton(string.Empty,string.Empty,title,"attack",enemy.id,cost,0,0,0,"Fighting...",dialog,string.Empty,triggers);
+          gCtrl.CreateActionButton(string.Empty,string.Empty,title,"attack",enemy.id,cost,0,0,0,"Fighting...",usedThings,string.Empty,triggers);
       }
-      string item;
-      foreach(string _item in dataCtrl.Items)
+      foreach(string item in dataCtrl.Items)
       {
-          item=_item;
           // Only the equipped weapon is listed from the inventory. Other damaging items reach the
           // player through GetAoE or not at all.
           if(item!=dataCtrl.Player.equippedWeapon) continue;
           // done records fists and every inspiration already listed, so an equipped weapon whose
           // tag matches one of them gets no second button.
-          if(Contains(done, item)==problem) continue;
-          condition=false;
+          if(Contains(done, item)==true) continue;
+          areaOfEffect=false;
           thing=database.things[item];
           type=thing.type;
-          dialog=new Array();
+          usedThings=new Array();
           if(thing.damage<1) continue;
           foreach(string property in thing.properties)
           {
               if(property=="area of effect")
               {
-                  condition=true;
+                  areaOfEffect=true;
                   break;
               }
           }
-          if(condition==problem) continue;
-          dialog.Add(item);
+          if(areaOfEffect==true) continue;
+          usedThings.Add(item);
           damage=thing.damage;
           cost=(int)(dataCtrl.removeWaiting==true?(0):(thing.timeFactor*3.0f));
           done.Add(item);
           title = "Attack "+enemy.name+" with "+thing.name+GetDurationText(cost);
           if(type=="weapon") title = title+("\n [Base damage: "+dataCtrl.GetWeaponDamage("weapon")+" ("+dataCtrl.GetWeaponDamage("all")+")]"); else title = title+("\n [Base damage: "+damage+"]");
           title = title+(((thing.willpowerCost<=0)?(string.Empty):(" ["+thing.willpowerCost+" Willpower]")));
-          gCtrl.CreateActionButton(string.Empty,string.Empty,title,"attack",enemy.id,cost,0,0,0,"Fighting...",dialog,string.Empty,triggers);
+          gCtrl.CreateActionButton(string.Empty,string.Empty,title,"attack",enemy.id,cost,0,0,0,"Fighting...",usedThings,string.Empty,triggers);
       }
   }
   
@@ -328,10 +315,8 @@ public partial class HubController : MonoBehaviour {
   public virtual void SetTarget ( string id)
   {
       currentTarget=id;
-      Enemy enemy;
-      foreach(Enemy _enemy in enemies)
+      foreach(Enemy enemy in enemies)
       {
-          enemy=_enemy;
           if(enemy.id==currentTarget && enemy.health>0){
               targetedEnemy=enemy;
           }
