@@ -12,7 +12,6 @@ public partial class HubController : MonoBehaviour {
         Int32 healthAbsorbed=0;
         Int32 aliveEnemyCount=0;
         Int32 enemyLeech=0;
-        Boolean trueFlag=true;
         // Only enemies alive at the start of the round are recorded, so the respawn pass near the
         // end only tries enemies that died during this round.
         List<Enemy> aliveAtStart= new List<Enemy>();
@@ -258,7 +257,7 @@ public partial class HubController : MonoBehaviour {
                                 hasLifesteal=true;
                             }
                         }
-                        if (hasLifesteal==trueFlag) {
+                        if (hasLifesteal==true) {
                             // Leech is half the damage dealt, capped by the enemy's health before
                             // this hit is subtracted. For example, 40 damage against an enemy with
                             // 12 health leeches 12.
@@ -523,7 +522,7 @@ public partial class HubController : MonoBehaviour {
         }
         // enemiesAlive still holds the value from the previous round here. It is recomputed only
         // after the enemy phase.
-        if (currentlyUsing.length > 0 || enemiesAlive==trueFlag) {
+        if (currentlyUsing.length > 0 || enemiesAlive==true) {
             if (healthLeeched>0) {
                 selfText+=healthLeeched == 1 ? "You've leeched "+healthLeeched+" health point.\n" : "You've leeched "+healthLeeched+" health points.\n";
                 dataCtrl.Player.ChangeHealth(healthLeeched);
@@ -984,7 +983,7 @@ public partial class HubController : MonoBehaviour {
             // In an arena, clearing every enemy forces hubRoll to 100.
             hubRoll=100;
         }
-        if (clearable==trueFlag && enemiesAlive==false && CheckCleared()==false) {
+        if (clearable==true && enemiesAlive==false && CheckCleared()==false) {
             // The cleared flag is added only once, guarded by CheckCleared.
             dataCtrl.DisabledObjects.Add(clearedFlag);
         }

@@ -13,7 +13,6 @@ public partial class HubController : MonoBehaviour {
 	/// </summary>
 	public virtual void GetHub() {
 		HubController baseHub = null;
-		bool exists = true;
 		if (dataCtrl.currentHub == HubTag) {
 			if (ambience.Count > 0) {
 				string chosenAmbience = ambience[Random.Range(0, ambience.Count)];
@@ -24,7 +23,7 @@ public partial class HubController : MonoBehaviour {
 		// The first visit stores this hub's enemy list under its tag; later visits take the stored
 		// list back, so damage dealt earlier persists. The stored and local lists are then the
 		// same object.
-		if (dataCtrl.HubsEnemies.ContainsKey(HubTag) != exists) {
+		if (dataCtrl.HubsEnemies.ContainsKey(HubTag) != true) {
 			dataCtrl.HubsEnemies.Add(HubTag, enemies);
 		}
 		else {
@@ -60,7 +59,7 @@ public partial class HubController : MonoBehaviour {
 			// The && binds tighter than ||, so this reads as (no enemies and arena) or
 			// meditationDisabled. A meditationDisabled hub always shows the notice, even with
 			// enemies present.
-			if (enemiesAlive == false && arena == exists || meditationDisabled == exists)
+			if (enemiesAlive == false && arena == true || meditationDisabled == true)
 				primary = primary + "\n\nYou cannot meditate here.";
 
 			if (enemiesAlive) {
@@ -277,10 +276,10 @@ public partial class HubController : MonoBehaviour {
 						continue;
 
 					// While enemies live, only travel actions in a safeToLeave hub remain.
-					if ( enemiesAlive == exists  && ( actionButton.actionType == "travel"  && safeToLeave ) == false )
+					if ( enemiesAlive == true  && ( actionButton.actionType == "travel"  && safeToLeave ) == false )
 						continue;
 
-					bool condition = ( actionButton.disabled == exists ? false : true );
+					bool condition = ( actionButton.disabled == true ? false : true );
 					bool conditionsMet = true;
 					if ( actionButton.questTrigger.Count > 0 )
 						foreach ( QuestTrigger trigger in actionButton.questTrigger ) {
@@ -298,10 +297,10 @@ public partial class HubController : MonoBehaviour {
 					// With no triggers or all triggers passing, visibility comes from the
 					// enable/disable state. A disabled action needs CheckEnabled and then also
 					// CheckDisabled to pass.
-					if ( actionButton.questTrigger.Count < 1 || conditionsMet == exists ) {
+					if ( actionButton.questTrigger.Count < 1 || conditionsMet == true ) {
 						if ( actionButton.disabled ) {
 							condition = actionButton.CheckEnabled(HubTag);
-							if ( condition == exists )
+							if ( condition == true )
 								condition = actionButton.CheckDisabled(HubTag);
 						} else
 						if ( actionButton.disabled == false )
@@ -311,7 +310,7 @@ public partial class HubController : MonoBehaviour {
 
 					// A unique purchase disappears once its effect name is already among the
 					// player's items.
-					if ( actionButton.uniquePurchase && Contains(dataCtrl.Items, actionButton.actionEffect) == exists )
+					if ( actionButton.uniquePurchase && Contains(dataCtrl.Items, actionButton.actionEffect) == true )
 						condition = false;
 
 					// This roll is the opposite of the auto-action one: the action is shown only
@@ -367,7 +366,6 @@ public partial class HubController : MonoBehaviour {
 
 		// "both_ways" and "leave" behave the same here. "enter" and "none" add no way back to the
 		// parent.
-		string	passage = this.passage;
 		switch ( passage ) {
 			case "both_ways": {
 				if (baseHub != null)
@@ -500,7 +498,7 @@ public partial class HubController : MonoBehaviour {
 									}
 								}
 
-								if ( isPropertyPresent == exists )
+								if ( isPropertyPresent == true )
 									continue;
 
 								subjects = new Array();

@@ -392,9 +392,6 @@ public partial class HubController : MonoBehaviour {
     /// </summary>
     public virtual void GetSelfBlessings()
     {
-        // used is always true, so "== used" checks are plain true tests.
-        bool used = true;
-
         //Based on these categories, create Actions to self-Inspire with Blessings.
         Thing analyzedThing = null;
         int timeRequired;
@@ -416,7 +413,7 @@ public partial class HubController : MonoBehaviour {
             if (ListContains(analyzedThing.properties, "blessing") || ListContains(analyzedThing.properties, "magic barrier"))
             {
                 //Only add button if we're not currently in the tag's state, and if we haven't used this yet.
-                if (dataCtrl.currentState == analyzedThing.tag || Contains(listOfTags, inspiredResource) == used )
+                if (dataCtrl.currentState == analyzedThing.tag || Contains(listOfTags, inspiredResource) == true )
                 {
                     // A state that is already active gets no button, so a blessing cannot be taken
                     // again while it is on.
@@ -424,7 +421,7 @@ public partial class HubController : MonoBehaviour {
                 }
 
                 //Cannot be used if Soul Weave has just been used.
-                if(analyzedThing.tag == "soul_weave" && dataCtrl.usedSoulWeave == used)
+                if(analyzedThing.tag == "soul_weave" && dataCtrl.usedSoulWeave == true)
                 {
                     // usedSoulWeave blocks the barrier until something else clears it.
                     continue;
