@@ -41,8 +41,7 @@ public partial class HubController : MonoBehaviour {
 			if (database.enemies[enemy.tag].goldPrize > 0) {
 				// The prize varies by ±15%. For example, a goldPrize of 100 gives 85–115 after
 				// truncation.
-				var gold2 = database.enemies[enemy.tag].goldPrize * Random.Range(0.85f, 1.15f);
-				gold = (int) gold2;
+				gold = (int) (database.enemies[enemy.tag].goldPrize * Random.Range(0.85f, 1.15f));
 			}
 			else
 				gold = 0;
@@ -139,14 +138,14 @@ public partial class HubController : MonoBehaviour {
 		string ailment = null;
 		switch (type) {
 			case "minor":
-				var num = Random.Range(0,3);
-				if (num == 0) {
+				var roll = Random.Range(0,3);
+				if (roll == 0) {
 					ailment = "hurt";
 				}
-				else if (num == 1) {
+				else if (roll == 1) {
 					ailment = "injured";
 				}
-				else if (num == 2) {
+				else if (roll == 2) {
 					ailment = "wounded";
 				}
 				break;
@@ -154,24 +153,24 @@ public partial class HubController : MonoBehaviour {
 			// Combines a severity prefix with a base wound, which gives nine possible results.
 			// CureAilment relies on these exact prefixes with their trailing spaces.
 			case "major":
-				var num2 = Random.Range(0,3);
-				if (num2 == 0) {
+				var severityRoll = Random.Range(0,3);
+				if (severityRoll == 0) {
 					ailment = "badly ";
 				}
-				else if (num2 == 1) {
+				else if (severityRoll == 1) {
 					ailment = "seriously ";
 				}
-				else if (num2 == 2) {
+				else if (severityRoll == 2) {
 					ailment = "mortally ";
 				}
-				var num3 = Random.Range(0,3);
-				if (num3 == 0) {
+				var woundRoll = Random.Range(0,3);
+				if (woundRoll == 0) {
 					ailment = ailment + "hurt";
 				}
-				else if (num3 == 1) {
+				else if (woundRoll == 1) {
 					ailment = ailment + "injured";
 				}
-				else if (num3 == 2) {
+				else if (woundRoll == 2) {
 					ailment = ailment + "wounded";
 				}
 				break;
@@ -227,7 +226,7 @@ public partial class HubController : MonoBehaviour {
 	/// </summary>
 	public virtual bool CheckRequirements(string method) {
 		bool[] pass = new bool[requiredProperties.Count];
-		bool pass2 = true;
+		bool allPassed = true;
 
 		for (var i = 0; i < pass.Length; i++) {
 			pass[i] = false;
@@ -238,11 +237,11 @@ public partial class HubController : MonoBehaviour {
 		switch (method) {
 			case "inspiration":
 				for (var i = 0; i < requiredProperties.Count; i++) {
-					foreach (string thng in dataCtrl.Inspirations) {
-						if (database.PassRequirement(thng, (string) thingProperties[requiredProperties[i]]) == true) {
+					foreach (string thing in dataCtrl.Inspirations) {
+						if (database.PassRequirement(thing, (string) thingProperties[requiredProperties[i]]) == true) {
 							pass[i] = true;
-							if (Contains(usesThings, thng) == false) {
-								usesThings.Add(thng);
+							if (Contains(usesThings, thing) == false) {
+								usesThings.Add(thing);
 							}
 							// Only the first matching thing is recorded for each requirement.
 							break;
@@ -253,11 +252,11 @@ public partial class HubController : MonoBehaviour {
 
 			case "item":
 				for (var i = 0; i < requiredProperties.Count; i++) {
-					foreach (string thng in dataCtrl.Items) {
-						if (database.PassRequirement(thng, (string) thingProperties[requiredProperties[i]]) == true) {
+					foreach (string thing in dataCtrl.Items) {
+						if (database.PassRequirement(thing, (string) thingProperties[requiredProperties[i]]) == true) {
 							pass[i] = true;
-							if (Contains(usesThings, thng) == false) {
-								usesThings.Add(thng);
+							if (Contains(usesThings, thing) == false) {
+								usesThings.Add(thing);
 							}
 							break;
 						}
@@ -268,12 +267,12 @@ public partial class HubController : MonoBehaviour {
 
 		foreach (bool p in pass) {
 			if (p != true) {
-				pass2 = false;
+				allPassed = false;
 				break;
 			}
 		}
 
-		return pass2;
+		return allPassed;
 	}
 
 	/// <summary>
