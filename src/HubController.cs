@@ -182,8 +182,7 @@ public partial class HubController : MonoBehaviour
 	{
 		int num = 0;
 		enemies = new List<Enemy> ();
-		foreach (object obj in enemyList) {
-			string scriptName = (string)obj;
+		foreach (string scriptName in enemyList) {
 			if (num < enemyList.Count) {
 				Enemy enemy = database.enemies [scriptName];
 				enemies.Add (new Enemy (enemy.tag, enemy.prefix, enemy.name, enemy.suffix, enemy.nature, enemy.experienceGranted, enemy.goldPrize, GetEnemyMaxHealth(enemy), GetEnemyMaxHealth(enemy), enemy.minimumRegeneration, enemy.regeneration, enemy.damage, enemy.attackSpeed, enemy.timer, enemy.predictableTimer, enemy.attacks, enemy.vulnerabilities, enemy.resistances, enemy.spawnOnDeath, enemy.description, "" + num, false));
@@ -192,17 +191,16 @@ public partial class HubController : MonoBehaviour
 		}
 		// Keeps the freshly built enemies so they can replace the saved list if it no longer
 		// matches the configuration.
-		List<Enemy> list = enemies;
+		List<Enemy> builtEnemies = enemies;
 		if (!dataCtrl.HubsEnemies.ContainsKey(HubTag))
 		{
 			dataCtrl.HubsEnemies.Add(HubTag, enemies);
 		}
 		else
 		{
-			List<Enemy> enemies2 = dataCtrl.HubsEnemies[HubTag];
-			foreach (object obj in enemies2)
+			List<Enemy> savedEnemies = dataCtrl.HubsEnemies[HubTag];
+			foreach (Enemy enemy in savedEnemies)
 			{
-				Enemy enemy = (Enemy)obj;
 				// A saved enemy is refreshed from the database unless it is a forgotten memory
 				// whose name no longer matches its database entry, so a forgotten memory keeps the
 				// stats it borrowed from a defeated enemy.
@@ -223,31 +221,30 @@ public partial class HubController : MonoBehaviour
 					enemy.spawnOnDeath = database.enemies[enemy.tag].spawnOnDeath;
 				}
 			}
-			enemies = enemies2;
+			enemies = savedEnemies;
 		}
 		// When the player is not standing in this hub, saved enemies that no longer match the
 		// configured list in count or in tag order are dropped and the freshly built list is used
 		// instead.
 		if (dataCtrl.currentHub != HubTag)
 		{
-			if (enemies.Count != list.Count)
+			if (enemies.Count != builtEnemies.Count)
 			{
 				dataCtrl.HubsEnemies.Remove(HubTag);
-				enemies = list;
+				enemies = builtEnemies;
 			}
 			else
 			{
-				int num2 = 0;
-				foreach (object obj2 in enemies)
+				int index = 0;
+				foreach (Enemy enemy in enemies)
 				{
-					Enemy enemy2 = (Enemy)obj2;
-					if (list[num2].tag != enemy2.tag)
+					if (builtEnemies[index].tag != enemy.tag)
 					{
 						dataCtrl.HubsEnemies.Remove(HubTag);
-						enemies = list;
+						enemies = builtEnemies;
 						break;
 					}
-					num2++;
+					index++;
 				}
 			}
 		}
@@ -259,9 +256,8 @@ public partial class HubController : MonoBehaviour
 		// The hub counts as cleared when its "<HubTag>_cleared" flag appears among the disabled
 		// objects.
 		if (dataCtrl.DisabledObjects.length > 0) {
-			foreach (object obj in dataCtrl.DisabledObjects) {
-				string a = (string)obj;
-				if (a == clearedFlag) {
+			foreach (string disabledObject in dataCtrl.DisabledObjects) {
+				if (disabledObject == clearedFlag) {
 					return true;
 				}
 			}
@@ -273,8 +269,7 @@ public partial class HubController : MonoBehaviour
 
 	public virtual void SetupForgottenMemories ()
 	{
-		foreach (object obj in enemies) {
-			Enemy enemy = (Enemy)obj;
+		foreach (Enemy enemy in enemies) {
 			// A forgotten memory borrows stats from a random defeated enemy, keeping its own
 			// attacks and adding the borrowed ones. This needs at least two defeated entries. The
 			// loop redraws while it lands on the memory's own tag, so if every entry is that tag
@@ -292,13 +287,11 @@ public partial class HubController : MonoBehaviour
 				enemy.timer = database.enemies [key].timer;
 				enemy.predictableTimer = database.enemies [key].predictableTimer;
 				List<attackMove> list = new List<attackMove> ();
-				foreach (object obj2 in database.enemies [enemy.tag].attacks) {
-					attackMove item = (attackMove)obj2;
-					list.Add (item);
+				foreach (attackMove attack in database.enemies [enemy.tag].attacks) {
+					list.Add (attack);
 				}
-				foreach (object obj3 in database.enemies [key].attacks) {
-					attackMove item2 = (attackMove)obj3;
-					list.Add (item2);
+				foreach (attackMove attack in database.enemies [key].attacks) {
+					list.Add (attack);
 				}
 				enemy.attacks = list;
 				enemy.vulnerabilities = database.enemies [key].vulnerabilities;
@@ -315,8 +308,7 @@ public partial class HubController : MonoBehaviour
 			while (enemies.Count > enemyList.Count) {
 				enemies.RemoveAt (enemies.Count - 1);
 			}
-			foreach (object obj in enemies) {
-				Enemy enemy = (Enemy)obj;
+			foreach (Enemy enemy in enemies) {
 				if (enemy.tag == "forgotten_memory" && dataCtrl.DefeatedEnemies.length > 1) {
 					string key = (string)dataCtrl.DefeatedEnemies [UnityEngine.Random.Range (0, dataCtrl.DefeatedEnemies.length)];
 					while (key == enemy.tag) {
@@ -330,13 +322,11 @@ public partial class HubController : MonoBehaviour
 					enemy.timer = database.enemies [key].timer;
 					enemy.predictableTimer = database.enemies [key].predictableTimer;
 					List<attackMove> list = new List<attackMove> ();
-					foreach (object obj2 in database.enemies [enemy.tag].attacks) {
-						attackMove item = (attackMove)obj2;
-						list.Add (item);
+					foreach (attackMove attack in database.enemies [enemy.tag].attacks) {
+						list.Add (attack);
 					}
-					foreach (object obj3 in database.enemies [key].attacks) {
-						attackMove item2 = (attackMove)obj3;
-						list.Add (item2);
+					foreach (attackMove attack in database.enemies [key].attacks) {
+						list.Add (attack);
 					}
 					enemy.attacks = list;
 					enemy.resistances = database.enemies [key].resistances;
@@ -365,7 +355,7 @@ public partial class HubController : MonoBehaviour
 
 	public virtual int GetEnemyMaxHealth(Enemy enemy)
 	{
-		int temp = 0;
+		int maxHealth = 0;
 		// New Game Plus doubles every result. An unknown difficulty string falls through to the
 		// "normal" multiplier.
 		int ngp = (dataCtrl.newGamePlus ? 2 : 1);
@@ -374,40 +364,40 @@ public partial class HubController : MonoBehaviour
 		{
 			// At the two lowest difficulties health is floored at 1, so a weak enemy never spawns
 			// dead. With a base of 2 on "lowest", 2 * 0.34 = 0.68 is raised to 1.
-			float num = (float)database.enemies[enemy.tag].maxHealth * 0.34f * (float)ngp;
-			temp = (int)((num < 1f) ? 1 : num);
+			float health = (float)database.enemies[enemy.tag].maxHealth * 0.34f * (float)ngp;
+			maxHealth = (int)((health < 1f) ? 1 : health);
 		}
 		else if (key == "low")
 		{
-			float num2 = (float)database.enemies[enemy.tag].maxHealth * 0.67f * (float)ngp;
-			temp = (int)((num2 < 1f) ? 1 : num2);
+			float health = (float)database.enemies[enemy.tag].maxHealth * 0.67f * (float)ngp;
+			maxHealth = (int)((health < 1f) ? 1 : health);
 		}
 		else if (key == "normal")
 		{
-			temp = database.enemies[enemy.tag].maxHealth * ngp;
+			maxHealth = database.enemies[enemy.tag].maxHealth * ngp;
 		}
 		else if (key == "high")
 		{
 			// Higher multipliers truncate toward zero. With a base of 10 on "high" and New Game
 			// Plus, 10 * 1.25 * 2 = 25.
-			float num3 = (float)database.enemies[enemy.tag].maxHealth * 1.25f * (float)ngp;
-			temp = (int)num3;
+			float health = (float)database.enemies[enemy.tag].maxHealth * 1.25f * (float)ngp;
+			maxHealth = (int)health;
 		}
 		else if (key == "higher")
 		{
-			float num4 = (float)database.enemies[enemy.tag].maxHealth * 1.75f * (float)ngp;
-			temp = (int)num4;
+			float health = (float)database.enemies[enemy.tag].maxHealth * 1.75f * (float)ngp;
+			maxHealth = (int)health;
 		}
 		else if (key == "extreme")
 		{
-			float num5 = (float)database.enemies[enemy.tag].maxHealth * 2.5f * (float)ngp;
-			temp = (int)num5;
+			float health = (float)database.enemies[enemy.tag].maxHealth * 2.5f * (float)ngp;
+			maxHealth = (int)health;
 		}
 		else
 		{
-			temp = database.enemies[enemy.tag].maxHealth * ngp;
+			maxHealth = database.enemies[enemy.tag].maxHealth * ngp;
 		}
-		return temp;
+		return maxHealth;
 	}
 
 	public virtual void RefreshDifficulty ()
@@ -416,26 +406,25 @@ public partial class HubController : MonoBehaviour
 		// still reset below.
 		if (!CheckCleared ()) {
 			int ngp = (dataCtrl.newGamePlus ? 2 : 1);
-			foreach (object obj in enemies) {
-				Enemy enemy = (Enemy)obj;
+			foreach (Enemy enemy in enemies) {
 				string key = dataCtrl.gameDifficulty;
 				if (key == "lowest") {
-					float num = (float)database.enemies [enemy.tag].maxHealth * 0.34f * (float)ngp;
-					enemy.maxHealth = (int)((num < 1f) ? 1 : num);
+					float health = (float)database.enemies [enemy.tag].maxHealth * 0.34f * (float)ngp;
+					enemy.maxHealth = (int)((health < 1f) ? 1 : health);
 				} else if (key == "low") {
-					float num2 = (float)database.enemies [enemy.tag].maxHealth * 0.67f * (float)ngp;
-					enemy.maxHealth = (int)((num2 < 1f) ? 1 : num2);
+					float health = (float)database.enemies [enemy.tag].maxHealth * 0.67f * (float)ngp;
+					enemy.maxHealth = (int)((health < 1f) ? 1 : health);
 				} else if (key == "normal") {
 					enemy.maxHealth = database.enemies [enemy.tag].maxHealth * ngp;
 				} else if (key == "high") {
-					float num3 = (float)database.enemies [enemy.tag].maxHealth * 1.25f * (float)ngp;
-					enemy.maxHealth = (int)num3;
+					float health = (float)database.enemies [enemy.tag].maxHealth * 1.25f * (float)ngp;
+					enemy.maxHealth = (int)health;
 				} else if (key == "higher") {
-					float num4 = (float)database.enemies [enemy.tag].maxHealth * 1.75f * (float)ngp;
-					enemy.maxHealth = (int)num4;
+					float health = (float)database.enemies [enemy.tag].maxHealth * 1.75f * (float)ngp;
+					enemy.maxHealth = (int)health;
 				} else if (key == "extreme") {
-					float num5 = (float)database.enemies [enemy.tag].maxHealth * 2.5f * (float)ngp;
-					enemy.maxHealth = (int)num5;
+					float health = (float)database.enemies [enemy.tag].maxHealth * 2.5f * (float)ngp;
+					enemy.maxHealth = (int)health;
 				} else {
 					enemy.maxHealth = database.enemies [enemy.tag].maxHealth * ngp;
 				}
@@ -472,8 +461,7 @@ public partial class HubController : MonoBehaviour
 			Debug.Log ("Removing the cleared flag: " + clearedFlag);
 			dataCtrl.RemoveFromArray (dataCtrl.DisabledObjects, clearedFlag);
 		}
-		foreach (object obj in transform) {
-			Transform child = (Transform)obj;
+		foreach (Transform child in transform) {
 			// Only active children with a site ActionController are reset. Other children are
 			// skipped.
 			if (child.GetComponent<ActionController>() != null && child.gameObject.activeSelf && child.GetComponent<ActionController>().site) {
