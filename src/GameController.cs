@@ -271,7 +271,7 @@ public class GameController : MonoBehaviour {
 		string preLine = string.Empty;
 		string line = string.Empty;
 		string postLine = string.Empty;
-		string rt = string.Empty;
+		string school = string.Empty;
 		switch(index)
 		{
 			// magicks
@@ -279,99 +279,99 @@ public class GameController : MonoBehaviour {
 			case "soul_weave":
 				line = "Soul Weave capacity:\n" + dataCtrl.capacitySoulWeave.ToString("F0") + " points left";
 				postLine = ".";
-				rt = "spirit";
+				school = "spirit";
 				break;
 			// energy
 			case "golden_current":
 				line = "You're blessed\nwith Golden Current";
 				postLine = ".";
-				rt = "energy";
+				school = "energy";
 				break;
 			case "golden_current_effect":
 				line = "100% more Gold received";
 				postLine = ".";
-				rt = "energy";
+				school = "energy";
 				break;
 			// earth
 			case "concrete_carapace":
 				line = "You're blessed\nwith Concrete Carapace";
 				postLine = ".";
-				rt = "earth";
+				school = "earth";
 				break;
 			case "concrete_carapace_effect":
 				line = "+" + (dataCtrl.GetCalculation(database.things["concrete_carapace"])*100).ToString("F0") + "% protection";
 				postLine = ".";
-				rt = "earth";
+				school = "earth";
 				break;
 			// life
 			case "symbiotic_overgrowth":
 				line = "You're blessed\nwith Symbiotic Overgrowth";
 				postLine = ".";
-				rt = "life";
+				school = "life";
 				break;
 			case "symbiotic_overgrowth_effect":
 				line = "+" + (database.things["symbiotic_overgrowth"].powerFactor*100 + dataCtrl.GetProtection("all")) + "% weapon damage";
 				postLine = ".";
-				rt = "life";
+				school = "life";
 				break;
 			// order
 			case "mental_exaltation":
 				line = "You're blessed\nwith Mental Exaltation";
 				postLine = ".";
-				rt = "order";
+				school = "order";
 				break;
 			case "mental_exaltation_effect":
 				// Shows at least 2 willpower per turn: maxWillpower 100 with powerFactor 0.05
 				// gives 5, while 30 gives 1.5 and is shown as 2.
 				line = "+" + (dataCtrl.Player.maxWillpower*database.things["mental_exaltation"].powerFactor <= 2 ? 2 : (int)(dataCtrl.Player.maxWillpower*database.things["mental_exaltation"].powerFactor)) + " willpower regeneration\nper battle turn";
 				postLine = ".";
-				rt = "order";
+				school = "order";
 				break;
 			// blood
 			case "hemic_retribution":
 				line = "You're blessed\nwith Hemic Retribution";
 				postLine = ".";
-				rt = "blood";
+				school = "blood";
 				break;
 			case "hemic_retribution_effect":
 				line = (dataCtrl.GetCalculation(database.things["hemic_retribution"])*100).ToString("F0") + "% of health lost" + 
 				"\nreflected back";
 				postLine = ".";
-				rt = "blood";
+				school = "blood";
 				break;
 			case "hyperaemia":
 				line = "You're cursed\nwith Hyperaemia";
 				postLine = ".";
-				rt = "blood";
+				school = "blood";
 				break;
 			case "hyperaemia_effect":
 				line = "+6.66% of health regenerated\nper battle turn";
 				postLine = ".";
-				rt = "blood";
+				school = "blood";
 				break;
 			// chaos
 			case "aberration":
 				line = "You're cursed\nwith Aberration";
 				postLine = ".";
-				rt = "chaos";
+				school = "chaos";
 				break;
 			case "aberration_effect":
 				preLine = "You have ";
 				line = "45% lower amplification";
 				postLine = ".";
-				rt = "chaos";
+				school = "chaos";
 				break;
 			// spirit
 			case "inhibition":
 				line = "You're cursed\nwith Inhibition";
 				postLine = ".";
-				rt = "spirit";
+				school = "spirit";
 				break;
 			case "inhibition_effect":
 				preLine = "You are ";
 				line = "34% slower\nthan your enemies";
 				postLine = ".";
-				rt = "spirit";
+				school = "spirit";
 				break;
 			default:
 				// A plain description is read as the location only when it equals the first list
@@ -387,7 +387,7 @@ public class GameController : MonoBehaviour {
 					line = index;
 					postLine = ".";
 				}
-				rt = "plain";
+				school = "plain";
 				break;
 		}
 
@@ -403,7 +403,7 @@ public class GameController : MonoBehaviour {
 
 		if (type == "school")
 		{
-			return rt;
+			return school;
 		}
 
 		return null;
@@ -553,10 +553,9 @@ public class GameController : MonoBehaviour {
 				// openingTreasureTime more; openingTreasureTime must be above zero, or the
 				// division gives infinity.
 				float alpha = (treasureTimer - 0.15f) / openingTreasureTime;
-				float inverse_alpha = alpha;
 
 				Color tempColor = TreasureChestTab.GetComponent<Image>().color;
-				tempColor.a = inverse_alpha;
+				tempColor.a = alpha;
 				TreasureChestTab.GetComponent<Image>().color = tempColor;
 
 				tempColor = TreasureTitle.color;
@@ -649,12 +648,11 @@ public class GameController : MonoBehaviour {
   	// set current hub
 	public virtual void SetCurrentHub(string newHub)
 	{
-		bool t = true;
 		ResetConclusion();
 		dataCtrl.previousHub = dataCtrl.currentHub;
 
 		// refresh arena hub
-		if (hubs[newHub].GetComponent<HubController>().arena == t)
+		if (hubs[newHub].GetComponent<HubController>().arena == true)
 		{
 			hubs[newHub].GetComponent<HubController>().RefreshHub();
 		}
@@ -786,8 +784,6 @@ public class GameController : MonoBehaviour {
 	// parsing effect designated with action 
 	public virtual void ParseEffect(string type, string effect)
 	{
-		bool t = true;
-			
 		int value;
 		int willpowerValue;
 		int tHealthValue;
@@ -868,7 +864,7 @@ public class GameController : MonoBehaviour {
 			case "start_quest":
 				// Starts a quest only once; starting one that is already in the journal does
 				// nothing and adds no conclusion.
-				if (effect != string.Empty && dataCtrl.PlayerQuests.ContainsKey(effect) == !t)
+				if (effect != string.Empty && dataCtrl.PlayerQuests.ContainsKey(effect) == false)
 				{
 					dataCtrl.PlayerQuests.Add(effect, 0);
 					// add conclusion
@@ -1175,8 +1171,7 @@ public class GameController : MonoBehaviour {
 				ChangeGold(changeValue, false, false);
 				break;
 			case "gold_exact_amount":
-				int eChangeValue = int.Parse(effect);
-				ChangeGold(eChangeValue, true, false);
+				ChangeGold(int.Parse(effect), true, false);
 				break;
 			case "target":
 				hubs[dataCtrl.currentHub].GetComponent<HubController>().SetTarget(effect);
@@ -1527,22 +1522,22 @@ public class GameController : MonoBehaviour {
 		newButton.GetChild(0).GetComponent<Text>().text = buttonText;
 
 		// change variables
-		var actionBC = newButton.GetComponent<ActionButtonController>();
-    	actionBC.objectID = objectID;
-    	actionBC.enableID = enableID;
-    	actionBC.buttonText = buttonText;
-    	actionBC.actionType = actionType;
-   		actionBC.actionEffect = actionEffect;
+		var buttonController = newButton.GetComponent<ActionButtonController>();
+    	buttonController.objectID = objectID;
+    	buttonController.enableID = enableID;
+    	buttonController.buttonText = buttonText;
+    	buttonController.actionType = actionType;
+   		buttonController.actionEffect = actionEffect;
     	// With removeWaiting set, the action duration is zero so it takes effect at once.
-    	actionBC.actionDuration = (dataCtrl.removeWaiting == false) ? actionDuration : 0;
-    	actionBC.willpowerCost = actionWillpowerCost;
-    	actionBC.healthCost = actionHealthCost;
-		actionBC.goldCost = actionGoldCost;
-    	actionBC.actionLabel = actionLabel;
-    	actionBC.passedUsing = passedUsing;
+    	buttonController.actionDuration = (dataCtrl.removeWaiting == false) ? actionDuration : 0;
+    	buttonController.willpowerCost = actionWillpowerCost;
+    	buttonController.healthCost = actionHealthCost;
+		buttonController.goldCost = actionGoldCost;
+    	buttonController.actionLabel = actionLabel;
+    	buttonController.passedUsing = passedUsing;
 
-    	actionBC.actionConclusion = conclusion;
-		actionBC.questTrigger = questTrigger;
+    	buttonController.actionConclusion = conclusion;
+		buttonController.questTrigger = questTrigger;
 
 		// font
 		dataCtrl.UpdateFont(newButton.GetChild(0).GetComponent<Text>());
@@ -1632,8 +1627,6 @@ public class GameController : MonoBehaviour {
 	// treasure chest stuff
 	public virtual void CheckTreasureChests()
 	{
-		const bool t = true;
-
 		// Truncates toward zero: with 10 treasure-enabled hubs the limit is 3, and with fewer than
 		// 4 hubs it is 0, so no chest is ever placed.
 		int limit = (int)(treasureHubs * 0.33f); // a third of the treasure-enabled hubs will receive a chest
@@ -1647,7 +1640,7 @@ public class GameController : MonoBehaviour {
 			foreach (string key in hubs.Keys)
 			{
 				hub = hubs[key].GetComponent<HubController>(); // taking hub controller
-				if (hub.enableTreasures == false || dataCtrl.HubsTreasures.ContainsKey(hub.HubTag) == t)
+				if (hub.enableTreasures == false || dataCtrl.HubsTreasures.ContainsKey(hub.HubTag) == true)
 				{
 					continue;
 				}
@@ -1717,16 +1710,16 @@ public class GameController : MonoBehaviour {
 				treasureEnablerButton = Instantiate(TreasureChestNearby);
 				treasureEnablerButton.transform.SetParent(hubs[hubName].GetComponent<Transform>(), false);
 
-				ActionController actiControl = treasureActionButton.GetComponent<ActionController>();
-				actiControl.objectID = treasure.objectID;
+				ActionController chestControl = treasureActionButton.GetComponent<ActionController>();
+				chestControl.objectID = treasure.objectID;
 				// The chest action starts disabled; the enabler instantiated beside it carries
 				// enableThis so that choosing it activates the chest.
-				actiControl.disabled = true;
+				chestControl.disabled = true;
 				if (treasure.locked)
 				{
 					// Locked chests require the first predefined lock property before their action
 					// can be taken.
-					actiControl.requiredProperties.Add(database.predefinedLock[0]);
+					chestControl.requiredProperties.Add(database.predefinedLock[0]);
 				}
 
 				ActionController enablerControl = treasureEnablerButton.GetComponent<ActionController>();
@@ -1929,13 +1922,11 @@ public class GameController : MonoBehaviour {
 // CHANGEGOLD
 	public virtual int ChangeGold(int value, bool exactAmount, bool back)
 	{
-		bool t = true;
-		
 		// bonuses only apply when the amount is not exact
 		if (exactAmount == false)
 		{
 			// gamePlus Effect
-			if (value > 0 && dataCtrl.newGamePlus == t)
+			if (value > 0 && dataCtrl.newGamePlus == true)
 			{
 				Debug.Log("newGame+ is now adding +50% to incoming gold amount: " + value);
 				// New Game+ adds half before Golden Current doubles, so 100 becomes 150 and then
@@ -2006,13 +1997,13 @@ public class GameController : MonoBehaviour {
 				dataCtrl.Player.experience += 1;
 				if (dataCtrl.Player.experience >= dataCtrl.Player.expRequired)
 				{
-					int temp = dataCtrl.Player.health;
+					int previousHealth = dataCtrl.Player.health;
 					dataCtrl.Player.LevelUp();
 					dataCtrl.Player.maxHealth = GetPlayerMaxHealth(dataCtrl.Player.level);
 					dataCtrl.Player.maxWillpower = GetPlayerMaxWillpower(dataCtrl.Player.level);
 					// Current health is kept across LevelUp, then clamped to the new maximum, so a
 					// level-up never heals.
-					dataCtrl.Player.health = temp;
+					dataCtrl.Player.health = previousHealth;
 					dataCtrl.Player.health = (dataCtrl.Player.health <= dataCtrl.Player.maxHealth ? dataCtrl.Player.health : dataCtrl.Player.maxHealth);
 					dataCtrl.Player.willpower = (dataCtrl.Player.willpower <= dataCtrl.Player.maxWillpower ? dataCtrl.Player.willpower : dataCtrl.Player.maxWillpower);
 					dataCtrl.hasRetrospected = false;
