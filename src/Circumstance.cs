@@ -16,15 +16,15 @@ public class Circumstance {
 	/// </summary>
 	public virtual bool Check(DataController dataCtrl, Database database){
 		
-		bool boolean = CheckQuests(dataCtrl, database);
+		bool passed = CheckQuests(dataCtrl, database);
 		
-		if(boolean){
+		if(passed){
 			
-			boolean = CheckThings(dataCtrl, database);
+			passed = CheckThings(dataCtrl, database);
 			
 		}
 		
-		return boolean;
+		return passed;
 		
 	}
 
@@ -34,21 +34,21 @@ public class Circumstance {
 	/// </summary>
 	public virtual bool CheckQuests(DataController dataCtrl, Database database){
 
-        bool boolean = true;
+        bool passed = true;
 
         foreach (QuestRequired prereq in questPrerequisites){
 
-            if( object.Equals(((Hashtable)database.questIDs)[prereq.id], "none")) boolean = true;
+            if( object.Equals(((Hashtable)database.questIDs)[prereq.id], "none")) passed = true;
             
             else{
 
                 if( dataCtrl.PlayerQuests.ContainsKey( (string)((Hashtable)database.questIDs)[prereq.id] ) ){
 
-                    boolean = false;
+                    passed = false;
 
                     if ( prereq.ifStates.Length < 1 ){
                         
-                        boolean = true;
+                        passed = true;
                         continue;
                     }
 
@@ -56,12 +56,12 @@ public class Circumstance {
 
                         if( dataCtrl.PlayerQuests[(string)((Hashtable)database.questIDs)[prereq.id]] == stateNumber ){
 
-                            boolean = true;
+                            passed = true;
                             break;
                         }
                     }
 
-                    if(!boolean){
+                    if(!passed){
         
                         break;
                     }
@@ -70,14 +70,14 @@ public class Circumstance {
 
                 else {
 
-                    boolean = false;
+                    passed = false;
                     break;
                     
                 }
             }
         }
             
-        return boolean;
+        return passed;
 
 	}
 	

@@ -44,7 +44,7 @@ public class QuestTrigger{
 		// A quest the player doesn't hold yet is left alone: only newState 0 adds it, above.
 		if (Check(dataCtrl,database) && dataCtrl.PlayerQuests.ContainsKey((string)((Hashtable)database.questIDs)[id])){
 			
-			int fState = dataCtrl.PlayerQuests[(string)((Hashtable)database.questIDs)[id]];
+			int previousState = dataCtrl.PlayerQuests[(string)((Hashtable)database.questIDs)[id]];
 
 			dataCtrl.PlayerQuests[(string)((Hashtable)database.questIDs)[id]] = newState;
 			Debug.Log ("database.questIDs[id] = " + ((Hashtable)database.questIDs)[id] );
@@ -52,7 +52,7 @@ public class QuestTrigger{
 			// Completion fires only when moving from below finishedState to finishedState or
 			// above. Setting a finished quest again plays the update sound instead of granting
 			// experience twice.
-			if ( database.quests[(string)((Hashtable)database.questIDs)[id]].finishedState <= dataCtrl.PlayerQuests[(string)((Hashtable)database.questIDs)[id]] && database.quests[(string)((Hashtable)database.questIDs)[id]].finishedState > fState){
+			if ( database.quests[(string)((Hashtable)database.questIDs)[id]].finishedState <= dataCtrl.PlayerQuests[(string)((Hashtable)database.questIDs)[id]] && database.quests[(string)((Hashtable)database.questIDs)[id]].finishedState > previousState){
 				
 				dataCtrl.PlaySound("finishQuest");
 				gCtrl.UpdateAction("Quest has been succesfully completed:\n\"" + database.quests[(string)((Hashtable)database.questIDs)[id]].name + "\"");
@@ -82,23 +82,23 @@ public class QuestTrigger{
     public virtual bool Check(DataController dataCtrl, Database database)
     {
 
-        bool boolean = true;
+        bool passed = true;
 
         foreach (QuestRequired prereq in prerequisites){
 
-            if( object.Equals(((Hashtable)database.questIDs)[prereq.id], "none")) boolean = true;
+            if( object.Equals(((Hashtable)database.questIDs)[prereq.id], "none")) passed = true;
             
             else{
 
                 if( dataCtrl.PlayerQuests.ContainsKey( (string)((Hashtable)database.questIDs)[prereq.id] ) ){
 
-                    boolean = false;
+                    passed = false;
 
                     // An empty ifStates list passes as soon as the quest is held; the later
                     // prerequisites are still checked.
                     if ( prereq.ifStates.Length < 1 ){
                         
-                        boolean = true;
+                        passed = true;
                         continue;
                     }
 
@@ -106,12 +106,12 @@ public class QuestTrigger{
 
                         if( dataCtrl.PlayerQuests[(string)((Hashtable)database.questIDs)[prereq.id]] == stateNumber ){
 
-                            boolean = true;
+                            passed = true;
                             break;
                         }
                     }
 
-                    if(!boolean){
+                    if(!passed){
         
                         break;
                     }
@@ -120,7 +120,7 @@ public class QuestTrigger{
 
                 else {
 
-                    boolean = false;
+                    passed = false;
                     break;
                     
                 }
@@ -129,10 +129,10 @@ public class QuestTrigger{
 
         // This stops a quest from being added a second time when it is already in the journal.
         if ( newState == 0 ){            
-            if( dataCtrl.PlayerQuests.ContainsKey( (string)((Hashtable)database.questIDs)[id] ) ) boolean = false; 
+            if( dataCtrl.PlayerQuests.ContainsKey( (string)((Hashtable)database.questIDs)[id] ) ) passed = false; 
         }
             
-        return boolean;
+        return passed;
 
 	}
 
