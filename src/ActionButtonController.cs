@@ -36,7 +36,7 @@ public class ActionButtonController : MonoBehaviour
 	
 	public void Start()
 	{
-		gCtrl = ((GameController)GameObject.FindGameObjectWithTag("GameController").GetComponent<GameController>());
+		gCtrl = GameObject.FindGameObjectWithTag("GameController").GetComponent<GameController>();
 		FindDataController();
 	}
 	

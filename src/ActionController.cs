@@ -156,8 +156,7 @@ public class ActionController : MonoBehaviour {
 					Debug.Log (currentDisabledObject + " was found in DisabledObjects"); 
 					// A match returns inverseEnabling, and no match returns its opposite, so
 					// inverse enabling flips the result.
-					var inverse = inverseEnabling ? true : false;
-					return inverse; 
+					return inverseEnabling ? true : false; 
 				}
 
 			}

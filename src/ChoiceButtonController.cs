@@ -34,9 +34,9 @@ public class ChoiceButtonController : MonoBehaviour
 	/// </summary>
 	public virtual void FindDataController()
 	{
-		GameObject fasearched = GameObject.FindWithTag("DataController");
-		if(fasearched != null)
-			dataCtrl = fasearched.GetComponent(typeof(DataController)) as DataController;
+		GameObject dataControllerObject = GameObject.FindWithTag("DataController");
+		if(dataControllerObject != null)
+			dataCtrl = dataControllerObject.GetComponent(typeof(DataController)) as DataController;
 
 		if(dataCtrl == null)
 			Debug.Log("Cannot find 'DataController' script");

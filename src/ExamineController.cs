@@ -126,9 +126,9 @@ public class ExamineController : MonoBehaviour {
 	}
 
 	public virtual void StopActions () {
-		var go = GameObject.FindGameObjectsWithTag ("ActionButton");
-		foreach (GameObject gameObject in go) {
-			gameObject.SendMessage ("Stop");
+		var buttons = GameObject.FindGameObjectsWithTag ("ActionButton");
+		foreach (GameObject button in buttons) {
+			button.SendMessage ("Stop");
 		}
 	}
 	
