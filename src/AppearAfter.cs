@@ -15,8 +15,7 @@ public class AppearAfter : MonoBehaviour
 	{
 		activeScene = SceneManager.GetActiveScene().name;
 		
-		string _switch0 = activeScene;
-		if (_switch0 == "1st_letter")
+		if (activeScene == "1st_letter")
 		{
 			if (PlayerPrefs.HasKey("Letter1"))
 			{
@@ -34,7 +33,7 @@ public class AppearAfter : MonoBehaviour
 				hiddenGameObject2.SetActive(false);
 			}
 		}
-		else if (_switch0 == "2nd_letter")
+		else if (activeScene == "2nd_letter")
 		{
 			if (PlayerPrefs.HasKey("Letter2"))
 			{
@@ -49,8 +48,7 @@ public class AppearAfter : MonoBehaviour
 	
 	public void Update()
 	{
-		string _switch1 = activeScene;
-		if (_switch1 == "1st_letter")
+		if (activeScene == "1st_letter")
 		{
 			// Once the delay runs out the objects show regardless of the saved keys, except the
 			// first object here, which still needs Letter2.
@@ -67,7 +65,7 @@ public class AppearAfter : MonoBehaviour
 				timer -= Time.deltaTime;
 			}
 		}
-		else if (_switch1 == "2nd_letter")
+		else if (activeScene == "2nd_letter")
 		{
 			if (timer <= 0)
 			{
