@@ -786,7 +786,7 @@ public class GameController : MonoBehaviour {
 	{
 		int value;
 		int willpowerValue;
-		int tHealthValue;
+		int healthValue;
 		int healVal;
 
 		// text conclusion for meditate output
@@ -927,9 +927,9 @@ public class GameController : MonoBehaviour {
 				// Health is only raised towards 91% of max, by at most 34% of max: with maxHealth
 				// 30 and health 20 the target is 27.3, so 7 is restored after truncation; at or
 				// above 27.3 nothing is restored.
-				tHealthValue = (int)(dataCtrl.Player.maxHealth * 0.91f - dataCtrl.Player.health > 0 ? (dataCtrl.Player.maxHealth * 0.91f - dataCtrl.Player.health >= 0.34f * dataCtrl.Player.maxHealth ? 0.34f * dataCtrl.Player.maxHealth : dataCtrl.Player.maxHealth * 0.91f - dataCtrl.Player.health) : 0);
+				healthValue = (int)(dataCtrl.Player.maxHealth * 0.91f - dataCtrl.Player.health > 0 ? (dataCtrl.Player.maxHealth * 0.91f - dataCtrl.Player.health >= 0.34f * dataCtrl.Player.maxHealth ? 0.34f * dataCtrl.Player.maxHealth : dataCtrl.Player.maxHealth * 0.91f - dataCtrl.Player.health) : 0);
 				Debug.Log("(dataCtrl.Player.maxHealth * 0.9) - dataCtrl.Player.health" + (dataCtrl.Player.maxHealth * 0.91f - dataCtrl.Player.health));
-				dataCtrl.Player.ChangeHealth(tHealthValue);
+				dataCtrl.Player.ChangeHealth(healthValue);
 				// Meditation changes the state through ChangeCurrentState, so under Hyperaemia the
 				// refreshed state is refused while health and willpower are still restored.
 				ChangeCurrentState("refreshed");
@@ -937,7 +937,7 @@ public class GameController : MonoBehaviour {
 				// Resting resets Soul Weave, so its state description disappears on the next
 				// cycle.
 				dataCtrl.capacitySoulWeave = 0;
-				UpdateAction("You have focused and attuned your mind to the present moment." + (tHealthValue > 0 ? ("\nYou have recovered " + tHealthValue + " health points.") : string.Empty) + (willpowerValue > 0 ? ("\nYou have recovered " + willpowerValue + " Willpower points.") : string.Empty));
+				UpdateAction("You have focused and attuned your mind to the present moment." + (healthValue > 0 ? ("\nYou have recovered " + healthValue + " health points.") : string.Empty) + (willpowerValue > 0 ? ("\nYou have recovered " + willpowerValue + " Willpower points.") : string.Empty));
 				break;
 			case "meditate_potently":
 				UpdateLuck();
@@ -946,13 +946,13 @@ public class GameController : MonoBehaviour {
 				dataCtrl.Player.ChangeWillpower(willpowerValue);
 				// Restores health up to 96% of max; the 96% step cap can never be lower than the
 				// gap, so the whole gap up to that ceiling is restored.
-				tHealthValue = (int)(dataCtrl.Player.maxHealth * 0.96f - dataCtrl.Player.health > 0 ? (dataCtrl.Player.maxHealth * 0.96f - dataCtrl.Player.health >= 0.96f * dataCtrl.Player.maxHealth ? 0.96f * dataCtrl.Player.maxHealth : dataCtrl.Player.maxHealth * 0.96f - dataCtrl.Player.health) : 0);
+				healthValue = (int)(dataCtrl.Player.maxHealth * 0.96f - dataCtrl.Player.health > 0 ? (dataCtrl.Player.maxHealth * 0.96f - dataCtrl.Player.health >= 0.96f * dataCtrl.Player.maxHealth ? 0.96f * dataCtrl.Player.maxHealth : dataCtrl.Player.maxHealth * 0.96f - dataCtrl.Player.health) : 0);
 				Debug.Log("(dataCtrl.Player.maxHealth * 0.9) - dataCtrl.Player.health" + (dataCtrl.Player.maxHealth * 0.96f - dataCtrl.Player.health));
-				dataCtrl.Player.ChangeHealth(tHealthValue);
+				dataCtrl.Player.ChangeHealth(healthValue);
 				ChangeCurrentState("refreshed");
 				dataCtrl.usedSoulWeave = false;
 				dataCtrl.capacitySoulWeave = 0;
-				UpdateAction("You have focused and attuned your mind to the present moment." + (tHealthValue > 0 ? ("\nYou have recovered " + tHealthValue + " health points.") : string.Empty) + (willpowerValue > 0 ? ("\nYou have recovered " + willpowerValue + " Willpower points.") : string.Empty));
+				UpdateAction("You have focused and attuned your mind to the present moment." + (healthValue > 0 ? ("\nYou have recovered " + healthValue + " health points.") : string.Empty) + (willpowerValue > 0 ? ("\nYou have recovered " + willpowerValue + " Willpower points.") : string.Empty));
 				break;
 			// sleep effect
 			case "sleep":
