@@ -36,13 +36,11 @@ public class BondMysteryController : MonoBehaviour
 	/// </summary>
 	public virtual void Update()
 	{
-		bool flag = confirm;
-		if (flag)
+		if (confirm)
 		{
 			buttonText.text = Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Are you sure? Click again to confirm!\n[", confirmTimer.ToString("F2")), "s]");
 			confirmTimer -= Time.deltaTime;
-			bool flag2 = confirmTimer > 0f;
-			if (!flag2)
+			if (!(confirmTimer > 0f))
 			{
 				confirmTimer = 1.6f;
 				confirm = false;
@@ -57,8 +55,7 @@ public class BondMysteryController : MonoBehaviour
 	/// </summary>
 	public virtual void OnClick()
 	{
-		bool flag = confirm;
-		if (flag)
+		if (confirm)
 		{
 			Confirm();
 		}
@@ -75,8 +72,7 @@ public class BondMysteryController : MonoBehaviour
 	/// </summary>
 	public virtual void Confirm()
 	{
-		bool flag = type == "go_premium";
-		if (flag)
+		if (type == "go_premium")
 		{
 			SceneManager.LoadScene("premium_menu");
 		}
