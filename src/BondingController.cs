@@ -84,8 +84,7 @@ public class BondingController : MonoBehaviour
 		inspirationPointsPanel.GetComponent<Image>().color = database.arcanumColor;
 		inspirationPointsText.color = database.white;
 		// The introductory wording is used only before the first bond.
-		bool flag = dataCtrl.arcanumBonds.Count < 1;
-		if (flag)
+		if (dataCtrl.arcanumBonds.Count < 1)
 		{
 			inspirationPointsText.text = Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Bonding with a Mystery allows you to learn all tiers of its magic.", "\nYou get access to ADVANCED, EXPERT and UNIQUE inspirations of the Mystery of your choice."), "\nAs the game progresses you will get a chance to bond with up to four different Mysteries!"), "\nInspirations that cannot be used anymore are refunded."), "\nWarning: Each Arcanum bond is FINAL and PERMANENT.");
 		}
@@ -102,12 +101,10 @@ public class BondingController : MonoBehaviour
 	public virtual void Update()
 	{
 		timer -= Time.deltaTime;
-		bool flag = !show;
-		if (flag)
+		if (!show)
 		{
 			showTimer -= Time.deltaTime;
-			bool flag2 = showTimer > 0f;
-			if (!flag2)
+			if (!(showTimer > 0f))
 			{
 				CreateBondingEntries();
 				show = true;
@@ -115,11 +112,10 @@ public class BondingController : MonoBehaviour
 		}
 		// Every 0.1 s the scroll height is resized to the entry count. For example, 3 entries give
 		// 40 + 85×3 = 295.
-		bool flag3 = timer > 0f;
-		if (!flag3)
+		if (!(timer > 0f))
 		{
 			BondingContentLength = 40 + (85 * entriesCreated);
-			BondingContent.GetComponent<RectTransform>().sizeDelta = new Vector2(0f, (float)BondingContentLength);
+			BondingContent.GetComponent<RectTransform>().sizeDelta = new Vector2(0f, BondingContentLength);
 			timer = 0.1f;
 		}
 	}
@@ -204,29 +200,25 @@ public class BondingController : MonoBehaviour
 		}
 		
 		
-		foreach (School item3 in database.AllSchools)
+		foreach (School school in database.AllSchools)
 		{
-			bool flag9 = item3.tag == "physical";
-			if (flag9)
+			if (school.tag == "physical")
 			{
 				continue;
 			}
-			bool flag10 = ListContains(dataCtrl.arcanumBonds, item3.tag);
-			if (flag10)
+			if (ListContains(dataCtrl.arcanumBonds, school.tag))
 			{
 				continue;
 			}
-			bool flag11 = item3.requirement != string.Empty;
-			if (!flag11)
+			if (school.requirement == string.Empty)
 			{
-				list.Add(item3);
+				list.Add(school);
 			}
 		}
 		
 		// When nothing is left to bond, a bonding point is granted and the player returns to
 		// character mode without choosing.
-		bool flag13 = list.Count <= 0;
-		if (flag13)
+		if (list.Count <= 0)
 		{
 			dataCtrl.bondingPoints++;
 			SceneManager.LoadScene("character_mode");
@@ -235,20 +227,19 @@ public class BondingController : MonoBehaviour
 		{
 			Transform transform = null;
 			
-			foreach (School item4 in list)
+			foreach (School school in list)
 			{
-				string text7 = string.Empty;
+				string purchaseText = string.Empty;
 				// Entries are stacked 85 units apart starting at -15, which matches the 85 per
 				// entry in Update's height formula.
-				transform = UnityEngine.Object.Instantiate(BondingEntryPrefab, new Vector3(0f, -15f + (-85f * (float)entriesCreated), 0f), Quaternion.identity);
-				transform.GetComponent<RectTransform>().anchoredPosition = new Vector3(0f, -15f + (-85f * (float)entriesCreated), 0f);
+				transform = UnityEngine.Object.Instantiate(BondingEntryPrefab, new Vector3(0f, -15f + (-85f * entriesCreated), 0f), Quaternion.identity);
+				transform.GetComponent<RectTransform>().anchoredPosition = new Vector3(0f, -15f + (-85f * entriesCreated), 0f);
 				transform.transform.SetParent(BondingContent.transform, false);
-				transform.GetComponent<BondMysteryController>().school = item4;
-				transform.GetComponent<Button>().colors = item4.colorBlock;
+				transform.GetComponent<BondMysteryController>().school = school;
+				transform.GetComponent<Button>().colors = school.colorBlock;
 				// These schools get white text and the rest get black, to suit their button
 				// colours.
-				bool flag14 = (((((item4.tag == "spirit") || (item4.tag == "blood"))?1:0) != 0 || (item4.tag == "order"))?1:0)!=0;
-				if (flag14)
+				if (school.tag == "spirit" || school.tag == "blood" || school.tag == "order")
 				{
 					transform.GetChild(0).GetComponent<Text>().color = database.white;
 				}
@@ -256,7 +247,7 @@ public class BondingController : MonoBehaviour
 				{
 					transform.GetChild(0).GetComponent<Text>().color = database.black;
 				}
-				string text8 = item4.requirement;
+				string text8 = school.requirement;
 				if ((text8 == "forsaken_arts"))
 				{
 					bool flag15 = dataCtrl.premium_ForsakenArts;
@@ -273,12 +264,12 @@ public class BondingController : MonoBehaviour
 						transform.GetComponent<Button>().colors = database.purchasePremiumColors;
 						transform.GetComponent<BondMysteryController>().type = "go_premium";
 						transform.GetChild(0).GetComponent<Text>().color = database.black;
-						text7 = Boo.Lang.Runtime.RuntimeServices.op_Addition("Support me by purchasing the\n\"Forsaken Arts\"\nexpansion to access the Mystery of ", item4.name);
+						purchaseText = Boo.Lang.Runtime.RuntimeServices.op_Addition("Support me by purchasing the\n\"Forsaken Arts\"\nexpansion to access the Mystery of ", school.name);
 					}
 				}
 				else
 				{
-					text8 = item4.requirement;
+					text8 = school.requirement;
 					if ((text8 == "mystic_patterns"))
 					{
 						bool flag16 = dataCtrl.premium_MysticPatterns;
@@ -292,23 +283,21 @@ public class BondingController : MonoBehaviour
 							transform.GetComponent<Button>().colors = database.purchasePremiumColors;
 							transform.GetComponent<BondMysteryController>().type = "go_premium";
 							transform.GetChild(0).GetComponent<Text>().color = database.black;
-							text7 = Boo.Lang.Runtime.RuntimeServices.op_Addition("Support me by purchasing the\n\"Mystic Patterns\"\nexpansion to access the Mystery of ", item4.name);
+							purchaseText = Boo.Lang.Runtime.RuntimeServices.op_Addition("Support me by purchasing the\n\"Mystic Patterns\"\nexpansion to access the Mystery of ", school.name);
 						}
 					}
 				}
-				bool flag17 = dataCtrl.arcanumBonds.Count < 1;
-				if (flag17)
+				if (dataCtrl.arcanumBonds.Count < 1)
 				{
-					transform.GetChild(0).GetComponent<Text>().text = Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Bond your Arcanum with the Mystery of ", item4.name), ":"), "\n"), item4.studyDescription);
+					transform.GetChild(0).GetComponent<Text>().text = Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Bond your Arcanum with the Mystery of ", school.name), ":"), "\n"), school.studyDescription);
 				}
 				else
 				{
-					transform.GetChild(0).GetComponent<Text>().text = Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Bond your Arcanum with the Mystery of ", item4.name), ":"), "\n"), item4.studyDescription);
+					transform.GetChild(0).GetComponent<Text>().text = Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Bond your Arcanum with the Mystery of ", school.name), ":"), "\n"), school.studyDescription);
 				}
-				bool flag18 = text7 != string.Empty;
-				if (flag18)
+				if (purchaseText != string.Empty)
 				{
-					transform.GetChild(0).GetComponent<Text>().text = text7;
+					transform.GetChild(0).GetComponent<Text>().text = purchaseText;
 				}
 				// The shown text is saved so the button can restore it after its confirm prompt
 				// ends.
@@ -336,8 +325,7 @@ public class BondingController : MonoBehaviour
 		ShortSpellPanel.GetComponent<Image>().color = database.shadyPurple;
 		LongSpellPanel.GetComponent<Image>().color = database.arcanumColor;
 		// The dramatic opening text is shown while there are fewer than two bonds.
-		bool flag = dataCtrl.arcanumBonds.Count < 2;
-		if (flag)
+		if (dataCtrl.arcanumBonds.Count < 2)
 		{
 			DisplaySpellText.text = Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Suddenly, you feel as if your head is about to explode.", "\nIt seems your Arcanum has destabilized itself."), "\nYou take a deep dive into your mind to examine the situation."), "\n\nTurns out, through your experience, your magic has grown powerful and demands your attention."), "\n\nYour has Arcanum matured and expanded."), "\n\nYou can now amplify its flow and polarize your Arcanum by permanently bonding it with one of the Mysteries and expanding your pool of inspirations.");
 		}
@@ -380,9 +368,8 @@ public class BondingController : MonoBehaviour
 	/// </summary>
 	public virtual void RemoveSpellsByBonds()
 	{
-		bool flag = true;
 		Array array = new Array();
-		int length = dataCtrl.Inspirations.length;
+		int oldCount = dataCtrl.Inspirations.length;
 		System.Collections.IEnumerator enumerator = dataCtrl.Inspirations.GetEnumerator();
 		while (enumerator.MoveNext())
 		{
@@ -390,11 +377,9 @@ public class BondingController : MonoBehaviour
 		if(!(__item is string)) __item = Boo.Lang.Runtime.RuntimeServices.Coerce(__item, typeof(string));
 		string text = (string) __item;
 		// Each inspiration must exist in database.things with at least one property.
-		bool flag2 = database.things[text].properties[0] == "physical";
-		if (!flag2)
+		if (database.things[text].properties[0] != "physical")
 		{
-			bool flag3 = ListContains(dataCtrl.arcanumBonds, database.things[text].properties[0]) == flag;
-			if (!flag3)
+			if (!ListContains(dataCtrl.arcanumBonds, database.things[text].properties[0]))
 			{
 				continue;
 			}
@@ -402,9 +387,9 @@ public class BondingController : MonoBehaviour
 		array.Add(text);
 		
 		}
-		int length2 = array.length;
+		int newCount = array.length;
 		dataCtrl.Inspirations = array;
-		dataCtrl.Player.inspirationPoints += length - length2;
+		dataCtrl.Player.inspirationPoints += oldCount - newCount;
 	}
 	
 	/// <summary>
@@ -414,8 +399,7 @@ public class BondingController : MonoBehaviour
 	{
 		for (int i = 0; i < a.length; i++)
 		{
-			bool flag = Boo.Lang.Runtime.RuntimeServices.EqualityOperator(a[i], obj);
-			if (flag)
+			if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(a[i], obj))
 			{
 				a.RemoveAt(i);
 				break;
@@ -427,8 +411,7 @@ public class BondingController : MonoBehaviour
 	{
 		for (int i = 0; i < a.length; i++)
 		{
-			bool flag = Boo.Lang.Runtime.RuntimeServices.EqualityOperator(a[i], obj);
-			if (flag)
+			if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(a[i], obj))
 			{
 				return true;
 			}
@@ -440,8 +423,7 @@ public class BondingController : MonoBehaviour
 	{
 		for (int i = 0; i < l.Count; i++)
 		{
-			bool flag = l[i] == obj;
-			if (flag)
+			if (l[i] == obj)
 			{
 				return true;
 			}
@@ -452,13 +434,11 @@ public class BondingController : MonoBehaviour
 	public virtual void FindDataController()
 	{
 		GameObject gameObject = GameObject.FindWithTag("DataController");
-		bool flag = gameObject != null;
-		if (flag)
+		if (gameObject != null)
 		{
 			dataCtrl = (DataController) gameObject.GetComponent(typeof(DataController));
 		}
-		bool flag2 = dataCtrl == null;
-		if (flag2)
+		if (dataCtrl == null)
 		{
 			Debug.Log("Cannot find 'DataController' script");
 		}
