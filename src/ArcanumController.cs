@@ -101,7 +101,7 @@ public class ArcanumController : UnityEngine.MonoBehaviour
 		}
 		UnityEngine.Transform learnInspiration = null;
 		{
-			School school2;
+			School school;
 			System.Collections.IEnumerator iterator = UnityRuntimeServices.GetEnumerator(schoolsWithInspirations);
 			while (iterator.MoveNext())
 			{
@@ -111,7 +111,7 @@ public class ArcanumController : UnityEngine.MonoBehaviour
 					current = Boo.Lang.Runtime.RuntimeServices.Coerce(current, typeof(School));
 				}
 
-				school2 = ((School)(current));
+				school = ((School)(current));
 				// Entries stack downward 85 units apart from -15, so entry 0 sits at y = -15 and
 				// entry 2 at y = -185; this spacing must match the 85 used for the content height
 				// in Update.
@@ -123,13 +123,13 @@ public class ArcanumController : UnityEngine.MonoBehaviour
 					learnInspiration.GetComponent<UnityEngine.UI.Button>().interactable = false;
 				}
 
-				learnInspiration.GetComponent<LearnInspirationController>().school = school2;
-				UnityRuntimeServices.Update(iterator, school2);
-				learnInspiration.GetComponent<UnityEngine.UI.Button>().colors = school2.colorBlock;
-				UnityRuntimeServices.Update(iterator, school2);
+				learnInspiration.GetComponent<LearnInspirationController>().school = school;
+				UnityRuntimeServices.Update(iterator, school);
+				learnInspiration.GetComponent<UnityEngine.UI.Button>().colors = school.colorBlock;
+				UnityRuntimeServices.Update(iterator, school);
 				// White text only when a point can be spent and the school is spirit, blood or
 				// order; otherwise black.
-				if (dataCtrl.Player.inspirationPoints > 0 && (school2.tag == "spirit" || school2.tag == "blood" || school2.tag == "order"))
+				if (dataCtrl.Player.inspirationPoints > 0 && (school.tag == "spirit" || school.tag == "blood" || school.tag == "order"))
 				{
 					learnInspiration.GetChild(0).GetComponent<UnityEngine.UI.Text>().color = database.white;
 				}
@@ -138,8 +138,8 @@ public class ArcanumController : UnityEngine.MonoBehaviour
 					learnInspiration.GetChild(0).GetComponent<UnityEngine.UI.Text>().color = database.black;
 				}
 
-				learnInspiration.GetChild(0).GetComponent<UnityEngine.UI.Text>().text = Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Study the Mystery of ", Boo.Lang.Runtime.RuntimeServices.Coerce(school2.name, typeof(object))), ":"), Boo.Lang.Runtime.RuntimeServices.Coerce("\n" + school2.studyDescription, typeof(object)));
-				UnityRuntimeServices.Update(iterator, school2);
+				learnInspiration.GetChild(0).GetComponent<UnityEngine.UI.Text>().text = Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Study the Mystery of ", Boo.Lang.Runtime.RuntimeServices.Coerce(school.name, typeof(object))), ":"), Boo.Lang.Runtime.RuntimeServices.Coerce("\n" + school.studyDescription, typeof(object)));
+				UnityRuntimeServices.Update(iterator, school);
 				entriesCreated++;
 			}
 		}
