@@ -121,7 +121,7 @@ public class CharacterTabController : MonoBehaviour
 		// Stays 0 only if bondingPoints matches none of the listed values. Inside the allowed
 		// range that can't happen, since maxArcanumBond is at most 11 and so bondingPoints is at
 		// most 10.
-		int x = 0;
+		int requiredLevel = 0;
 		// The cap is rebuilt on every call, so changes to premium flags take effect at once. With
 		// both flags set it is 8 + 2 + 1 = 11.
 		maxArcanumBond = 8;
@@ -135,54 +135,54 @@ public class CharacterTabController : MonoBehaviour
 		}
 		// Maps bonds already earned to the level that unlocks the next one. For example, 3 bonds
 		// earned means the next bond comes at level 10, and 10 bonds earned means level 300.
-		int y = dataCtrl.bondingPoints;
-		if (y == 0)
+		int bondsEarned = dataCtrl.bondingPoints;
+		if (bondsEarned == 0)
 		{
-			x = 1;
+			requiredLevel = 1;
 		}
-		else if (y == 1)
+		else if (bondsEarned == 1)
 		{
-			x = 3;
+			requiredLevel = 3;
 		}
-		else if (y == 2)
+		else if (bondsEarned == 2)
 		{
-			x = 7;
+			requiredLevel = 7;
 		}
-		else if (y == 3)
+		else if (bondsEarned == 3)
 		{
-			x = 10;
+			requiredLevel = 10;
 		}
-		else if (y == 4)
+		else if (bondsEarned == 4)
 		{
-			x = 20;
+			requiredLevel = 20;
 		}
-		else if (y == 5)
+		else if (bondsEarned == 5)
 		{
-			x = 40;
+			requiredLevel = 40;
 		}
-		else if (y == 6)
+		else if (bondsEarned == 6)
 		{
-			x = 60;
+			requiredLevel = 60;
 		}
-		else if (y == 7)
+		else if (bondsEarned == 7)
 		{
-			x = 80;
+			requiredLevel = 80;
 		}
-		else if (y == 8)
+		else if (bondsEarned == 8)
 		{
-			x = 130;
+			requiredLevel = 130;
 		}
-		else if (y == 9)
+		else if (bondsEarned == 9)
 		{
-			x = 200;
+			requiredLevel = 200;
 		}
-		else if (y == 10)
+		else if (bondsEarned == 10)
 		{
-			x = 300;
+			requiredLevel = 300;
 		}
 		// The -1 check runs after the table lookup, so a capped player or one without basic
 		// training gets -1 whatever level the table holds.
-		return (!(dataCtrl.bondingPoints < maxArcanumBond && dataCtrl.basicTraining) ? -1 : x);
+		return (!(dataCtrl.bondingPoints < maxArcanumBond && dataCtrl.basicTraining) ? -1 : requiredLevel);
 	}
 	
 	
@@ -209,40 +209,39 @@ public class CharacterTabController : MonoBehaviour
 	/// </summary>
 	public virtual void TriggerCategory(string category)
 	{
-		string stringSwitchCaseSelectorValue = category;
-		if (string.Equals(stringSwitchCaseSelectorValue, "player"))
+		if (string.Equals(category, "player"))
 		{
 			playerEntries = !playerEntries;
 			arcanumBondEntries = false;
 		}
-		else if (string.Equals(stringSwitchCaseSelectorValue, "inspirations"))
+		else if (string.Equals(category, "inspirations"))
 		{
 			inspirationEntries = !inspirationEntries;
 		}
-		else if (string.Equals(stringSwitchCaseSelectorValue, "valuables"))
+		else if (string.Equals(category, "valuables"))
 		{
 			valuableEntries = !valuableEntries;
 		}
-		else if (string.Equals(stringSwitchCaseSelectorValue, "items"))
+		else if (string.Equals(category, "items"))
 		{
 			itemEntries = !itemEntries;
 			outfitEntries = false;
 			weaponEntries = false;
 			otherEntries = true;
 		}
-		else if (string.Equals(stringSwitchCaseSelectorValue, "arcanumBonds"))
+		else if (string.Equals(category, "arcanumBonds"))
 		{
 			arcanumBondEntries = !arcanumBondEntries;
 		}
-		else if (string.Equals(stringSwitchCaseSelectorValue, "outfits"))
+		else if (string.Equals(category, "outfits"))
 		{
 			outfitEntries = !outfitEntries;
 		}
-		else if (string.Equals(stringSwitchCaseSelectorValue, "weapons"))
+		else if (string.Equals(category, "weapons"))
 		{
 			weaponEntries = !weaponEntries;
 		}
-		else if (string.Equals(stringSwitchCaseSelectorValue, "other"))
+		else if (string.Equals(category, "other"))
 		{
 			otherEntries = !otherEntries;
 		}
@@ -256,7 +255,6 @@ public class CharacterTabController : MonoBehaviour
 	/// </summary>
 	public virtual void CreateCharacterEntries()
 	{
-		bool dw = true;
 		entriesCreated = 0;
 		Transform category = null;
 		Transform go = null;
@@ -561,7 +559,7 @@ public class CharacterTabController : MonoBehaviour
 			// Game Plus, and the total is doubled in golden_current. For example, New Game Plus in
 			// golden_current shows 300%.
 			int gold = 100;
-			if (dataCtrl.newGamePlus == dw) {
+			if (dataCtrl.newGamePlus) {
 				gold += 50;
 			}
 			if (dataCtrl.currentState == "golden_current") {
@@ -800,8 +798,7 @@ public class CharacterTabController : MonoBehaviour
 	public virtual void DisplayDetails(string id, string type)
 	{
 		UpdateDetailsColor(database.schools["physical"].color);
-		string stringSwitchCaseSelectorValue = type;
-		if (string.Equals(stringSwitchCaseSelectorValue, "thing"))
+		if (string.Equals(type, "thing"))
 		{
 			DisplayThing(database.things[id]);
 			if (database.things[id].type == "weapon" || database.things[id].type == "outfit")
@@ -954,9 +951,9 @@ public class CharacterTabController : MonoBehaviour
 	public virtual void ClearCharacterEntries()
 	{
 		GameObject[] CharacterEntries = GameObject.FindGameObjectsWithTag("CharacterEntry");
-		foreach (GameObject ua in CharacterEntries)
+		foreach (GameObject entry in CharacterEntries)
 		{
-			Destroy(ua);
+			Destroy(entry);
 		}
 		entriesCreated = 0;
 	}
@@ -996,9 +993,9 @@ public class CharacterTabController : MonoBehaviour
 	/// </summary>
 	public virtual void FindDataController()
 	{
-		GameObject save = GameObject.FindWithTag("DataController");
-        if (save != null)
-			dataCtrl = (DataController)save.GetComponent(typeof(DataController));
+		GameObject dataControllerObject = GameObject.FindWithTag("DataController");
+        if (dataControllerObject != null)
+			dataCtrl = (DataController)dataControllerObject.GetComponent(typeof(DataController));
 		if (dataCtrl == null)
 			Debug.Log("Cannot find 'DataController' script");
 	}
