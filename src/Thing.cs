@@ -31,8 +31,6 @@ public class Thing
 
 	public Thing(Database database, string newTag, string newBasedOn, int newTier, string newType, string newName, List<string> newProperties, string newLootCategory, int newValue, float newTimeFactor, float newPowerFactor, bool newExpendable, bool newUnique, int newWillpowerCost, int newDamage, float newProtection, float newAmplification, float newAuthority, string newDescription, string newAilmentInflicted, List<string> newUsingDescriptions, List<string> newFightStyles)
 	{
-		bool c = true;
-
 		this.tag = newTag;
 		this.basedOn = newBasedOn;
 		this.tier = newTier;
@@ -59,23 +57,23 @@ public class Thing
 		{
 			case "item":
 				description = "An item.";
-				if(expendable == c)
+				if(expendable)
 					description += "\n\nSingle use.";
 				break;
 			case "valuable":
 				description = "A valuable.";
-				if(expendable == c)
+				if(expendable)
 					description += "\n\nSingle use.";
 				break;
 
 			case "outfit":
 				description = "An outfit.";
-				if(expendable == c)
+				if(expendable)
 					description += "\n\nSingle use.";
 				break;
 			case "weapon":
 				description = "A weapon.";
-				if(expendable == c)
+				if(expendable)
 					description += "\n\nSingle use.";
 				break;
 		}
