@@ -186,7 +186,6 @@ public class DataController : MonoBehaviour
 
 	public virtual void FixLoad()
 	{
-		bool expected = true;
 		equippedFirstOrnament = ((!(equippedFirstOrnament == "") &&
 		                          equippedFirstOrnament != null)
 			? equippedFirstOrnament
@@ -227,7 +226,7 @@ public class DataController : MonoBehaviour
 		if (HubsTreasures == null) HubsTreasures = new Dictionary<string, List<TreasureChest>>();
 		if (recentInspirations == null) recentInspirations = new List<string>();
 		TryRefundingOldStats();
-		if (iteration == 0 && newGamePlus == expected) iteration = 1;
+		if (iteration == 0 && newGamePlus) iteration = 1;
 		if (UniqueLines == null) UniqueLines = new Array();
 		if (DefeatedEnemies == null) DefeatedEnemies = new Array();
 
@@ -269,7 +268,7 @@ public class DataController : MonoBehaviour
 
 		if (PlayerPrefs.HasKey("difficulty")) gameDifficulty = PlayerPrefs.GetString("difficulty");
 
-		if (difficultyUpdate1 != expected)
+		if (!difficultyUpdate1)
 		{
 			gameDifficulty = "";
 			difficultyUpdate1 = true;
@@ -572,7 +571,7 @@ public class DataController : MonoBehaviour
 				break;
 		}
 
-		if (asFraction) authority = UnityBuiltins.parseFloat(authority) / 100;
+		if (asFraction) authority = authority / 100;
 		return authority;
 	}
 
@@ -1077,8 +1076,7 @@ public class DataController : MonoBehaviour
 			using FileStream file = File.Open(Application.persistentDataPath +
 			                         "/saveInformations.dat", FileMode.Open);
 
-			object loaded = formatter.Deserialize(file);
-			PlayerData data = (PlayerData)loaded;
+			PlayerData data = (PlayerData)formatter.Deserialize(file);
 			file.Close();
 			gameSaved = data.gameSaved;
 			newGamePlus = data.newGamePlus;
@@ -1146,8 +1144,7 @@ public class DataController : MonoBehaviour
 
 	public virtual void checkDataController()
 	{
-		GameObject[] controllers = null;
-		controllers = GameObject.FindGameObjectsWithTag("DataController");
+		GameObject[] controllers = GameObject.FindGameObjectsWithTag("DataController");
 
 		if ((controllers.Length > 1))
 			Destroy(gameObject);
@@ -1515,20 +1512,16 @@ public class DataController : MonoBehaviour
 
 	public virtual void FadeMusicOut()
 	{
-		float volume = currentMusicVolume * (fadeMusicTimer * 0.2f) < currentMusicVolume
+		MusicManager.volume = currentMusicVolume * (fadeMusicTimer * 0.2f) < currentMusicVolume
 			? currentMusicVolume * (fadeMusicTimer * 0.2f)
 			: currentMusicVolume;
-
-		MusicManager.volume = volume;
 	}
 
 	public virtual void BuildMusicUp()
 	{
-		float volume = currentMusicVolume * (buildMusicTimer * 0.25f) <= currentMusicVolume
+		MusicManager.volume = currentMusicVolume * (buildMusicTimer * 0.25f) <= currentMusicVolume
 			? currentMusicVolume * (buildMusicTimer * 0.25f)
 			: currentMusicVolume;
-
-		MusicManager.volume = volume;
 	}
 
 	public virtual void CheckMusic(string check)
