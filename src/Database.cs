@@ -318,7 +318,7 @@ public class Database : MonoBehaviour {
 				thing.powerFactor, thing.expendable, thing.unique, thing.willpowerCost, (int)(thing.damageHitPoints * 6), 
 				thing.protection, thing.amplification, thing.authority, thing.description, 
 				thing.ailmentInflicted, thing.usingDescriptions, fightStyles));
-			string weaponLootCategory = null;
+			string displayName = null;
 			// Each quality except "none" adds a variant keyed as quality plus underscore plus tag,
 			// for example "fine_sword" for a thing tagged "sword", with the base tag as its
 			// parent.
@@ -328,12 +328,12 @@ public class Database : MonoBehaviour {
 					// The "none" quality would only duplicate the base thing, so it is skipped.
 					if (qualityName == "none") 
 						continue;
-					// Reused as the display name, not a loot category: the quality name, a space,
+					// The display name is the quality name, a space,
 					// then the thing name, as in "Fine Sword".
-					weaponLootCategory = string.Empty;
+					displayName = string.Empty;
 					var qualityMultiplier = 0.0f;
 					var powerMultiplier = 0.0f;
-					var weaponQuality = "none";
+					var lootCategory = "none";
 					// Only Masterwork forces unique; every other quality keeps the base thing's
 					// flag.
 					bool unique = thing.unique;
@@ -341,47 +341,47 @@ public class Database : MonoBehaviour {
 					case "Ruined":
 						qualityMultiplier = 0.15f;
 						powerMultiplier = 0.45f;
-						weaponQuality = "common";
+						lootCategory = "common";
 						break;
 					case "Worn-out":
 						qualityMultiplier = 0.3f;
 						powerMultiplier = 0.55f;
-						weaponQuality = "common";
+						lootCategory = "common";
 						break;
 					case "Weak":
 						qualityMultiplier = 0.5f;
 						powerMultiplier = 0.65f;
-						weaponQuality = "uncommon";
+						lootCategory = "uncommon";
 						break;
 					case "Shabby":
 						qualityMultiplier = 0.7f;
 						powerMultiplier = 0.75f;
-						weaponQuality = "uncommon";
+						lootCategory = "uncommon";
 						break;
 					case "Splintered":
 						qualityMultiplier = 0.9f;
 						powerMultiplier = 0.9f;
-						weaponQuality = "uncommon";
+						lootCategory = "uncommon";
 						break;
 					case "Balanced":
 						qualityMultiplier = 1.2f;
 						powerMultiplier = 1.1f;
-						weaponQuality = "uncommon";
+						lootCategory = "uncommon";
 						break;
 					case "Honed":
 						qualityMultiplier = 1.5f;
 						powerMultiplier = 1.2f;
-						weaponQuality = "uncommon";
+						lootCategory = "uncommon";
 						break;
 					case "Fine":
 						qualityMultiplier = 1.8f;
 						powerMultiplier = 1.3f;
-						weaponQuality = "uncommon";
+						lootCategory = "uncommon";
 						break;
 					case "Exquisite":
 						qualityMultiplier = 2.5f;
 						powerMultiplier = 1.4f;
-						weaponQuality = "rare";
+						lootCategory = "rare";
 						break;
 					case "Masterwork":	
 						// A Masterwork is worth ten times the base value; with a base value of 40
@@ -390,12 +390,12 @@ public class Database : MonoBehaviour {
 						powerMultiplier = 1.6f;
 						// "none" here means a Masterwork does not fall into the common, uncommon
 						// or rare loot pools.
-						weaponQuality = "none";
+						lootCategory = "none";
 						unique = true;
 						break;
 					}
-					weaponLootCategory += qualityName + " ";
-					weaponLootCategory += thing.name;
+					displayName += qualityName + " ";
+					displayName += thing.name;
 					// The key relies on the enum name, so renaming a predefinedQuality member
 					// changes every variant key built from it. A zero multiplier keeps the base
 					// value, but every case above sets a non-zero one. Protection is always 0 for
@@ -403,8 +403,8 @@ public class Database : MonoBehaviour {
 					// times a value of 10 gives 1.
 					things.Add((predefinedQuality)key + "_" + thing.tag, new Thing(this, 
 						(predefinedQuality)key + "_" + thing.tag, thing.tag, 0, (string)thingTypes[thing.type],
-						weaponLootCategory, properties, 
-						weaponQuality, (int)((qualityMultiplier == 0) ? 
+						displayName, properties, 
+						lootCategory, (int)((qualityMultiplier == 0) ? 
 							thing.value : qualityMultiplier * thing.value), thing.timeFactor, 
 						(powerMultiplier == 0) ? thing.powerFactor : powerMultiplier * thing.powerFactor, 
 						thing.expendable, unique, thing.willpowerCost, 
@@ -415,23 +415,23 @@ public class Database : MonoBehaviour {
 				}
 			}
 			
-			// evolution counts every iteration and supplies the default id; evolvethisone counts
+			// iterationNumber counts every iteration and supplies the default id; evolutionLevel counts
 			// only the evolving ones and becomes their level, so with iterations [evolving, plain,
 			// evolving] the levels are 1, 0 and 2.
-			int evolution = 0;
-			int evolvethisone = 0;
+			int iterationNumber = 0;
+			int evolutionLevel = 0;
 			foreach (Iteration iter in thing.iterations) {
-				evolution += 1;
-				evolvethisone += (iter.evolution) ? 1 : 0;
+				iterationNumber += 1;
+				evolutionLevel += (iter.evolution) ? 1 : 0;
 				// An empty id_affix is replaced with the iteration's position and written back
 				// into the inspector data, so a second build would keep the numbered ids.
-				iter.id_affix = (iter.id_affix == string.Empty) ? evolution.ToString() : iter.id_affix;
-				weaponLootCategory = string.Empty;
+				iter.id_affix = (iter.id_affix == string.Empty) ? iterationNumber.ToString() : iter.id_affix;
+				displayName = string.Empty;
 				// The name is built as an optional prefix, the custom name or base name, then an
 				// optional suffix, with single spaces only between the parts that are present.
-				weaponLootCategory += (iter.prefix == string.Empty) ? string.Empty : iter.prefix + " ";
-				weaponLootCategory += (iter.customName == string.Empty) ? thing.name : iter.customName;
-				weaponLootCategory += (iter.suffix == string.Empty) ? string.Empty : " " + iter.suffix;
+				displayName += (iter.prefix == string.Empty) ? string.Empty : iter.prefix + " ";
+				displayName += (iter.customName == string.Empty) ? thing.name : iter.customName;
+				displayName += (iter.suffix == string.Empty) ? string.Empty : " " + iter.suffix;
 				// Only evolving iterations name the base tag as parent; the rest stand alone. A
 				// multiplier of 0 means "inherit the base value" rather than zero, so an iteration
 				// cannot scale a stat down to nothing. One powerFactorMultiplier scales power, hit
@@ -439,9 +439,9 @@ public class Database : MonoBehaviour {
 				things.Add(thing.tag + "_" + iter.id_affix, 
 					new Thing(this, thing.tag + "_" + iter.id_affix, 
 					(iter.evolution) ? thing.tag : string.Empty, 
-					(iter.evolution) ? evolvethisone : 0,
+					(iter.evolution) ? evolutionLevel : 0,
 					(string)thingTypes[thing.type],
-					weaponLootCategory, properties, 
+					displayName, properties, 
 					(string)lootCategories[iter.lootCategory], 
 					(int)((iter.valueMultiplier == 0) ? thing.value : iter.valueMultiplier * thing.value), 
 					thing.timeFactor, 
