@@ -257,7 +257,6 @@ public class ArcanumController : UnityEngine.MonoBehaviour
 	/// </summary>
 	public virtual Dictionary<string, List<Thing>> GetSchools()
 	{
-		bool trueCondition = true;
 		Dictionary<string, List<Thing>> dictionary = new Dictionary<string, List<Thing>>();
 		{
 			School school;
@@ -298,7 +297,7 @@ public class ArcanumController : UnityEngine.MonoBehaviour
 					// unbonded schools get no study entry.
 					if (dataCtrl.arcanumBonds.Count > 0)
 					{
-						if (ListContains(dataCtrl.arcanumBonds, database.things[tag].properties[0]) == trueCondition)
+						if (ListContains(dataCtrl.arcanumBonds, database.things[tag].properties[0]))
 						{
 							dictionary[database.things[tag].properties[0]].Add(database.things[tag]);
 							UnityRuntimeServices.Update(iterator, tag);
@@ -321,7 +320,6 @@ public class ArcanumController : UnityEngine.MonoBehaviour
 	/// </summary>
 	public virtual void TryToLearnInspiration(School school)
 	{
-		bool trueCondition = true;
 		List<Thing> learnableInspirations = new List<Thing>();
 		string type = school.tag;
 		// With bonds the tier order is not applied; any unlearned inspiration of this school
@@ -339,7 +337,7 @@ public class ArcanumController : UnityEngine.MonoBehaviour
 				}
 
 				tag = ((string)(current));
-				if (database.things[tag].type == "inspiration" && !Contains(dataCtrl.Inspirations, database.things[tag].tag) && database.things[tag].properties[0] == type && ListContains(dataCtrl.arcanumBonds, database.things[tag].properties[0]) == trueCondition)
+				if (database.things[tag].type == "inspiration" && !Contains(dataCtrl.Inspirations, database.things[tag].tag) && database.things[tag].properties[0] == type && ListContains(dataCtrl.arcanumBonds, database.things[tag].properties[0]))
 				{
 					learnableInspirations.Add(database.things[tag]);
 					UnityRuntimeServices.Update(iterator, tag);
@@ -377,7 +375,7 @@ public class ArcanumController : UnityEngine.MonoBehaviour
 						while (inspirationIterator.MoveNext())
 						{
 							inspiration = inspirationIterator.Current;
-							if (ListContains(database.things[(string)Boo.Lang.Runtime.RuntimeServices.Coerce(inspiration, typeof(string))].properties, tier) == trueCondition)
+							if (ListContains(database.things[(string)Boo.Lang.Runtime.RuntimeServices.Coerce(inspiration, typeof(string))].properties, tier))
 							{
 								tierComplete = true;
 								break;
