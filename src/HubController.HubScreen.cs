@@ -40,7 +40,6 @@ public partial class HubController : MonoBehaviour {
 		List<QuestTrigger>	questTriggers = new List<QuestTrigger>();
 		currentlyFighting = new Array();
 		
-		QuestTrigger	tempQuestTrigger = null;
 		Thing			tempThing = null;
 		bool			isPropertyPresent;
 		string			tempProperty = null;

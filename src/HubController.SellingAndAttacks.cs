@@ -8,7 +8,7 @@ public partial class HubController : MonoBehaviour {
   public virtual void GetItemSelling ()
   {
       Thing thing = null;int cost=0;string title=null; Array usedThings = new Array();List<QuestTrigger> triggers=new List<QuestTrigger>();
-      string value=null; Array listed = new Array();
+      Array listed = new Array();
       // "none" means selling mode is off, so only the button that opens it is shown. Any other
       // filter value lists the saleable items and a cancel button.
       if(sellingFilter=="none")

@@ -157,36 +157,36 @@ public partial class HubController : MonoBehaviour
 
 	public virtual string TrySpawnEnemy (Enemy enemyKilled)
 	{
-		string s = string.Empty;
+		string update = string.Empty;
 		// New spawns continue the index numbering after the enemies already present, so every
 		// enemy in the battle gets a distinct id.
-		int num = enemies.Count;
+		int enemyCount = enemies.Count;
 		if (enemyKilled.spawnOnDeath.Count > 0) {
-			s += "\n";
+			update += "\n";
 			foreach (string scriptName in enemyKilled.spawnOnDeath) {
 				Enemy enemy = database.enemies [scriptName];
 				// The final true marks the enemy as spawned during battle, unlike the configured
 				// guards built in Start.
-				enemies.Add (new Enemy (enemy.tag, enemy.prefix, enemy.name, enemy.suffix, enemy.nature, enemy.experienceGranted, enemy.goldPrize, GetEnemyMaxHealth(enemy), GetEnemyMaxHealth(enemy), enemy.minimumRegeneration, enemy.regeneration, enemy.damage, enemy.attackSpeed, enemy.timer, enemy.predictableTimer, enemy.attacks, enemy.vulnerabilities, enemy.resistances, enemy.spawnOnDeath, enemy.description, "" + num, true));
-				num += 1;
-				s += dataCtrl.UppercaseFirst (database.enemies [scriptName].name) + " has just been spawned into the battle.\n";
+				enemies.Add (new Enemy (enemy.tag, enemy.prefix, enemy.name, enemy.suffix, enemy.nature, enemy.experienceGranted, enemy.goldPrize, GetEnemyMaxHealth(enemy), GetEnemyMaxHealth(enemy), enemy.minimumRegeneration, enemy.regeneration, enemy.damage, enemy.attackSpeed, enemy.timer, enemy.predictableTimer, enemy.attacks, enemy.vulnerabilities, enemy.resistances, enemy.spawnOnDeath, enemy.description, "" + enemyCount, true));
+				enemyCount += 1;
+				update += dataCtrl.UppercaseFirst (database.enemies [scriptName].name) + " has just been spawned into the battle.\n";
 			}
 			// Only saved when something spawned. With an empty spawnOnDeath list the text is empty
 			// and nothing is stored.
 			dataCtrl.HubsEnemies [HubTag] = enemies;
 		}
-		return s;
+		return update;
 	}
 
 	public virtual void Start ()
 	{
-		int num = 0;
+		int enemyIndex = 0;
 		enemies = new List<Enemy> ();
 		foreach (string scriptName in enemyList) {
-			if (num < enemyList.Count) {
+			if (enemyIndex < enemyList.Count) {
 				Enemy enemy = database.enemies [scriptName];
-				enemies.Add (new Enemy (enemy.tag, enemy.prefix, enemy.name, enemy.suffix, enemy.nature, enemy.experienceGranted, enemy.goldPrize, GetEnemyMaxHealth(enemy), GetEnemyMaxHealth(enemy), enemy.minimumRegeneration, enemy.regeneration, enemy.damage, enemy.attackSpeed, enemy.timer, enemy.predictableTimer, enemy.attacks, enemy.vulnerabilities, enemy.resistances, enemy.spawnOnDeath, enemy.description, "" + num, false));
-				num += 1;
+				enemies.Add (new Enemy (enemy.tag, enemy.prefix, enemy.name, enemy.suffix, enemy.nature, enemy.experienceGranted, enemy.goldPrize, GetEnemyMaxHealth(enemy), GetEnemyMaxHealth(enemy), enemy.minimumRegeneration, enemy.regeneration, enemy.damage, enemy.attackSpeed, enemy.timer, enemy.predictableTimer, enemy.attacks, enemy.vulnerabilities, enemy.resistances, enemy.spawnOnDeath, enemy.description, "" + enemyIndex, false));
+				enemyIndex += 1;
 			}
 		}
 		// Keeps the freshly built enemies so they can replace the saved list if it no longer
